@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no state.
+/// </summary>
+public class ControlPointStatistic {
+
+
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds no members and behaves exactly as VoiceSounds.
+/// </summary>
+public class DefaultRusSound : VoiceSounds
+{
+}

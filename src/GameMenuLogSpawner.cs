@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Fills the log spawner slot referenced by GameMenuInteraction.
+/// </summary>
+public class GameMenuLogSpawner : MonoBehaviour {
+
+}

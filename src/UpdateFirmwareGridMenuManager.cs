@@ -1,0 +1,137 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UpdateFirmwareGridMenuManager : MonoBehaviour
+{
+    [SerializeField] private VersionGridMenu versionGridMenu;
+    [SerializeField] private CanvasGroup versionGridMenuCanvas;
+    [SerializeField] private GridComplectSpawner complectSpawner;
+    [SerializeField] private GameObject blockBackground;
+    [SerializeField] private Button startUpdateButton, cancelUpdateButton;
+    public static bool isUpdating = false;
+    [SerializeField] private HeadbandHandler headbandHandler;
+    void Start()
+    {
+        cancelUpdateButton.onClick.AddListener(() => UpdateBackground(false));
+
+        startUpdateButton.gameObject.SetActive(false);
+        cancelUpdateButton.gameObject.SetActive(false);
+    }
+    public void UpdateSelected(VersionGridMenu.VersionFirmware firmware)
+    {
+        isUpdating = true;
+        UpdateBackground(true);
+        startUpdateButton.onClick.AddListener(delegate
+        {
+            startUpdateButton.onClick.RemoveAllListeners();
+            startUpdateButton.gameObject.SetActive(false);
+            cancelUpdateButton.gameObject.SetActive(false);
+
+            //Проверка на то , какой тип выбрали
+            List<HeadBand> bands = complectSpawner.GetSelectedBands();
+            if (bands != null)
+            {
+                UpdateSelectedHeadbands(bands, firmware);
+                return;
+            }
+
+            List<Tagger> tags = complectSpawner.GetSelectedTags();
+            if (tags != null)
+            {
+                return;
+            }
+            isUpdating = false;
+            Debug.LogError("What? Where is selected Devices?");
+        });
+    }
+
+    private void UpdateBackground(bool flag)
+    {
+
+
+        //менять фон
+        MenuPanelSwitcher.UpdateFirmware(flag);
+
+        blockBackground.SetActive(flag);
+
+        //кнопки
+        startUpdateButton.gameObject.SetActive(flag);
+        startUpdateButton.onClick.RemoveAllListeners();
+        cancelUpdateButton.gameObject.SetActive(flag);
+
+        //блочим меню
+        versionGridMenuCanvas.AlphaAndRaycastAndInteractiveToggle(!flag);
+    }
+
+
+
+
+    private void UpdateSelectedHeadbands(List<HeadBand> bands, VersionGridMenu.VersionFirmware firmware)
+    {
+
+        WebManager.GetFile(firmware.link, (byte[] data) =>
+        {
+            float curPercent = 0;
+            int curIndex = 0;
+            GridComplectBand currentbandComplect = complectSpawner.GetBandComplect(bands[curIndex]);
+            currentbandComplect.StartFirmwareUpdate();
+            headbandHandler.UpdateHeadbands(bands.ToArray(), data, (float perc, int index, UpdateStatus status) =>
+            {
+                Debug.Log($"Percent = {perc} Index = {index} Status = {status}");
+                switch (status)
+                {
+                    case UpdateStatus.LoadingFirmware:
+                        {
+                            if (perc - curPercent > 0.01)
+                            {
+                                curPercent = perc;
+                                currentbandComplect.FirmwareUpdateStatus(curPercent);
+                            }
+                            break;
+                        }
+                    case UpdateStatus.Completed:
+                        {
+                            curPercent = 0;
+                            currentbandComplect.StopFirmwareUpdate(status);
+                            curIndex = ++index;
+                            if (curIndex < bands.Count)
+                            {
+                                currentbandComplect = complectSpawner.GetBandComplect(bands[curIndex]);
+                                currentbandComplect.StartFirmwareUpdate();
+                            }
+                            break;
+                        }
+                    case UpdateStatus.Error:
+                        {
+                            curPercent = 0;
+                            currentbandComplect.StopFirmwareUpdate(status);
+                            curIndex = ++index;
+                            if (curIndex < bands.Count)
+                            {
+                                currentbandComplect = complectSpawner.GetBandComplect(bands[curIndex]);
+                                currentbandComplect.StartFirmwareUpdate();
+                            }
+                            break;
+                        }
+                    case UpdateStatus.CompletedAll:
+                        {
+                            StartCoroutine(afterUpdate());
+                            curPercent = 0;
+                            break;
+                        }
+                }
+            });
+        });
+    }
+
+    private IEnumerator afterUpdate()
+    {
+        yield return new WaitForSeconds(5f);
+        complectSpawner.AfterUpdate();
+        UpdateBackground(false);
+        complectSpawner.SelectAll(false);
+        isUpdating = false;
+    }
+}
