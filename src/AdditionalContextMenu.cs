@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using ZalteNor.Utils;
-using LowLevel.Translator;
+using static LowLevel.Translator;
 using UnityEngine;
 using UnityEngine.UI;
 using LowLevel;

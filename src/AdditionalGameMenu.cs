@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
+using UpdaterUI.ScenarioBundle;
 
 /// <summary>
 /// Keeps a list of overlay panels and slides one at a time into showPosition, rotating every five

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using UpdaterUI.ScenarioBundle;
 
 
 public class AdminMenuManager : MonoBehaviour

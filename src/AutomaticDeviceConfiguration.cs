@@ -3,12 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum ConfigurationWindowOpen
-{
-    Configurator_Headband,
-    Configurator_additional
-}
-
 public class AutomaticDeviceConfiguration : MonoBehaviour
 {
     /// <summary>

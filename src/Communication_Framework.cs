@@ -1,4 +1,4 @@
-using LowLevel.Translator;
+using static LowLevel.Translator;
 using Debug = UnityEngine.Debug;
 using System;
 using System.Collections.Generic;

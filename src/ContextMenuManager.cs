@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using static ContextMenuConfigurator;
 
 /// <summary>
 /// Scene singleton that routes a context-menu request to the right menu, based on the device type.

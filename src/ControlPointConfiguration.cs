@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Parameters;
 using System;
-using LowLevel.Translator;
+using static LowLevel.Translator;
 
 /// <summary>
 /// Editor panel for one ControlPoint: loads its settings into the controls and sends every control

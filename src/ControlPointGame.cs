@@ -1,4 +1,3 @@
-using DS.Extensions;
 using System;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using BrisaLix.Devices;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UpdaterUI.ScenarioBundle;
 
 /// <summary>
 /// Runs one check per frame, taking them in turn from searchArray, and will not start a new check

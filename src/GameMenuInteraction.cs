@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using UpdaterUI.ScenarioBundle;
 
 public class GameMenuInteraction : MonoBehaviour { 
     [SerializeField] private GameMenuTimer gameMenuTimer;

@@ -1,5 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
+using UpdaterUI.ScenarioBundle;
 
 public class GameSettings : MonoBehaviour {
 	public static GameSettings instance;

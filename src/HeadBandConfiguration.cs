@@ -4,11 +4,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Parameters;
-using Assets.Scripts;
-using Assets.MainMenu;
 using LowLevel;
 using System.Linq;
-using LowLevel.Translator;
+using static LowLevel.Translator;
 
 /// <summary>
 /// Edits one or many selected headbands; each field change is sent to every band in
@@ -581,7 +579,7 @@ public class HeadBandConfiguration : MonoBehaviour
                 if (regenerationValue.Value > 0)
                 {
                     Handler.instance.SetValueListHeadbands(selectedHeadbands, LowLevel.Translator.CommandInfo.SET_AutoRegenerationValue, 0, (msg) => {
-                        if (msg == LowLevel.Translator.Base.OK)
+                        if (msg == Base.OK)
                         {
                             regenerationValue.Value = 0;
                         }
@@ -607,7 +605,7 @@ public class HeadBandConfiguration : MonoBehaviour
                 if (regenerationValue.Value > 0)
                 {
                     Handler.instance.SetValueListHeadbands(selectedHeadbands, LowLevel.Translator.CommandInfo.SET_AutoRegenerationValue, 0, (msg) => {
-                        if (msg == LowLevel.Translator.Base.OK)
+                        if (msg == Base.OK)
                         {
                             regenerationValue.Value = 0;
                         }
@@ -640,7 +638,7 @@ public class HeadBandConfiguration : MonoBehaviour
                 if (bleedingValue.Value > 0)
                 {
                     Handler.instance.SetValueListHeadbands(selectedHeadbands, LowLevel.Translator.CommandInfo.SET_BleedingValue, 0, (msg) => {
-                        if (msg == LowLevel.Translator.Base.OK)
+                        if (msg == Base.OK)
                         {
                             bleedingValue.Value = 0;
                         }
@@ -666,7 +664,7 @@ public class HeadBandConfiguration : MonoBehaviour
                 if (bleedingValue.Value > 0)
                 {
                     Handler.instance.SetValueListHeadbands(selectedHeadbands, LowLevel.Translator.CommandInfo.SET_BleedingValue, 0, (msg) => {
-                        if (msg == LowLevel.Translator.Base.OK)
+                        if (msg == Base.OK)
                         {
                             bleedingValue.Value = 0;
                         }
@@ -885,7 +883,7 @@ public class HeadBandConfiguration : MonoBehaviour
         {
             HeadbandHandler.instance.SetConfig(bands[i], preset, (msg) =>
             {
-                if (msg == LowLevel.Translator.Base.OK)
+                if (msg == Base.OK)
                 {
                     try
                     {

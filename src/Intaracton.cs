@@ -1,10 +1,9 @@
 using AillieoUtils;
-using SettingClasses;
+using static SettingClasses;
 using System;
 using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
-using static LowLevel.TranslatorExceptions;
 using LowLevel;
 using static LowLevel.Translator;
 
@@ -462,7 +461,7 @@ public class Intaracton : MonoBehaviour, ICommander
         commander.SetRadiobaseSettings(settings);
     }
 
-    void ICommander.SetRadiobaseCommand(Translator.RadiobaseCommands command, Action<Base> callback, Priority priority)
+    void ICommander.SetRadiobaseCommand(RadiobaseCommands command, Action<Base> callback, Priority priority)
     {
         new Thread(() =>
         {
@@ -476,7 +475,7 @@ public class Intaracton : MonoBehaviour, ICommander
         }).Start();
     }
 
-    void ICommander.SetRadiobaseCommand(Translator.RadiobaseCommands command, List<int> values, Action<Base, List<Byte>> callback, Priority priority)
+    void ICommander.SetRadiobaseCommand(RadiobaseCommands command, List<int> values, Action<Base, List<Byte>> callback, Priority priority)
     {
         new Thread(() =>
         {

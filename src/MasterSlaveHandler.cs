@@ -1,8 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using LowLevel.Commander;
-using LowLevel.Translator;
+using static LowLevel.Translator;
 
 /// <summary>
 /// Singleton that links bands as master and slave through slavesManager subcommands: 204 links, 51

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UpdaterUI.ScenarioBundle;
 
 /// <summary>
 /// Awards achievements from game events. Thresholds below are effectivity points added for hits,

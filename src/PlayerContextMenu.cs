@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using ZalteNor.Utils;
 using LowLevel;
 using UnityEngine;
 using UnityEngine.UI;
-using LowLevel.Translator;
+using static LowLevel.Translator;
 
 /// <summary>
 /// Actions on one selected player. Each sends its command, then closes the menu straight away

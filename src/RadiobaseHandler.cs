@@ -1,6 +1,5 @@
-using LowLevel.Translator;
-using LowLevel.Commander;
-using SettingClasses;
+using static LowLevel.Translator;
+using static SettingClasses;
 using System.Collections.Generic;
 using UnityEngine;
 using AillieoUtils;

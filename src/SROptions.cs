@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Runtime;
 using System.Runtime.CompilerServices;
 using DarkTonic.MasterAudio;
-using DRADELOR.LaserConsole;
-using DRADELOR.Modes.Game;
 using SRDebugger.Internal;
 using SRF.Service;
 using TMPro;

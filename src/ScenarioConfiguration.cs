@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using Parameters;
 using I2.Loc;
 using DG.Tweening;
+using UpdaterUI.ScenarioBundle;
 
 public class ScenarioConfiguration : MonoBehaviour
 {

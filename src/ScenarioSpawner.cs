@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using System.Linq;
 using DG.Tweening;
 using Saver;
+using UpdaterUI.ScenarioBundle;
 
 
 /// <summary>

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
+using UpdaterUI.ScenarioBundle;
 
 /// <summary>
 /// One list row. Its number and stripe colour come from its position among its siblings.

@@ -1,5 +1,6 @@
 using UnityEngine;
-using static Parameters;
+using Parameters;
+using UpdaterUI.ScenarioBundle;
 
 public class SpecialScenarioVampiresMode : MonoBehaviour
 {

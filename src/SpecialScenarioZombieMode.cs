@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using static Parameters;
+using Parameters;
+using UpdaterUI.ScenarioBundle;
 
 public class SpecialScenarioZombieMode : MonoBehaviour
 {    

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using static Parameters;
+using Parameters;
 
 public class SpecialScenario_weaponRace_weapon : MonoBehaviour, IPointerClickHandler
 {

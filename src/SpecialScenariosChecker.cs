@@ -1,4 +1,5 @@
 using UnityEngine;
+using UpdaterUI.ScenarioBundle;
 
 /// <summary>
 /// Brings a player's device into line with the rules of the current special scenario.

@@ -1,9 +1,10 @@
-using LowLevel.Translator;
+using static LowLevel.Translator;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using static NotificationsUI;
+using UpdaterUI.ScenarioBundle;
 
 public class SpecialScenariosHandler : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
-using ZalteNor.Utils;
 using LowLevel;
-using LowLevel.Translator;
+using static LowLevel.Translator;
 /// <summary>
 /// Gate before a game starts: every player must report empty statistics, otherwise a warning offers
 /// to clear them first.

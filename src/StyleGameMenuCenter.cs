@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using UpdaterUI.ScenarioBundle;
 
 /// <summary>
 /// Centre of the game menu: the timer alone by default, or for special scenarios an extra container
@@ -42,7 +43,7 @@ public class StyleGameMenuCenter : MonoBehaviour {
     public void SyncViewByScenario(Scenario scenario) {
         bool isSpecial = false;
 
-        if (scenario.specialScenarioOptions.scenarioType != ScenarioType.Default ||
+        if (scenario.specialScenarioOptions.scenarioType != SpecialScenarioOptions.SpecialScenarioType.notSpecial ||
             scenario.endingGame.baseDestroy ||
             scenario.endingGame.time ||
             scenario.endingGame.kills != 0 ||

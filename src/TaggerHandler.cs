@@ -1,5 +1,5 @@
 using AillieoUtils;
-using LowLevel.Translator;
+using static LowLevel.Translator;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

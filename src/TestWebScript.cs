@@ -1,4 +1,3 @@
-using DRADELOR.LaserConsole;
 using System;
 using System.Net;
 using UnityEngine;

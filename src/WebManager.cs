@@ -8,7 +8,6 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 
-using static UI;
 using System.Linq;
 
 public class WebManager : MonoBehaviour

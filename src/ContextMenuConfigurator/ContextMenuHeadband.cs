@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 using System.Collections.Generic;
 
-using LowLevel.Translator;
+using static LowLevel.Translator;
 using Parameters;
 
 namespace ContextMenuConfigurator
@@ -191,9 +191,9 @@ namespace ContextMenuConfigurator
             // Sends a copy, so selection changes during sending do not alter the target list.
             List<HeadBand> bands = new List<HeadBand>(HeadBandConfiguration.instance.selectedHeadbands);
 
-            headbandHandler.SendSome(bands, CommandInfo.chargeStation, msg, (HeadBand band, LowLevel.Translator.Base info) =>
+            headbandHandler.SendSome(bands, CommandInfo.chargeStation, msg, (HeadBand band, Base info) =>
             {
-                if (band != null && info == LowLevel.Translator.Base.OK)
+                if (band != null && info == Base.OK)
                 {
                     // помечаем ленту как нуждающийся в обновлении
                     band.Delete();
@@ -201,7 +201,7 @@ namespace ContextMenuConfigurator
 
                 // Null bands get neither the update mark nor an error. Failures are reported per
                 // band by admin_id.
-                if (band != null && info != LowLevel.Translator.Base.OK)
+                if (band != null && info != Base.OK)
                 {
                     NotificationManager.CreateNotification(NotificationsUI.NotificationType.error, "Ошибка", NotificationManager.NotificationTranslation.GetTranslation(5, (int)band.admin_id));
                 }

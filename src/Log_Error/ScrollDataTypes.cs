@@ -31,11 +31,6 @@ public interface IRightClickSwitcher
     void Show();
 }
 
-/// <summary>
-/// Receives the sender and the name of the changed property.
-/// </summary>
-public delegate void SROptionsPropertyChanged(object sender, string propertyName);
-
 namespace Log_Error
 {
     public struct DefaultScrollLogErrorData

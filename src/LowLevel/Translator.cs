@@ -6,7 +6,7 @@ namespace LowLevel
     using System.IO.Ports;
     using System.IO;
     using UnityEngine;
-    using SettingClasses;
+    using static SettingClasses;
     using System.Linq;
 
 

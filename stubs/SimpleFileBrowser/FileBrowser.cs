@@ -1,0 +1,125 @@
+// Stand-in for the SimpleFileBrowser file dialog asset: the host console answers the dialog in place of a window.
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace SimpleFileBrowser
+{
+    public class FileBrowser
+    {
+        public enum PickMode
+        {
+            Files = 0,
+            Folders = 1,
+            FilesAndFolders = 2
+        }
+
+        public class Filter
+        {
+            public readonly string name;
+            public readonly HashSet<string> extensions;
+
+            public Filter(string name, string extension)
+            {
+                this.name = name;
+                extensions = new HashSet<string> { (extension ?? "").ToLowerInvariant() };
+            }
+
+            public Filter(string name, params string[] extensions)
+            {
+                this.name = name;
+                this.extensions = new HashSet<string>((extensions ?? new string[0]).Select(e => (e ?? "").ToLowerInvariant()));
+            }
+
+            public override string ToString()
+            {
+                return name + " (" + string.Join(", ", extensions) + ")";
+            }
+        }
+
+        private static readonly object gate = new object();
+        private static PickMode openMode;
+        private static List<Filter> filters = new List<Filter>();
+
+        /// <summary>True from WaitForLoadDialog until the dialog is answered or cancelled.</summary>
+        public static bool IsOpen { get; private set; }
+
+        /// <summary>Whether the last dialog was answered with an existing path.</summary>
+        public static bool Success { get; private set; }
+
+        /// <summary>The picked path (full), or null when the last dialog did not succeed.</summary>
+        public static string[] Result { get; private set; }
+
+        public static bool ShowAllFilesFilter { get; private set; } = true;
+
+        public static IList<Filter> Filters
+        {
+            get { return filters.AsReadOnly(); }
+        }
+
+        public static void SetFilters(bool showAllFilesFilter, params Filter[] filters)
+        {
+            ShowAllFilesFilter = showAllFilesFilter;
+            FileBrowser.filters = (filters ?? new Filter[0]).Where(f => f != null).ToList();
+        }
+
+        /// <summary>Opens the dialog at once (logged as "File dialog open: TITLE") and yields until it is answered.</summary>
+        public static IEnumerator WaitForLoadDialog(PickMode pickMode, bool allowMultiSelection = false, string initialPath = null, string initialFilename = null, string title = "Load", string loadButtonText = "Select")
+        {
+            lock (gate)
+            {
+                openMode = pickMode;
+                Success = false;
+                Result = null;
+                IsOpen = true;
+            }
+            Debug.Log("File dialog open: " + title);
+            return WaitWhileOpen();
+        }
+
+        private static IEnumerator WaitWhileOpen()
+        {
+            while (IsOpen)
+            {
+                yield return null;
+            }
+        }
+
+        /// <summary>The host console's `file PATH`: picks the path; succeeds when it exists as the pick mode allows.</summary>
+        public static bool Answer(string path)
+        {
+            lock (gate)
+            {
+                if (!IsOpen)
+                {
+                    Debug.Log("No file dialog is open");
+                    return false;
+                }
+                string full = Path.GetFullPath(path);
+                bool exists = (openMode != PickMode.Folders && File.Exists(full))
+                    || (openMode != PickMode.Files && Directory.Exists(full));
+                Success = exists;
+                Result = exists ? new[] { full } : null;
+                IsOpen = false;
+                return exists;
+            }
+        }
+
+        /// <summary>The host console's `file cancel`: closes the dialog without a pick.</summary>
+        public static void Cancel()
+        {
+            lock (gate)
+            {
+                if (!IsOpen)
+                {
+                    return;
+                }
+                Success = false;
+                Result = null;
+                IsOpen = false;
+            }
+        }
+    }
+}

@@ -1,0 +1,211 @@
+// Stand-in for the screen, mouse and event system: the host console reads commands and drives the UI objects by path.
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using SimpleFileBrowser;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static class HostConsole
+    {
+        /// <summary>Runs the frame loop and, between frames, the commands read from the input, until quit or the input ends.</summary>
+        public static void Run(TextReader input)
+        {
+            BlockingCollection<string> lines = new BlockingCollection<string>();
+            Thread reader = new Thread(() =>
+            {
+                string line;
+                while ((line = input.ReadLine()) != null)
+                {
+                    lines.Add(line);
+                }
+                lines.CompleteAdding();
+            });
+            reader.IsBackground = true;
+            reader.Start();
+            while (!Application.quitRequested && !lines.IsCompleted)
+            {
+                EngineLoop.RunUntil(() => lines.Count > 0 || lines.IsCompleted, 0.1f);
+                while (lines.TryTake(out string line))
+                {
+                    Execute(line);
+                    EngineLoop.Frame();
+                }
+            }
+        }
+
+        /// <summary>Carries out one command line; tells what it did on standard output.</summary>
+        public static void Execute(string line)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+            {
+                return;
+            }
+            string command = words[0];
+            string path = words.Length > 1 ? words[1] : "";
+            string rest = words.Length > 2 ? words[2] : "";
+            switch (command)
+            {
+                case "click":
+                case "rclick":
+                    Click(path, command == "click" ? PointerEventData.InputButton.Left : PointerEventData.InputButton.Right);
+                    break;
+                case "type":
+                    With<InputField>(path, field =>
+                    {
+                        field.text = rest;
+                        field.onEndEdit.Invoke(field.text);
+                    });
+                    break;
+                case "toggle":
+                    With<Toggle>(path, toggle => toggle.isOn = rest == "on");
+                    break;
+                case "pick":
+                    With<Dropdown>(path, dropdown => dropdown.value = int.Parse(rest, CultureInfo.InvariantCulture));
+                    break;
+                case "key":
+                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), path, true));
+                    break;
+                case "show":
+                    Show(path);
+                    break;
+                case "file":
+                    if (path == "cancel")
+                    {
+                        FileBrowser.Cancel();
+                    }
+                    else
+                    {
+                        FileBrowser.Answer(line.Trim().Substring(5).Trim());
+                    }
+                    break;
+                case "wait":
+                    EngineLoop.Run(float.Parse(path, CultureInfo.InvariantCulture));
+                    break;
+                case "quit":
+                    Application.Quit();
+                    break;
+                default:
+                    Console.WriteLine("unknown command: " + command);
+                    break;
+            }
+        }
+
+        /// <summary>The object at a path of names from a root object, joined by '/'.</summary>
+        public static GameObject Find(string path)
+        {
+            string[] parts = path.Split(new[] { '/' }, 2);
+            GameObject root = EngineLoop.FindRoot(parts[0]);
+            if (root == null || parts.Length == 1)
+            {
+                return root;
+            }
+            Transform found = root.transform.Find(parts[1]);
+            return found == null ? null : found.gameObject;
+        }
+
+        private static void With<T>(string path, Action<T> action) where T : Component
+        {
+            GameObject go = Find(path);
+            T component = go == null ? null : go.GetComponent<T>();
+            if (component == null)
+            {
+                Console.WriteLine("no " + typeof(T).Name + " at " + path);
+                return;
+            }
+            EngineLoop.Call(() =>
+            {
+                action(component);
+                return null;
+            });
+        }
+
+        private static void Click(string path, PointerEventData.InputButton button)
+        {
+            GameObject go = Find(path);
+            IPointerClickHandler[] handlers = go == null || !go.activeInHierarchy ? new IPointerClickHandler[0] : go.GetComponents<IPointerClickHandler>();
+            if (handlers.Length == 0)
+            {
+                Console.WriteLine("nothing to click at " + path);
+                return;
+            }
+            PointerEventData data = new PointerEventData { button = button };
+            foreach (IPointerClickHandler handler in handlers)
+            {
+                EngineLoop.Call(() =>
+                {
+                    handler.OnPointerClick(data);
+                    return null;
+                });
+            }
+        }
+
+        private static void Show(string path)
+        {
+            StringBuilder text = new StringBuilder();
+            if (path.Length == 0)
+            {
+                foreach (GameObject root in EngineLoop.AllGameObjects().Where(g => g.transform.parent == null && g.activeSelf))
+                {
+                    Describe(root, 0, text);
+                }
+            }
+            else
+            {
+                GameObject go = Find(path);
+                if (go == null)
+                {
+                    Console.WriteLine("nothing at " + path);
+                    return;
+                }
+                Describe(go, 0, text);
+            }
+            Console.Write(text.ToString());
+        }
+
+        private static void Describe(GameObject go, int depth, StringBuilder text)
+        {
+            text.Append(' ', depth * 2).Append(go.name);
+            foreach (Component component in go.components.Where(c => !c.destroyed))
+            {
+                switch (component)
+                {
+                    case Text label:
+                        text.Append(" text=\"").Append(label.text).Append('"');
+                        break;
+                    case InputField field:
+                        text.Append(" input=\"").Append(field.text).Append('"');
+                        break;
+                    case Toggle toggle:
+                        text.Append(" toggle=").Append(toggle.isOn ? "on" : "off");
+                        break;
+                    case Slider slider:
+                        text.Append(" slider=").Append(slider.value.ToString(CultureInfo.InvariantCulture));
+                        break;
+                    case Dropdown dropdown:
+                        text.Append(" pick=").Append(dropdown.value);
+                        if (dropdown.value >= 0 && dropdown.value < dropdown.options.Count)
+                        {
+                            text.Append(" \"").Append(dropdown.options[dropdown.value].text).Append('"');
+                        }
+                        break;
+                    case Button button:
+                        text.Append(button.interactable ? " [button]" : " [button off]");
+                        break;
+                }
+            }
+            text.Append('\n');
+            foreach (Transform child in go.transform.children.Where(c => !c.destroyed && c.gameObject.activeSelf))
+            {
+                Describe(child.gameObject, depth + 1, text);
+            }
+        }
+    }
+}

@@ -1,0 +1,274 @@
+// Stand-in for the Unity engine's scene and prefab data: fills serialized references in place of the scene file, and Instantiate.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+    internal static class SceneLoader
+    {
+        /// <summary>How deep new child objects are made for references that are still empty.</summary>
+        private const int MaxDepth = 4;
+
+        private static readonly Dictionary<Type, FieldInfo[]> serializedFields = new Dictionary<Type, FieldInfo[]>();
+
+        internal static void FillScene()
+        {
+            foreach (Component component in EngineLoop.AllComponents().ToList())
+            {
+                Fill(component, 0);
+            }
+        }
+
+        internal static FieldInfo[] SerializedFields(Type type)
+        {
+            lock (serializedFields)
+            {
+                if (!serializedFields.TryGetValue(type, out FieldInfo[] fields))
+                {
+                    List<FieldInfo> list = new List<FieldInfo>();
+                    for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+                    {
+                        list.AddRange(t.GetFields(EngineLoop.AnyInstance | BindingFlags.DeclaredOnly).Where(IsSerialized));
+                    }
+                    fields = list.ToArray();
+                    serializedFields[type] = fields;
+                }
+                return fields;
+            }
+        }
+
+        private static bool IsSerialized(FieldInfo field)
+        {
+            if (field.IsInitOnly || field.IsLiteral || field.IsNotSerialized || typeof(Delegate).IsAssignableFrom(field.FieldType))
+            {
+                return false;
+            }
+            return field.IsPublic || field.IsDefined(typeof(SerializeField), true);
+        }
+
+        private static bool IsSceneReference(Type type)
+        {
+            return type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+        }
+
+        private static bool IsSerializableClass(Type type)
+        {
+            return type.IsClass && !type.IsAbstract && type != typeof(string) && !typeof(Object).IsAssignableFrom(type)
+                && type.IsSerializable && type.GetConstructor(Type.EmptyTypes) != null;
+        }
+
+        /// <summary>Fills the serialized fields of a component that are still empty, as a scene file would.</summary>
+        internal static void Fill(Component component, int depth)
+        {
+            FillObject(component, component.gameObject, depth, 0);
+        }
+
+        private static void FillObject(object target, GameObject owner, int depth, int nesting)
+        {
+            foreach (FieldInfo field in SerializedFields(target.GetType()))
+            {
+                if (field.GetValue(target) is object current && !(current is Object unityObject && !unityObject))
+                {
+                    if (IsSerializableClass(field.FieldType) && nesting < MaxDepth)
+                    {
+                        FillObject(current, owner, depth, nesting + 1);
+                    }
+                    continue;
+                }
+                object value = Make(field.FieldType, field.Name, owner, depth, nesting);
+                if (value != null)
+                {
+                    field.SetValue(target, value);
+                }
+            }
+        }
+
+        private static object Make(Type type, string fieldName, GameObject owner, int depth, int nesting)
+        {
+            if (type == typeof(string))
+            {
+                return "";
+            }
+            if (type.IsArray)
+            {
+                return Array.CreateInstance(type.GetElementType(), 0);
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return Activator.CreateInstance(type);
+            }
+            if (IsSceneReference(type))
+            {
+                return Resolve(type, fieldName, owner, depth);
+            }
+            if (IsSerializableClass(type) && nesting < MaxDepth)
+            {
+                object value = Activator.CreateInstance(type);
+                FillObject(value, owner, depth, nesting + 1);
+                return value;
+            }
+            return null;
+        }
+
+        private static object Resolve(Type type, string fieldName, GameObject owner, int depth)
+        {
+            if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
+            {
+                return null;
+            }
+            if (IsSingleton(type))
+            {
+                Component existing = EngineLoop.AllComponents().FirstOrDefault(c => c.GetType() == type);
+                if (existing != null)
+                {
+                    return existing;
+                }
+                GameObject root = new GameObject(type.Name);
+                Component made = AddFilled(root, type, 0);
+                return made;
+            }
+            if (depth >= MaxDepth)
+            {
+                return null;
+            }
+            GameObject child = new GameObject(fieldName);
+            if (fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)
+            {
+                child.isAsset = true;
+            }
+            else
+            {
+                child.transform.SetParent(owner.transform, false);
+            }
+            if (type == typeof(GameObject))
+            {
+                return child;
+            }
+            return AddFilled(child, type, depth + 1);
+        }
+
+        private static Component AddFilled(GameObject go, Type type, int depth)
+        {
+            return go.AddComponent(type, depth);
+        }
+
+        private static bool IsSingleton(Type type)
+        {
+            return type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(f => f.FieldType == type);
+        }
+
+        /// <summary>Instantiate: a new tree with the same components, serialized values copied, references inside the
+        /// tree pointed at the copies, the rest kept, and what is still empty filled again.</summary>
+        internal static Object Instantiate(Object original, Transform parent, bool worldSpace)
+        {
+            GameObject source = original is GameObject g ? g : ((Component)original).gameObject;
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+            List<(Component from, Component to)> pairs = new List<(Component, Component)>();
+            GameObject copy = CopyTree(source, map, pairs);
+            copy.name = source.name + "(Clone)";
+            foreach (var pair in pairs)
+            {
+                foreach (FieldInfo field in SerializedFields(pair.from.GetType()))
+                {
+                    object value = CopyValue(field.GetValue(pair.from), field.FieldType, map);
+                    if (value != null)
+                    {
+                        field.SetValue(pair.to, value);
+                    }
+                }
+            }
+            foreach (var pair in pairs)
+            {
+                Fill(pair.to, 0);
+            }
+            copy.isAsset = false;
+            copy.transform.SetParent(parent, worldSpace);
+            EngineLoop.Refresh(copy);
+            return map[original];
+        }
+
+        private static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
+        {
+            GameObject copy = new GameObject(source.name);
+            copy.isAsset = true;
+            map[source] = copy;
+            map[source.transform] = copy.transform;
+            copy.SetActive(source.activeSelf);
+            copy.tag = source.tag;
+            Transform from = source.transform;
+            Transform to = copy.transform;
+            to.localPosition = from.localPosition;
+            to.localRotation = from.localRotation;
+            to.localScale = from.localScale;
+            if (from is RectTransform rectFrom && to is RectTransform rectTo)
+            {
+                rectTo.anchorMin = rectFrom.anchorMin;
+                rectTo.anchorMax = rectFrom.anchorMax;
+                rectTo.pivot = rectFrom.pivot;
+                rectTo.sizeDelta = rectFrom.sizeDelta;
+            }
+            foreach (Component component in source.components.Where(c => !(c is Transform) && !c.destroyed).ToList())
+            {
+                Component made = (Component)Activator.CreateInstance(component.GetType(), true);
+                made.gameObject = copy;
+                made.name = copy.name;
+                copy.components.Add(made);
+                if (component is Behaviour b)
+                {
+                    ((Behaviour)made).enabled = b.enabled;
+                }
+                map[component] = made;
+                pairs.Add((component, made));
+            }
+            foreach (Transform child in from.children.Where(c => !c.destroyed).ToList())
+            {
+                CopyTree(child.gameObject, map, pairs).transform.SetParent(to, false);
+            }
+            return copy;
+        }
+
+        private static object CopyValue(object value, Type type, Dictionary<Object, Object> map)
+        {
+            switch (value)
+            {
+                case null:
+                    return null;
+                case Object unityObject:
+                    return map.TryGetValue(unityObject, out Object mapped) ? mapped : value;
+                case string _:
+                    return value;
+                case UnityEventBase _:
+                    return Activator.CreateInstance(value.GetType());
+                case Array array:
+                    Array arrayCopy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
+                    for (int i = 0; i < array.Length; i++)
+                    {
+                        arrayCopy.SetValue(CopyValue(array.GetValue(i), array.GetType().GetElementType(), map), i);
+                    }
+                    return arrayCopy;
+                case IList list when value.GetType().IsGenericType:
+                    IList listCopy = (IList)Activator.CreateInstance(value.GetType());
+                    foreach (object item in list)
+                    {
+                        listCopy.Add(CopyValue(item, null, map));
+                    }
+                    return listCopy;
+            }
+            Type valueType = value.GetType();
+            if (valueType.IsValueType || !IsSerializableClass(valueType))
+            {
+                return value;
+            }
+            object copy = Activator.CreateInstance(valueType);
+            foreach (FieldInfo field in SerializedFields(valueType))
+            {
+                field.SetValue(copy, CopyValue(field.GetValue(value), field.FieldType, map));
+            }
+            return copy;
+        }
+    }
+}
