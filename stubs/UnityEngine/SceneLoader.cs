@@ -89,6 +89,27 @@ namespace UnityEngine
 
         private static object Make(Type type, string fieldName, GameObject owner, int depth, int nesting)
         {
+            object empty = Empty(type);
+            if (empty != null)
+            {
+                return empty;
+            }
+            if (IsSceneReference(type))
+            {
+                return Resolve(type, fieldName, owner, depth);
+            }
+            if (IsSerializableClass(type) && nesting < MaxDepth)
+            {
+                object value = Activator.CreateInstance(type);
+                FillObject(value, owner, depth, nesting + 1);
+                return value;
+            }
+            return null;
+        }
+
+        /// <summary>The empty value Unity gives a serialized string, array or list.</summary>
+        internal static object Empty(Type type)
+        {
             if (type == typeof(string))
             {
                 return "";
@@ -100,16 +121,6 @@ namespace UnityEngine
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 return Activator.CreateInstance(type);
-            }
-            if (IsSceneReference(type))
-            {
-                return Resolve(type, fieldName, owner, depth);
-            }
-            if (IsSerializableClass(type) && nesting < MaxDepth)
-            {
-                object value = Activator.CreateInstance(type);
-                FillObject(value, owner, depth, nesting + 1);
-                return value;
             }
             return null;
         }

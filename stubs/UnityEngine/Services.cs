@@ -529,24 +529,7 @@ namespace UnityEngine
 
             public object GetValue(object target)
             {
-                object value = inner.GetValue(target);
-                if (value != null)
-                {
-                    return value;
-                }
-                if (type == typeof(string))
-                {
-                    return "";
-                }
-                if (type.IsArray)
-                {
-                    return Array.CreateInstance(type.GetElementType(), 0);
-                }
-                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-                {
-                    return Activator.CreateInstance(type);
-                }
-                return null;
+                return inner.GetValue(target) ?? SceneLoader.Empty(type);
             }
 
             public void SetValue(object target, object value)
