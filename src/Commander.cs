@@ -1388,16 +1388,6 @@ public class Commander  : ICommander
             case CommandInfo.GET_Statistics:
             case CommandInfo.GET_ListOfConnectedTaggers:
             case CommandInfo.DeleteHeadband:
-            case CommandInfo.RFU_10:
-            case CommandInfo.RFU_11:
-            case CommandInfo.RFU_12:
-            case CommandInfo.RFU_13:
-            case CommandInfo.RFU_14:
-            case CommandInfo.RFU_15:
-            case CommandInfo.RFU_16:
-            case CommandInfo.RFU_17:
-            case CommandInfo.RFU_18:
-            case CommandInfo.RFU_19:
             case CommandInfo.Indicate:
                 break;
             
@@ -1730,9 +1720,11 @@ public class Commander  : ICommander
         }
         else
         {
-            var packet = new EventPacket(res.data.ToArray());
-            // Event ids 130–135 mean there is no pending statistic, so the callback reports false.
-            if (packet.eventID >= 130 && packet.eventID <= 135)
+            // A 14-byte reply carries its checksum and is decoded as GetMultiEvent does.
+            byte[] data = res.data.ToArray();
+            var packet = new EventPacket(data.Length == 14 ? EventPacket.FromCRC(data) ?? data : data);
+            // An empty packet means there is no pending statistic, so the callback reports false.
+            if (packet.isEmpty)
             {
                 callback(Base.OK, false);
             }

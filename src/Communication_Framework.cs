@@ -131,6 +131,8 @@ public enum UpdateStatus
 {
     Loading,
     Completed,
+    LoadingFirmware = Loading,
+    Downloaded = Completed,
     Error,
     Usb_is_dead,
     RadioBase_is_dead,

@@ -79,7 +79,8 @@ public enum GameState
     Play = 1,
     Pause = 2,
     AfterRound = 3,
-    AfterGame = 4
+    AfterGame = 4,
+    SettingsOut = 5
 }
 
 /// <summary>

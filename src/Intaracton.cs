@@ -191,7 +191,7 @@ public class Intaracton : MonoBehaviour, ICommander
             {
                 UnityThread.executeInUpdate(() =>
                 {
-                    callback(count, taggers, msg);
+                    callback?.Invoke(count, taggers, msg);
                 });
             }, priority);
         }).Start();
@@ -205,7 +205,7 @@ public class Intaracton : MonoBehaviour, ICommander
             {
                 UnityThread.executeInUpdate(() =>
                 {
-                    callback(msg);
+                    callback?.Invoke(msg);
                 });
             }, priority);
         }).Start();
@@ -233,7 +233,7 @@ public class Intaracton : MonoBehaviour, ICommander
             {
                 UnityThread.executeInUpdate(() =>
                 {
-                    callback(msg);
+                    callback?.Invoke(msg);
                 });
             });
         }).Start();
@@ -247,7 +247,7 @@ public class Intaracton : MonoBehaviour, ICommander
             {
                 UnityThread.executeInUpdate(() =>
                 {
-                    callback(msg);
+                    callback?.Invoke(msg);
                 });
             });
         }).Start();
@@ -261,7 +261,7 @@ public class Intaracton : MonoBehaviour, ICommander
             {
                 UnityThread.executeInUpdate(() =>
                 {
-                    callback(msg);
+                    callback?.Invoke(msg);
                 });
             });
         }).Start();
@@ -275,7 +275,7 @@ public class Intaracton : MonoBehaviour, ICommander
             {
                 UnityThread.executeInUpdate(() =>
                 {
-                    callback(msg);
+                    callback?.Invoke(msg);
                 });
             });
         }).Start();
@@ -289,7 +289,7 @@ public class Intaracton : MonoBehaviour, ICommander
             {
                 UnityThread.executeInUpdate(() =>
                 {
-                    callback(msg);
+                    callback?.Invoke(msg);
                 });
             });
         }).Start();

@@ -182,6 +182,14 @@ namespace LowLevel
             DeleteHeadband = 44,
             Group_1Byte = 45,
             GroupMasterSlave = 46,
+            indication = Indicate,
+            writeConfig = SET_HeadbandConfig,
+            replaceHeadband = DeleteHeadband,
+            slavesManager = GroupMasterSlave,
+            SET_IdentificationNumber = Group_1Byte,
+            sounds = Group_1Byte,
+            ScenariosChange = Group_1Byte,
+            chargeStation = Group_1Byte,
         }
 
         public enum CommandToControlPoint
@@ -218,6 +226,28 @@ namespace LowLevel
             SET_HIT_MODE = 69,
             SET_Config = 0xA2,
             Group_1Byte = 45,
+            C_Team = SET_TEAM,
+            C_FriendlyFire = SET_FF,
+            C_HitMsg_A = SET_HITS_RED,
+            C_HitMsg_B = SET_HITS_BLUE,
+            C_HitMsg_C = SET_HITS_YELLOW,
+            C_HitMsg_D = SET_HITS_GREEN,
+            C_HoldTimeMin_A = SET_HOLD_MIN_RED,
+            C_HoldTimeMin_B = SET_HOLD_MIN_BLUE,
+            C_HoldTimeMin_C = SET_HOLD_MIN_YELLOW,
+            C_HoldTimeMin_D = SET_HOLD_MIN_GREEN,
+            C_HoldTimeSec_A = SET_HOLD_SEC_RED,
+            C_HoldTimeSec_B = SET_HOLD_SEC_BLUE,
+            C_HoldTimeSec_C = SET_HOLD_SEC_YELLOW,
+            C_HoldTimeSec_D = SET_HOLD_SEC_GREEN,
+            C_PeriodRadiation_min = SET_RADIATION_MIN,
+            C_PeriodRadiation_sec = SET_RADIATION_SEC,
+            C_PeriodRadiation_val = SET_RADIATION_DAMAGE,
+            C_ScenarioType = SET_SCENARIO,
+            C_Immunity = SET_IMMUNITY,
+            C_BrightLED = SET_BRIGHT_LED,
+            C_PowerShot = SET_POWER,
+            C_HitMode = SET_HIT_MODE,
         }
 
         public enum CommandToTagger
@@ -1589,20 +1619,21 @@ namespace LowLevel
             {
                 return null;
             }
+            int len;
             try
             {
                 // The read length is the buffered count, but the buffer holds only 1024 bytes.
                 // Larger pending data makes Read throw, and the method then returns null.
-                int len = this.ComPort.Read(buffer2, 0, ComPort.BytesToRead);
+                len = this.ComPort.Read(buffer2, 0, ComPort.BytesToRead);
             }
             catch (Exception)
             {
                 return null;
             }
             BinaryReader ReadStream = new BinaryReader(new MemoryStream(buffer2));
-            // Only the first 9 bytes are examined. Zero and 0xFF bytes are removed before the text
-            // is decoded as ASCII.
-            byte[] str = ReadStream.ReadBytes(9);
+            // The whole reply is examined. Zero and 0xFF bytes are removed before the text is
+            // decoded as ASCII.
+            byte[] str = ReadStream.ReadBytes(len);
             int count = 0;
 
             for (int i = 0; i < str.Length; i++)

@@ -1,0 +1,27 @@
+using System;
+
+/// <summary>
+/// A device beside the headbands (a control point), shown under its own name.
+/// </summary>
+public class AdditionalDevice : Device
+{
+    public string Name = "";
+    public Status status = Status.NULL;
+    public StatsCheck statsCheck = new StatsCheck();
+    public int connection;
+    public int connectionLosts;
+
+    public Action onNameChanged;
+    public Action onConfigUpdate;
+    public Action onDelete;
+
+    public void Delete()
+    {
+        onDelete?.Invoke();
+    }
+
+    public void UpdateConfig()
+    {
+        onConfigUpdate?.Invoke();
+    }
+}
