@@ -15,6 +15,14 @@ public class AdditionalDevice : Device
     public Action onConfigUpdate;
     public Action onDelete;
 
+    /// <summary>Renames the device and keeps the name for its next connection.</summary>
+    public void SaveName(string name)
+    {
+        Name = name;
+        Saver.AdditionalNameSaver.SaveName(this);
+        onNameChanged?.Invoke();
+    }
+
     public void Delete()
     {
         onDelete?.Invoke();

@@ -52,7 +52,7 @@ public class AdditionalUI : DeviceUI, IPointerClickHandler
             ContextMenuManager.instance.Show(currentCP);
         } else
         {
-            AdditionalConfiguration.instance.InitConfiguration(currentCP);
+            ControlPointConfiguration.instance.InitConfiguration(currentCP);
         }
     }
 }

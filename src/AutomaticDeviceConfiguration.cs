@@ -26,6 +26,7 @@ public class AutomaticDeviceConfiguration : MonoBehaviour
     {
         ToggleBand();
         MenuPanelSwitcher.onWindowChanged += OnWindowChanged;
+        StartAutomize();
     }
 
     void OnWindowChanged()

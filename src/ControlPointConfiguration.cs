@@ -10,6 +10,8 @@ using static LowLevel.Translator;
 /// </summary>
 public class ControlPointConfiguration : MonoBehaviour
 {
+    public static ControlPointConfiguration instance;
+
     [Header("Parameters UI")]
     [SerializeField]
     private DropdownParameter team;
@@ -65,6 +67,11 @@ public class ControlPointConfiguration : MonoBehaviour
     /// The scenario table must be built before any InitConfiguration call, since
     /// CheckActiveParameters indexes into it.
     /// </summary>
+    void Awake()
+    {
+        instance = this;
+    }
+
     void Start()
     {
         showForScenario.Add(showForScenario_1);

@@ -9,6 +9,9 @@ public class HeadBandButtons : MonoBehaviour
 
     private void Start()
     { 
+        findRadioBaseButton.onClick.AddListener(FindRadioBase);
+        findDevicesButton.onClick.AddListener(FindHeadBands);
+        SelectAllButton.onClick.AddListener(SelectAllBands);
     }
 
     private void FindRadioBase()

@@ -20,26 +20,26 @@ public class PlayerUI : MonoBehaviour
 	private HealthBar armorBar;
 	
 	[SerializeField]
-	private UiStatisticValue health;
+	private StatsValue health;
 	
 	[SerializeField]
-	private UiStatisticValue healthMax;
+	private StatsValue healthMax;
 
 	[SerializeField]
-	private UiStatisticValue armor;
+	private StatsValue armor;
 	
 	[SerializeField]
-	private UiStatisticValue armorMax;
+	private StatsValue armorMax;
 
 	[Header("Player information")]
 	[SerializeField]
-	private UiStatisticValue nameText;
+	private StatsValue nameText;
 	
 	[SerializeField]
-	private UiStatisticValue id;
+	private StatsValue id;
 	
 	[SerializeField]
-	private UiStatisticValue uid;
+	private StatsValue uid;
 	
 	[SerializeField]
 	private Image vipIcon;
@@ -49,13 +49,13 @@ public class PlayerUI : MonoBehaviour
 
 	[Header("Score")]
 	[SerializeField]
-	private UiStatisticValue kills;
+	private StatsValue kills;
 
 	[SerializeField]
-	private UiStatisticValue deaths;
+	private StatsValue deaths;
 	
 	[SerializeField]
-	private UiStatisticValue score;
+	private StatsValue score;
 
 	[Header("To Recolor after teamChange")]
 	[SerializeField]

@@ -29,6 +29,8 @@ public class PresetConfiguration
     /// 16 indication inversion, 17 friendly fire, 18 vibro, 19 pause delay, 20 max taggers, 21 invulnerability, 22 shock,
     /// 23 death signal time, 25 restore clips.
     /// </summary>
+    public static readonly string LOAD_FOLDER = "SaveConfigs";
+
     public static int[] defaultConfigBand = { 100, 5, 0, 0, 10, 0, 0, 0, 0, 0, 0, 0, 5, 5, 5, 0, 0, 0, 1, 3, 2, 3, 2, 5, 0, 0, 0, 0, 0, 0, 0, 0 };
     /// <summary>
     /// Tagger slots: 0 damage, 1 shot power, 2 shot colour, 3 smart LED, 4 overheat, 5–6 max/min temperature, 7 LED brightness,
@@ -61,6 +63,17 @@ public class PresetConfiguration
     {
         get => name;
         set => name = value;
+    }
+
+    /// <summary>Saves the preset as its own JSON file, named after its UID.</summary>
+    public void SaveConfig()
+    {
+        Saver.Saver.Save_New(UID.ToString("X"), LOAD_FOLDER, this, "json");
+    }
+
+    public void DeleteConfig()
+    {
+        Saver.Saver.Delete_New(UID.ToString("X"), LOAD_FOLDER, "json");
     }
 
     public static Translator.HeadbandConfigType From_version_2_to_version_1(HeadbandConfigType_version_2 type)

@@ -95,11 +95,16 @@ namespace UnityEngine
         }
 
         /// <summary>Loads the scene in place of the scene file: fills the serialized references of every object
-        /// created so far, then wakes them all (Awake, then OnEnable); Start runs before the first frame.</summary>
-        public static void LoadScene()
+        /// created so far, sets the scene's values from the optional file, then wakes them all (Awake, then OnEnable);
+        /// Start runs before the first frame.</summary>
+        public static void LoadScene(string sceneValues = null)
         {
             MainThreadId = Thread.CurrentThread.ManagedThreadId;
             SceneLoader.FillScene();
+            if (sceneValues != null)
+            {
+                SceneLoader.ApplyValues(sceneValues);
+            }
             Loaded = true;
             List<Behaviour> behaviours = AllComponents().OfType<Behaviour>().ToList();
             foreach (Behaviour b in behaviours)

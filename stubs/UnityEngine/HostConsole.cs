@@ -70,6 +70,9 @@ namespace UnityEngine
                 case "pick":
                     With<Dropdown>(path, dropdown => dropdown.value = int.Parse(rest, CultureInfo.InvariantCulture));
                     break;
+                case "call":
+                    Call(path, rest);
+                    break;
                 case "key":
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), path, true));
                     break;
@@ -125,6 +128,19 @@ namespace UnityEngine
                 action(component);
                 return null;
             });
+        }
+
+        /// <summary>A button of the scene file bound to a public method: calls the method on the object's component that has it.</summary>
+        private static void Call(string path, string method)
+        {
+            GameObject go = Find(path);
+            Component target = go == null ? null : go.components.FirstOrDefault(c => c.GetType().GetMethod(method, Type.EmptyTypes) != null);
+            if (target == null)
+            {
+                Console.WriteLine("no method " + method + " at " + path);
+                return;
+            }
+            EngineLoop.Call(() => target.GetType().GetMethod(method, Type.EmptyTypes).Invoke(target, null));
         }
 
         private static void Click(string path, PointerEventData.InputButton button)

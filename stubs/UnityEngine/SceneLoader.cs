@@ -3,7 +3,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine
@@ -20,6 +22,46 @@ namespace UnityEngine
             foreach (Component component in EngineLoop.AllComponents().ToList())
             {
                 Fill(component, 0);
+            }
+        }
+
+        /// <summary>
+        /// The scene's own values, in place of the scene file: a JSON object whose keys are component type names and whose
+        /// values set serialized fields of every such component; a number for a list or array of scene references makes
+        /// that many child objects.
+        /// </summary>
+        internal static void ApplyValues(string path)
+        {
+            JObject scene = JObject.Parse(File.ReadAllText(path));
+            foreach (Component component in EngineLoop.AllComponents().ToList())
+            {
+                if (!(scene[component.GetType().Name] is JObject values))
+                {
+                    continue;
+                }
+                foreach (FieldInfo field in SerializedFields(component.GetType()))
+                {
+                    JToken value = values[field.Name];
+                    if (value == null)
+                    {
+                        continue;
+                    }
+                    Type element = field.FieldType.IsArray ? field.FieldType.GetElementType()
+                        : field.FieldType.IsGenericType ? field.FieldType.GetGenericArguments()[0] : null;
+                    if (element != null && IsSceneReference(element) && value.Type == JTokenType.Integer)
+                    {
+                        IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                        for (int i = 0; i < (int)value; i++)
+                        {
+                            list.Add(Resolve(element, field.Name + i, component.gameObject, 0));
+                        }
+                        field.SetValue(component, field.FieldType.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list);
+                    }
+                    else
+                    {
+                        field.SetValue(component, value.ToObject(field.FieldType));
+                    }
+                }
             }
         }
 

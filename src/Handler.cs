@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using static LowLevel.Translator;
+
+/// <summary>
+/// The bridge between the console and the radio link: it makes the commander and runs every device call through it.
+/// </summary>
+public class Handler : MonoBehaviour
+{
+    public static Handler instance;
+
+    public ICommander commander;
+
+    [SerializeField] private RadiobaseAdder radiobaseAdder;
+    [SerializeField] private MessagesCofigurator messagesCofigurator;
+    [SerializeField] private HeadbandsAdder headbandsAdder;
+    [SerializeField] private AdditionalAdder additionalAdder;
+
+    private void Awake()
+    {
+        if (instance != null)
+        {
+            Destroy(instance);
+        }
+        instance = this;
+        commander = InterfaceReciever.RecieveIConfForm(gameObject);
+    }
+
+    private void Start()
+    {
+        FindRadiobase();
+    }
+
+    #region Radio base and devices
+    /// <summary>Finds the base on the serial ports and shows its info, or the radio-base-not-found message.</summary>
+    public void FindRadiobase()
+    {
+        commander.FindTranslator((msg, id) =>
+        {
+            if (msg != Base.OK)
+            {
+                radiobaseAdder.DeleteRadiobase();
+                messagesCofigurator.ShowDeviceMessage(MessagesCofigurator.MessageBlock.RadiobaseNotFound);
+                return;
+            }
+            Radiobase radiobase = new Radiobase();
+            commander.GetRadiobaseConfiguration(radiobase, (config) =>
+            {
+                if (config == Base.OK)
+                {
+                    radiobaseAdder.AddRadiobase(radiobase);
+                    messagesCofigurator.ShowDeviceMessage(MessagesCofigurator.MessageBlock.OK);
+                }
+                else
+                {
+                    messagesCofigurator.ShowDeviceMessage(MessagesCofigurator.MessageBlock.RadiobseFail);
+                }
+            });
+        });
+    }
+
+    /// <summary>Lists the devices the base hears and puts each one whose configuration answers in its list.</summary>
+    public void FindAllHeadbands()
+    {
+        GetAllDevices((devices, msg) =>
+        {
+            if (msg != Base.OK)
+            {
+                return;
+            }
+            foreach (Device device in devices)
+            {
+                GetDeviceConf(device, (conf) =>
+                {
+                    if (conf == Base.OK)
+                    {
+                        PutDeviceInContent(device);
+                    }
+                });
+            }
+        });
+    }
+
+    public void TestActivate()
+    {
+        commander.TestActivate(null);
+    }
+
+    public void GetAllDevices(Action<List<Device>, Base> callback, Priority priority = Priority.Default)
+    {
+        commander.FindAllDevices((count, devices, msg) => callback(devices, msg), priority);
+    }
+
+    public void GetDeviceConf(Device device, Action<Base> callback, Priority priority = Priority.Default)
+    {
+        commander.FindDeviceConf(device, callback, priority);
+    }
+
+    /// <summary>A device whose configuration is known goes to the headband or the control-point list.</summary>
+    public void PutDeviceInContent(Device device)
+    {
+        if (device.IsControlPoint)
+        {
+            ControlPoint point = new ControlPoint { uid = device.uid, config = device.config };
+            Saver.AdditionalNameSaver.LoadName(point);
+            additionalAdder.AddAdditional(point);
+        }
+        else
+        {
+            headbandsAdder.AddHeadband(FromDeviceToHeadband(device));
+        }
+    }
+
+    public static HeadBand FromDeviceToHeadband(Device device)
+    {
+        HeadBand band = new HeadBand { uid = device.uid };
+        if (device.config != null)
+        {
+            band.config = device.config;
+        }
+        return band;
+    }
+
+    public static Tagger FromDeviceToTagger(Device device)
+    {
+        Tagger tag = new Tagger { uid = device.uid };
+        if (device.config != null)
+        {
+            tag.config = device.config;
+        }
+        return tag;
+    }
+
+    public void SendRadiobaseCommand(RadiobaseCommands command, Action<Base> callback)
+    {
+        commander.SetRadiobaseCommand(command, callback);
+    }
+    #endregion
+
+    #region Configurations
+    public void GetTaggers(HeadBand band, Action callback, Priority priority = Priority.Default)
+    {
+        commander.GetTaggers(band, (count, taggers, msg) =>
+        {
+            band.SeeTaggers(taggers, 25);
+            callback?.Invoke();
+        }, priority);
+    }
+
+    /// <summary>Reads the headband's configuration; on success its views update.</summary>
+    public void GetHeadBandConf(HeadBand band, Action<Base> callback = null)
+    {
+        commander.FindDeviceConf(band, (msg) =>
+        {
+            band.setError?.Invoke(msg != Base.OK);
+            if (msg == Base.OK)
+            {
+                band.HaveConfiguration = true;
+                band.UpdateConfig();
+            }
+            callback?.Invoke(msg);
+        });
+    }
+
+    /// <summary>Reads the headband's configuration and shows it in the configurator while it is selected.</summary>
+    public void GetAndInitHeadBandConf(HeadBand band)
+    {
+        GetHeadBandConf(band, (msg) =>
+        {
+            if (msg == Base.OK && HeadBandConfiguration.HaveInSelected(band))
+            {
+                HeadBandConfiguration.instance.InitHeadBandConfiguration(band);
+            }
+        });
+    }
+
+    /// <summary>Reads the tagger's configuration through its headband and shows it in the configurator.</summary>
+    public void GetAndInitTaggerConf(HeadBand band, Tagger tag)
+    {
+        commander.FindTaggerConf(band, tag, (msg) =>
+        {
+            if (msg == Base.OK)
+            {
+                TaggerConfiguration.instance.InitTaggerConfiguration(tag);
+                tag.onUpdate?.Invoke();
+            }
+        });
+    }
+    #endregion
+
+    #region Settings
+    /// <summary>Writes one setting to every headband; Health takes two bytes. The callback gets the last band's answer.</summary>
+    public void SetValueListHeadbands(List<HeadBand> bands, CommandInfo command, int value, Action<Base> callback = null)
+    {
+        List<int> values = command == CommandInfo.SET_Health ? new List<int> { value >> 8, value } : new List<int> { value };
+        SetValueToListHeadBands1byte(bands, command, values, callback);
+    }
+
+    public void SetValueToListHeadBands1byte(List<HeadBand> bands, CommandInfo command, List<int> values, Action<Base> callback = null)
+    {
+        int answered = 0;
+        int count = bands.Count;
+        foreach (HeadBand band in bands.ToArray())
+        {
+            commander.SetIndividual(band, command, values, (msg) =>
+            {
+                band.setError?.Invoke(msg != Base.OK);
+                band.UpdateConfig();
+                if (++answered == count)
+                {
+                    callback?.Invoke(msg);
+                }
+            });
+        }
+    }
+
+    public void SetValueToListTaggers1byte(HeadBand band, List<Tagger> taggers, CommandToTagger command, int value)
+    {
+        SetToTaggers(band, taggers, command, new List<int> { value });
+    }
+
+    public void SetValueToListTaggers2byte(HeadBand band, List<Tagger> taggers, CommandToTagger command, int value)
+    {
+        SetToTaggers(band, taggers, command, new List<int> { value >> 8, value });
+    }
+
+    private void SetToTaggers(HeadBand band, List<Tagger> taggers, CommandToTagger command, List<int> values)
+    {
+        foreach (Tagger tag in taggers.ToArray())
+        {
+            commander.SetToTagger(tag.currentBand ?? band, tag, command, values, (msg) => tag.onUpdate?.Invoke());
+        }
+    }
+
+    public void SetTeam(HeadBand band, int team, Action<Base> callback)
+    {
+        commander.SetIndividual(band, CommandInfo.SET_Color, new List<int> { team }, (msg) =>
+        {
+            if (msg == Base.OK)
+            {
+                band.onTeamUpdate?.Invoke();
+            }
+            callback?.Invoke(msg);
+        });
+    }
+    #endregion
+}
