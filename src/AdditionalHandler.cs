@@ -179,7 +179,7 @@ public class AdditionalHandler : MonoBehaviour
             callback?.Invoke(msg);
         }, Priority.Hight);
     }
-    public void SendCommand(ControlPoint point, Translator.CommandToControlPoint command, Action<Base> callback)
+    public void SendCommand(ControlPoint point, Translator.CommandToControlPoint command, Action<Base> callback = null)
     {
         commander.SetIndividual(point, command, null, msg =>
         {
@@ -190,7 +190,7 @@ public class AdditionalHandler : MonoBehaviour
     #endregion
 
     #region Delete Add
-    public void DeleteAdditional(ControlPoint point, Action<bool> callback)
+    public void DeleteAdditional(ControlPoint point, Action<bool> callback = null)
     {
         List<int> values = new List<int>();
         // The delete command carries one argument, 170.

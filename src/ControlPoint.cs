@@ -19,6 +19,8 @@ public class ControlPoint : AdditionalDevice
     public int bright_led;
     public int powershot;
 
+    public ControlPointGame gamePoint;
+
     public Action<bool> onUpdate;
 
     public bool HaveHitMode => m_config != null && m_config.Length == 26;

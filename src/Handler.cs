@@ -245,4 +245,127 @@ public class Handler : MonoBehaviour
         });
     }
     #endregion
+
+    #region Players and game
+    public void StartGame(Player player, uint time, Action<Base> callback, Priority priority = Priority.Default)
+    {
+        commander.SetIndividual(player.headband, CommandInfo.StartRoundPlayer, new List<int> { (int)(time >> 8), (int)time }, callback, priority);
+    }
+
+    public void PauseGame(Player player, Action<Base> callback, Priority priority = Priority.Default)
+    {
+        commander.SetIndividual(player.headband, CommandInfo.PausePlayer, null, callback, priority);
+    }
+
+    public void UnPauseGame(Player player, Action<Base> callback, Priority priority = Priority.Default)
+    {
+        commander.SetIndividual(player.headband, CommandInfo.PauseOff, null, callback, priority);
+    }
+
+    public void StopRound(Player player, Action<Base> callback, Priority priority = Priority.Default)
+    {
+        commander.SetIndividual(player.headband, CommandInfo.StopRoundPlayer, null, callback, priority);
+    }
+
+    public void EndGame(Player player, Action<Base> callback, Priority priority = Priority.Default)
+    {
+        commander.SetIndividual(player.headband, CommandInfo.EndGamePlayer, null, callback, priority);
+    }
+
+    public void StartGameAll(Action<Base> callback)
+    {
+        commander.StartRoundAll(callback);
+    }
+
+    public void PauseGameAll(Action<Base> callback)
+    {
+        commander.PauseAll(callback);
+    }
+
+    public void ResumeAll(Action<Base> callback)
+    {
+        commander.ResumeAll(callback);
+    }
+
+    public void StopRoundAll()
+    {
+        commander.StopRoundAll();
+    }
+
+    public void StopGameAll()
+    {
+        commander.StopGameAll();
+    }
+
+    public void GetStatus(List<Player> players, Action callback)
+    {
+        commander.GetStatus(players.ConvertAll(p => p.headband), (msg) => callback?.Invoke());
+    }
+
+    public void getEvents(List<Device> devices, Action<Base, List<EventPacket>> callback)
+    {
+        commander.GetMultiEvent(devices, callback);
+    }
+
+    /// <summary>Sends a player's headband a command, trying up to the given number of times until it is acknowledged.</summary>
+    public void SendSome(Player player, CommandToHeadband command, List<int> values, int tries, Action<Base> callback)
+    {
+        Send(player, (CommandInfo)command, values, tries, callback, Priority.Default);
+    }
+
+    public void SendSome(Player player, CommandList command, List<int> values, int tries, Action<Base> callback)
+    {
+        Send(player, (CommandInfo)command, values, tries, callback, Priority.Default);
+    }
+
+    public void SendSome(Player player, CommandList command, List<int> values, Priority priority)
+    {
+        Send(player, (CommandInfo)command, values, 1, null, priority);
+    }
+
+    public void SendSome(Player player, CommandToHeadband command, Action<Base> callback, Priority priority = Priority.Default)
+    {
+        Send(player, (CommandInfo)command, null, 1, callback, priority);
+    }
+
+    private void Send(Player player, CommandInfo command, List<int> values, int tries, Action<Base> callback, Priority priority)
+    {
+        commander.SetIndividual(player.headband, command, values, (msg) =>
+        {
+            if (msg != Base.OK && tries > 1)
+            {
+                Send(player, command, values, tries - 1, callback, priority);
+                return;
+            }
+            callback?.Invoke(msg);
+        }, priority);
+    }
+    #endregion
+
+    #region Firmware
+    /// <summary>
+    /// A firmware file is the 2-byte revision header and the image, followed by the big-endian sum of those bytes.
+    /// </summary>
+    public static bool IsValidFirmware(byte[] file)
+    {
+        if (file == null || file.Length < 5)
+        {
+            return false;
+        }
+        int sum = 0;
+        for (int i = 0; i < file.Length - 2; i++)
+        {
+            sum += file[i];
+        }
+        return (sum & 0xFFFF) == (file[file.Length - 2] << 8 | file[file.Length - 1]);
+    }
+
+    /// <summary>The header and image the radio link sends: the file without its checksum.</summary>
+    public static byte[] FromValidFirmware(byte[] file)
+    {
+        byte[] firmware = new byte[file.Length - 2];
+        Array.Copy(file, firmware, firmware.Length);
+        return firmware;
+    }
+    #endregion
 }

@@ -49,6 +49,7 @@ public class HeadBand : Device
     public List<Tagger> taggers = new List<Tagger>();
     public Status status = Status.NULL;
     public PresetConfiguration preset;
+    public HeadbandUI bandUI;
     public int connection;
     public AdditionalParameters additionalParameters = new AdditionalParameters();
     public bool HaveConfiguration;
@@ -158,6 +159,12 @@ public class HeadBand : Device
         }
         taggers.Clear();
         updateTaggers?.Invoke();
+    }
+
+    /// <summary>Switches the headband off: the base forgets it (with its taggers when asked), then it is deleted.</summary>
+    public void Off(Action<bool> callback, bool withTaggers)
+    {
+        HeadbandHandler.instance.DeleteHeadband(this, withTaggers, callback);
     }
 
     public void Delete()

@@ -111,8 +111,8 @@ public class HexagonStatistic : MonoBehaviour
         // lines.
         float maxDEF = FindMax(allPlayers, (a, b) => a.advancedStatistic.effectivityPOIDefend.CompareTo(b.advancedStatistic.effectivityPOIDefend)).advancedStatistic.effectivityPOIDefend;
         float minDEF = FindMin(allPlayers, (a, b) => a.advancedStatistic.effectivityPOIDefend.CompareTo(b.advancedStatistic.effectivityPOIDefend)).advancedStatistic.effectivityPOIDefend;
-        float maxAcc = FindMax(allPlayers, (a, b) => a.statistic.accuracy.CompareTo(b.statistic.accuracy)).statistic.accuracy;
-        float minAcc = FindMin(allPlayers, (a, b) => a.statistic.accuracy.CompareTo(b.statistic.accuracy)).statistic.accuracy;
+        float maxAcc = (float)FindMax(allPlayers, (a, b) => a.statistic.accuracy.CompareTo(b.statistic.accuracy)).statistic.accuracy;
+        float minAcc = (float)FindMin(allPlayers, (a, b) => a.statistic.accuracy.CompareTo(b.statistic.accuracy)).statistic.accuracy;
         float maxShot = FindMax(allPlayers, (a, b) => a.statistic.shots.CompareTo(b.statistic.shots)).statistic.shots;
         float minShot = FindMin(allPlayers, (a, b) => a.statistic.shots.CompareTo(b.statistic.shots)).statistic.shots;
         float maxATK = FindMax(allPlayers, (a, b) => a.advancedStatistic.effectivityPOIAttack.CompareTo(b.advancedStatistic.effectivityPOIAttack)).advancedStatistic.effectivityPOIAttack;
@@ -135,7 +135,7 @@ public class HexagonStatistic : MonoBehaviour
         {
             avgDEF += item.advancedStatistic.effectivityPOIDefend;
             avgATK += item.advancedStatistic.effectivityPOIAttack;
-            avgAcc += item.statistic.accuracy;
+            avgAcc += (float)item.statistic.accuracy;
             avgShot += item.statistic.shots;
             avgKil += item.statistic.kills;
             avgDth += item.statistic.deaths;
@@ -191,7 +191,7 @@ public class HexagonStatistic : MonoBehaviour
             slidersPlayer[0].value = FillSlider(maxDEF, minDEF, player.advancedStatistic.effectivityPOIDefend);
         if (avgDEF != 0)
             slidersPlayer[1].value = FillSlider(maxATK, minATK, player.advancedStatistic.effectivityPOIAttack);
-        slidersPlayer[2].value = FillSlider(maxAcc, minAcc, player.statistic.accuracy);
+        slidersPlayer[2].value = FillSlider(maxAcc, minAcc, (float)player.statistic.accuracy);
         slidersPlayer[3].value = FillSlider(maxShot, minShot, player.statistic.shots);
         slidersPlayer[4].value = FillSlider(maxKil, minKil, player.statistic.kills);
         slidersPlayer[5].value = 1 - FillSlider(maxDth, minDth, player.statistic.deaths);

@@ -24,7 +24,7 @@ public class MainDisplaySettings : MonoBehaviour
     /// Null until SetSettings runs, so a change made before that throws inside the listeners.
     /// </summary>
     private UserDisplaySettings userDisplaySettings;
-    [SerializeField] private MonitorSettings monitorSettings;
+    [SerializeField] private MonitorSettingsHandler monitorSettings;
     void Start()
     {
         AddListeners();

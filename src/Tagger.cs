@@ -33,6 +33,7 @@ public class Tagger : Device
 
     public HeadBand currentBand;
     public PresetConfiguration preset;
+    public TaggerUI tagerUI;
 
     public Action onUpdate;
     public Action onDelete;

@@ -121,6 +121,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A scene manager: a component type that keeps a static field of its own type.</summary>
+        public static bool IsManager(Type type)
+        {
+            return typeof(MonoBehaviour).IsAssignableFrom(type) && !type.IsAbstract && !type.IsGenericTypeDefinition && SceneLoader.IsSingleton(type);
+        }
+
         /// <summary>Ends the scene: every object is destroyed and the loop starts anew (for tests).</summary>
         public static void Reset()
         {

@@ -13,7 +13,7 @@ namespace UnityEngine
     internal static class SceneLoader
     {
         /// <summary>How deep new child objects are made for references that are still empty.</summary>
-        private const int MaxDepth = 4;
+        private const int MaxDepth = 8;
 
         private static readonly Dictionary<Type, FieldInfo[]> serializedFields = new Dictionary<Type, FieldInfo[]>();
 
@@ -26,41 +26,47 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The scene's own values, in place of the scene file: a JSON object whose keys are component type names and whose
-        /// values set serialized fields of every such component; a number for a list or array of scene references makes
-        /// that many child objects.
+        /// The scene's own values, in place of the scene file: a JSON object whose keys are component type names, or
+        /// object paths (names from a root joined by '/'), and whose values set serialized fields of those components;
+        /// a number for a list or array of scene references makes that many child objects.
         /// </summary>
         internal static void ApplyValues(string path)
         {
-            JObject scene = JObject.Parse(File.ReadAllText(path));
-            foreach (Component component in EngineLoop.AllComponents().ToList())
+            foreach (JProperty entry in JObject.Parse(File.ReadAllText(path)).Properties())
             {
-                if (!(scene[component.GetType().Name] is JObject values))
+                IEnumerable<Component> targets = entry.Name.Contains("/")
+                    ? HostConsole.Find(entry.Name)?.components ?? new List<Component>()
+                    : EngineLoop.AllComponents().Where(c => c.GetType().Name == entry.Name);
+                foreach (Component component in targets.ToList())
+                {
+                    ApplyValues(component, (JObject)entry.Value);
+                }
+            }
+        }
+
+        private static void ApplyValues(Component component, JObject values)
+        {
+            foreach (FieldInfo field in SerializedFields(component.GetType()))
+            {
+                JToken value = values[field.Name];
+                if (value == null)
                 {
                     continue;
                 }
-                foreach (FieldInfo field in SerializedFields(component.GetType()))
+                Type element = field.FieldType.IsArray ? field.FieldType.GetElementType()
+                    : field.FieldType.IsGenericType ? field.FieldType.GetGenericArguments()[0] : null;
+                if (element != null && IsSceneReference(element) && value.Type == JTokenType.Integer)
                 {
-                    JToken value = values[field.Name];
-                    if (value == null)
+                    IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                    for (int i = 0; i < (int)value; i++)
                     {
-                        continue;
+                        list.Add(Resolve(element, field.Name + i, component.gameObject, 0));
                     }
-                    Type element = field.FieldType.IsArray ? field.FieldType.GetElementType()
-                        : field.FieldType.IsGenericType ? field.FieldType.GetGenericArguments()[0] : null;
-                    if (element != null && IsSceneReference(element) && value.Type == JTokenType.Integer)
-                    {
-                        IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
-                        for (int i = 0; i < (int)value; i++)
-                        {
-                            list.Add(Resolve(element, field.Name + i, component.gameObject, 0));
-                        }
-                        field.SetValue(component, field.FieldType.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list);
-                    }
-                    else
-                    {
-                        field.SetValue(component, value.ToObject(field.FieldType));
-                    }
+                    field.SetValue(component, field.FieldType.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list);
+                }
+                else
+                {
+                    field.SetValue(component, value.ToObject(field.FieldType));
                 }
             }
         }
@@ -209,7 +215,7 @@ namespace UnityEngine
             return go.AddComponent(type, depth);
         }
 
-        private static bool IsSingleton(Type type)
+        internal static bool IsSingleton(Type type)
         {
             return type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(f => f.FieldType == type);
         }

@@ -57,7 +57,9 @@ namespace UnityEngine
                 Write(LogType.Exception, "Null", "");
                 return;
             }
-            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
+            string stackTrace = exception.StackTrace ?? "";
+            string where = stackTrace.Split('\n')[0].Trim();
+            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + (where.Length > 0 ? " (" + where + ")" : ""), stackTrace);
         }
 
         public static void LogException(Exception exception, Object context)

@@ -1,0 +1,26 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The start: makes the main scene's manager objects, loads the scene with its values and runs the frame loop,
+/// driven by the host console's commands on standard input.
+/// </summary>
+public static class Launcher
+{
+    public static void Main()
+    {
+        LoadMainScene();
+        HostConsole.Run(Console.In);
+    }
+
+    public static void LoadMainScene()
+    {
+        foreach (Type manager in typeof(Handler).Assembly.GetTypes().Where(EngineLoop.IsManager))
+        {
+            new GameObject(manager.Name).AddComponent(manager);
+        }
+        EngineLoop.LoadScene(Path.Combine(AppContext.BaseDirectory, "scene.json"));
+    }
+}
