@@ -100,6 +100,10 @@ namespace UnityEngine
         public static void LoadScene(string sceneValues = null)
         {
             MainThreadId = Thread.CurrentThread.ManagedThreadId;
+            if (sceneValues != null)
+            {
+                SceneLoader.MakeRoots(sceneValues);
+            }
             SceneLoader.FillScene();
             if (sceneValues != null)
             {
@@ -139,6 +143,7 @@ namespace UnityEngine
                 roots.Clear();
             }
             pendingStart.Clear();
+            SceneLoader.assets.Clear();
             coroutines.Clear();
             invokes.Clear();
             destroyQueue.Clear();

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
 using UnityEngine.Events;
 
@@ -16,6 +17,16 @@ namespace UnityEngine
         private const int MaxDepth = 8;
 
         private static readonly Dictionary<Type, FieldInfo[]> serializedFields = new Dictionary<Type, FieldInfo[]>();
+        internal static readonly List<GameObject> assets = new List<GameObject>();
+
+        /// <summary>The scene's shared objects that are no singletons: the "roots" of the values file, made at the root.</summary>
+        internal static void MakeRoots(string path)
+        {
+            foreach (JToken name in JObject.Parse(File.ReadAllText(path))["roots"] ?? new JArray())
+            {
+                new GameObject((string)name).AddComponent(ComponentType((string)name), -1);
+            }
+        }
 
         internal static void FillScene()
         {
@@ -28,20 +39,37 @@ namespace UnityEngine
         /// <summary>
         /// The scene's own values, in place of the scene file: a JSON object whose keys are component type names, or
         /// object paths (names from a root joined by '/'), and whose values set serialized fields of those components;
-        /// a number for a list or array of scene references makes that many child objects.
+        /// a number for a list or array of scene references makes that many child objects, and {"count": n, "with": [type
+        /// names]} gives each of them those components too; under an object path, "children": [{"name", "with": {type name:
+        /// field values}}] adds child objects with those components.
         /// </summary>
         internal static void ApplyValues(string path)
         {
-            foreach (JProperty entry in JObject.Parse(File.ReadAllText(path)).Properties())
+            foreach (JProperty entry in JObject.Parse(File.ReadAllText(path)).Properties().Where(p => p.Name != "roots"))
             {
                 IEnumerable<Component> targets = entry.Name.Contains("/")
                     ? HostConsole.Find(entry.Name)?.components ?? new List<Component>()
-                    : EngineLoop.AllComponents().Where(c => c.GetType().Name == entry.Name);
+                    : EngineLoop.AllComponents().Concat(assets.SelectMany(a => a.GetComponentsInChildren<Component>(true)))
+                        .Where(c => c.GetType().Name == entry.Name);
                 foreach (Component component in targets.ToList())
                 {
                     ApplyValues(component, (JObject)entry.Value);
                 }
+                foreach (JToken child in entry.Value["children"] ?? new JArray())
+                {
+                    GameObject made = new GameObject((string)child["name"]);
+                    made.transform.SetParent(HostConsole.Find(entry.Name).transform, false);
+                    foreach (JProperty component in ((JObject)child["with"]).Properties())
+                    {
+                        ApplyValues(made.AddComponent(ComponentType(component.Name), 0), (JObject)component.Value);
+                    }
+                }
             }
+        }
+
+        private static Type ComponentType(string name)
+        {
+            return AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).First(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
         }
 
         private static void ApplyValues(Component component, JObject values)
@@ -55,12 +83,18 @@ namespace UnityEngine
                 }
                 Type element = field.FieldType.IsArray ? field.FieldType.GetElementType()
                     : field.FieldType.IsGenericType ? field.FieldType.GetGenericArguments()[0] : null;
-                if (element != null && IsSceneReference(element) && value.Type == JTokenType.Integer)
+                if (element != null && IsSceneReference(element) && value.Type != JTokenType.Array)
                 {
                     IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
-                    for (int i = 0; i < (int)value; i++)
+                    int count = value.Type == JTokenType.Integer ? (int)value : (int)value["count"];
+                    for (int i = 0; i < count; i++)
                     {
-                        list.Add(Resolve(element, field.Name + i, component.gameObject, 0));
+                        object made = Resolve(element, field.Name + i, component.gameObject, 0);
+                        foreach (JToken with in value.Type == JTokenType.Object ? (JArray)value["with"] : new JArray())
+                        {
+                            (made as GameObject ?? ((Component)made).gameObject).AddComponent(ComponentType((string)with), 0);
+                        }
+                        list.Add(made);
                     }
                     field.SetValue(component, field.FieldType.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list);
                 }
@@ -106,7 +140,7 @@ namespace UnityEngine
         private static bool IsSerializableClass(Type type)
         {
             return type.IsClass && !type.IsAbstract && type != typeof(string) && !typeof(Object).IsAssignableFrom(type)
-                && type.IsSerializable && type.GetConstructor(Type.EmptyTypes) != null;
+                && type.IsSerializable;
         }
 
         /// <summary>Fills the serialized fields of a component that are still empty, as a scene file would.</summary>
@@ -146,13 +180,35 @@ namespace UnityEngine
             {
                 return Resolve(type, fieldName, owner, depth);
             }
+            if (type == typeof(Sprite) || typeof(Texture).IsAssignableFrom(type))
+            {
+                return Placeholder(type);
+            }
             if (IsSerializableClass(type) && nesting < MaxDepth)
             {
-                object value = Activator.CreateInstance(type);
+                object value = New(type);
                 FillObject(value, owner, depth, nesting + 1);
                 return value;
             }
             return null;
+        }
+
+        /// <summary>A serialized class as Unity makes one: through its parameterless constructor, else without one.</summary>
+        private static object New(Type type)
+        {
+            return type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : RuntimeHelpers.GetUninitializedObject(type);
+        }
+
+        /// <summary>Missing art: a blank 16 by 16 texture, or a sprite of it.</summary>
+        private static Object Placeholder(Type type)
+        {
+            Texture2D texture = new Texture2D(16, 16);
+            texture.name = "placeholder";
+            if (type == typeof(Sprite))
+            {
+                return Sprite.Create(texture, new Rect(0f, 0f, 16f, 16f), new Vector2(0.5f, 0.5f));
+            }
+            return type.IsInstanceOfType(texture) ? texture : null;
         }
 
         /// <summary>The empty value Unity gives a serialized string, array or list.</summary>
@@ -179,6 +235,12 @@ namespace UnityEngine
             {
                 return null;
             }
+            Component atRoot = EngineLoop.AllGameObjects().Where(g => g.transform.parent == null)
+                .SelectMany(g => g.components).FirstOrDefault(c => c.GetType() == type);
+            if (atRoot != null)
+            {
+                return atRoot;
+            }
             if (IsSingleton(type))
             {
                 Component existing = EngineLoop.AllComponents().FirstOrDefault(c => c.GetType() == type);
@@ -198,6 +260,7 @@ namespace UnityEngine
             if (fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)
             {
                 child.isAsset = true;
+                assets.Add(child);
             }
             else
             {
@@ -322,7 +385,7 @@ namespace UnityEngine
             {
                 return value;
             }
-            object copy = Activator.CreateInstance(valueType);
+            object copy = New(valueType);
             foreach (FieldInfo field in SerializedFields(valueType))
             {
                 field.SetValue(copy, CopyValue(field.GetValue(value), field.FieldType, map));

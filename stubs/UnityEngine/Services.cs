@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's services: log, application, player settings, JSON, profiler, screen and displays (UnityEngine).
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -58,7 +59,8 @@ namespace UnityEngine
                 return;
             }
             string stackTrace = exception.StackTrace ?? "";
-            string where = stackTrace.Split('\n')[0].Trim();
+            string[] frames = stackTrace.Split('\n');
+            string where = (frames.FirstOrDefault(f => f.Contains(" in ")) ?? frames[0]).Trim();
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + (where.Length > 0 ? " (" + where + ")" : ""), stackTrace);
         }
 
