@@ -23,8 +23,10 @@ public class AdditionalDevice : Device
         onNameChanged?.Invoke();
     }
 
+    /// <summary>The device leaves the console: its list entry and card go.</summary>
     public void Delete()
     {
+        AdditionalAdder.instance.DeleteDevice(this);
         onDelete?.Invoke();
     }
 

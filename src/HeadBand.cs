@@ -167,9 +167,11 @@ public class HeadBand : Device
         HeadbandHandler.instance.DeleteHeadband(this, withTaggers, callback);
     }
 
+    /// <summary>The headband leaves the console: its taggers, its list entry and card go.</summary>
     public void Delete()
     {
         DeleteAllTagers();
+        HeadbandsAdder.instance.DeleteHeadband(this);
         onDelete?.Invoke();
     }
 

@@ -309,6 +309,7 @@ namespace System.IO.Ports
                     b.currentHealth = b.health;
                     return true;
                 case 0x2D:
+                    b.lastGroupCommand = p.ToArray();
                     if (p[0] == 0x04)
                     {
                         b.admin_id = p[1];
@@ -597,6 +598,9 @@ namespace System.IO.Ports
 
             /// <summary>Health and lives left in the round; the config keeps the set values.</summary>
             [JsonIgnore] public int currentHealth, currentLife, hitsTaken;
+
+            /// <summary>The last Group_1Byte payload (sounds, test sound, modes), as the headband played it.</summary>
+            [JsonIgnore] public byte[] lastGroupCommand;
 
             public void Revive()
             {
