@@ -101,17 +101,23 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The object at a path of names from a root object, joined by '/'.</summary>
+        /// <summary>The object at a path of names from a root object, joined by '/'; "name[i]" is the i-th child of that name.</summary>
         public static GameObject Find(string path)
         {
-            string[] parts = path.Split(new[] { '/' }, 2);
-            GameObject root = EngineLoop.FindRoot(parts[0]);
-            if (root == null || parts.Length == 1)
+            string[] parts = path.Split('/');
+            GameObject current = EngineLoop.FindRoot(parts[0]);
+            for (int i = 1; i < parts.Length && current != null; i++)
             {
-                return root;
+                string name = parts[i];
+                int index = 0;
+                int bracket = name.LastIndexOf('[');
+                if (name.EndsWith("]") && bracket > 0 && int.TryParse(name.Substring(bracket + 1, name.Length - bracket - 2), out index))
+                {
+                    name = name.Substring(0, bracket);
+                }
+                current = current.transform.children.Where(c => !c.destroyed && c.name == name).Skip(index).FirstOrDefault()?.gameObject;
             }
-            Transform found = root.transform.Find(parts[1]);
-            return found == null ? null : found.gameObject;
+            return current;
         }
 
         private static void With<T>(string path, Action<T> action) where T : Component
