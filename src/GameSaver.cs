@@ -264,11 +264,11 @@ public class GameSaver : MonoBehaviour {
 
         // Save events
         for (int i = 0; i < game.gameEvents.events.Count; i++) {
-            // File numbers follow pack position from 1, so null packs leave gaps: packs [a, null,
-            // b] write Events_1 and Events_3.
+            // File numbers follow pack position from 1, padded so that name order is page order,
+            // and null packs leave gaps: packs [a, null, b] write Events_0001 and Events_0003.
             List<EventPacket> pack = game.gameEvents.events[i];
             if (pack == null) { continue; }
-            Saver.Saver.Save_New_fullPath<EventPacket>($"Events_{i + 1}", eventsFolder, pack, "json");
+            Saver.Saver.Save_New_fullPath<EventPacket>($"Events_{i + 1:D4}", eventsFolder, pack, "json");
         }
 
         // Save players
