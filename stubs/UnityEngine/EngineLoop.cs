@@ -27,8 +27,6 @@ namespace UnityEngine
 
         public static event Action onFrame;
 
-        public static int MainThreadId { get; private set; } = Thread.CurrentThread.ManagedThreadId;
-
         internal static float Now
         {
             get { return (float)clock.Elapsed.TotalSeconds; }
@@ -99,7 +97,6 @@ namespace UnityEngine
         /// Start runs before the first frame.</summary>
         public static void LoadScene(string sceneValues = null)
         {
-            MainThreadId = Thread.CurrentThread.ManagedThreadId;
             if (sceneValues != null)
             {
                 SceneLoader.MakeRoots(sceneValues);
@@ -212,11 +209,6 @@ namespace UnityEngine
                 }
                 return method;
             }
-        }
-
-        internal static bool HasMessage(Component c, string name)
-        {
-            return Message(c.GetType(), name) != null;
         }
 
         internal static void SendMessage(Component target, string name)
@@ -553,11 +545,6 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == owner && i.method == method);
-        }
-
         private class CoroutineState
         {
             public MonoBehaviour owner;
@@ -597,10 +584,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
     {
     }
 
@@ -707,32 +690,15 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         private static readonly HashSet<int> buttons = new HashSet<int>();
 
         public static Vector3 mousePosition { get; set; }
-
-        public static bool anyKey
-        {
-            get { return held.Count > 0; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return down.Count > 0; }
-        }
 
         /// <summary>The host console's key press: the key is down and held for the next frame.</summary>
         public static void PressKey(KeyCode key)
         {
             held.Add(key);
             down.Add(key);
-            up.Add(key);
-        }
-
-        public static void PressMouse(int button)
-        {
-            buttons.Add(button);
         }
 
         public static bool GetKey(KeyCode key)
@@ -745,31 +711,15 @@ namespace UnityEngine
             return down.Contains(key);
         }
 
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return false;
-        }
-
         public static bool GetMouseButton(int button)
         {
             return buttons.Contains(button);
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return buttons.Contains(button);
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return false;
         }
 
         internal static void EndFrame()
         {
             held.Clear();
             down.Clear();
-            up.Clear();
             buttons.Clear();
         }
 

@@ -574,10 +574,5 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        /// <summary>The first enabled camera tagged "MainCamera" in the scene, else null.</summary>
-        public static Camera main
-        {
-            get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.tag == "MainCamera"); }
-        }
     }
 }

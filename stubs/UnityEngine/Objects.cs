@@ -70,15 +70,6 @@ namespace UnityEngine
             EngineLoop.Destroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            EngineLoop.DestroyNow(obj);
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return Instantiate(original, null);
@@ -92,16 +83,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
         {
             return (T)SceneLoader.Instantiate(original, parent, instantiateInWorldSpace);
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return EngineLoop.AllComponents().OfType<T>().FirstOrDefault();
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return EngineLoop.AllComponents().OfType<T>().ToArray();
         }
     }
 
@@ -399,6 +380,11 @@ namespace UnityEngine
         internal bool enabledState;
         internal bool started;
 
+        public bool isActiveAndEnabled
+        {
+            get { return enabledState; }
+        }
+
         public bool enabled
         {
             get { return enabledField; }
@@ -416,10 +402,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return enabledState; }
-        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -427,11 +409,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return EngineLoop.StartCoroutine(this, routine);
-        }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)GetType().GetMethod(methodName, EngineLoop.AnyInstance, null, Type.EmptyTypes, null).Invoke(this, null));
         }
 
         public void StopCoroutine(Coroutine routine)
@@ -462,16 +439,6 @@ namespace UnityEngine
         public void CancelInvoke()
         {
             EngineLoop.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            EngineLoop.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineLoop.IsInvoking(this, methodName);
         }
 
         public static void print(object message)
@@ -526,16 +493,6 @@ namespace UnityEngine
             siblings.Insert(Math.Max(0, Math.Min(index, siblings.Count)), this);
         }
 
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
         public void SetParent(Transform newParent)
         {
             SetParent(newParent, true);
@@ -565,14 +522,6 @@ namespace UnityEngine
             EngineLoop.Refresh(gameObject);
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform child in children.ToList())
-            {
-                child.SetParent(null);
-            }
-        }
-
         public Transform Find(string path)
         {
             Transform current = this;
@@ -585,18 +534,6 @@ namespace UnityEngine
                 }
             }
             return current;
-        }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentField)
-            {
-                if (t == other)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         public IEnumerator GetEnumerator()
@@ -714,17 +651,6 @@ namespace UnityEngine
             fourCornersArray[1] = TransformPoint(new Vector3(r.x, r.y + r.height, 0f));
             fourCornersArray[2] = TransformPoint(new Vector3(r.x + r.width, r.y + r.height, 0f));
             fourCornersArray[3] = TransformPoint(new Vector3(r.x + r.width, r.y, 0f));
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
         }
     }
 }
