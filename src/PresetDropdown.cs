@@ -37,6 +37,9 @@ public class PresetDropdown : MonoBehaviour
         LocalizationManager.OnLocalizeEvent += UpdateDropdowns;
 
         AddListeners();
+        // A dropdown that starts after the spawner has loaded would otherwise stay empty until the
+        // next change.
+        UpdateDropdowns();
     }
 
     private void AddListeners()
