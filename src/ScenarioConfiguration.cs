@@ -16,67 +16,67 @@ public class ScenarioConfiguration : MonoBehaviour
 
     [SerializeField] private PresetDropdown playersPreset;
 
-    [SerializeField] private MultyTypeIntParameter teamAmount;
+    [SerializeField] private LocalizedStringStepper teamAmount;
 
-    [SerializeField] private MultyTypeIntParameter friendlyFire;
+    [SerializeField] private LocalizedStringStepper friendlyFire;
 
     #endregion
 
     #region Checkboxes
 
-    [SerializeField] private MultyTypeIntParameter hit;
+    [SerializeField] private InputFieldIntParameter hit;
 
-    [SerializeField] private MultyTypeIntParameter kill;
+    [SerializeField] private InputFieldIntParameter kill;
 
-    [SerializeField] private MultyTypeIntParameter hitTeammate;
+    [SerializeField] private InputFieldIntParameter hitTeammate;
 
-    [SerializeField] private MultyTypeIntParameter killTeammate;
+    [SerializeField] private InputFieldIntParameter killTeammate;
 
-    [SerializeField] private MultyTypeIntParameter injure;
+    [SerializeField] private InputFieldIntParameter injure;
 
-    [SerializeField] private MultyTypeIntParameter death;
+    [SerializeField] private InputFieldIntParameter death;
 
-    [SerializeField] private MultyTypeIntParameter ressurection;
+    [SerializeField] private InputFieldIntParameter ressurection;
 
-    [SerializeField] private MultyTypeIntParameter controlPointHit;
+    [SerializeField] private InputFieldIntParameter controlPointHit;
 
-    [SerializeField] private MultyTypeIntParameter controlPointHold;
+    [SerializeField] private InputFieldIntParameter controlPointHold;
 
-    [SerializeField] private MultyTypeIntParameter bombPlanted;
+    [SerializeField] private InputFieldIntParameter bombPlanted;
 
-    [SerializeField] private MultyTypeIntParameter bombDefused;
+    [SerializeField] private InputFieldIntParameter bombDefused;
 
-    [SerializeField] private MultyTypeIntParameter killDifferentEnemies;
+    [SerializeField] private InputFieldIntParameter killDifferentEnemies;
 
-    [SerializeField] private MultyTypeIntParameter hitDifferentEnemies;
+    [SerializeField] private InputFieldIntParameter hitDifferentEnemies;
 
-    [SerializeField] private MultyTypeIntParameter dontDieInFirstMinutes;
+    [SerializeField] private InputFieldIntParameter dontDieInFirstMinutes;
 
 
-    [SerializeField] private MultyTypeIntParameter dontInjureInFirstMinutes;
+    [SerializeField] private InputFieldIntParameter dontInjureInFirstMinutes;
 
     #endregion
 
     #region Ending Game
 
-    [SerializeField] private MultyTypeIntParameter time;
+    [SerializeField] private ToggleParameter time;
 
-    [SerializeField] private MultyTypeIntParameter controlPointCapture;
+    [SerializeField] private ToggleParameter controlPointCapture;
 
-    [SerializeField] private MultyTypeIntParameter bombExplode;
+    [SerializeField] private ToggleParameter bombExplode;
 
-    [SerializeField] private MultyTypeIntParameter bombDefuse;
+    [SerializeField] private ToggleParameter bombDefuse;
 
-    [SerializeField] private MultyTypeIntParameter killedAllEnemies;
+    [SerializeField] private ToggleParameter killedAllEnemies;
 
-    [SerializeField] private MultyTypeIntParameter baseDestroyed;
+    [SerializeField] private ToggleParameter baseDestroyed;
 
-    [SerializeField] private MultyTypeIntParameter vipKilled;
+    [SerializeField] private ToggleParameter vipKilled;
 
-    [SerializeField] private MultyTypeIntParameter kills;
+    [SerializeField] private InputFieldIntParameter kills;
 
-    [SerializeField] private MultyTypeIntParameter score;
-    [SerializeField] private MultyTypeIntParameter applySettingsWarmup;
+    [SerializeField] private InputFieldIntParameter score;
+    [SerializeField] private ToggleParameter applySettingsWarmup;
 
     #endregion
 
@@ -96,7 +96,7 @@ public class ScenarioConfiguration : MonoBehaviour
 
     [Header("Special Scenario")]
     [SerializeField] private SpecialScenarioConfigurator specialScenarioConfigurator;
-    [SerializeField] private MultyTypeIntParameter specialScenarioStepper;
+    [SerializeField] private LocalizedStringStepper specialScenarioStepper;
 
     private void Start()
     {

@@ -24,6 +24,14 @@ namespace UpdaterUI.ScenarioBundle
         /// </summary>
         public int specialScenarioID => (int) specialScenarioOptions.scenarioType;
         public Action onUpdate;
+
+        /// <summary>
+        /// An empty scenario, for the JSON read and the scene data to fill.
+        /// </summary>
+        public Scenario()
+        {
+        }
+
         /// <summary>
         /// Copies each settings block, so the new scenario can be edited without touching the
         /// source. isAdminScenario and onUpdate are not copied.
@@ -92,11 +100,14 @@ namespace UpdaterUI.ScenarioBundle
         }
 
         /// <summary>
-        /// Memberwise copy, so both copies share the same teamNames array.
+        /// Memberwise copy with its own teamNames array, so renaming a team in one copy leaves the
+        /// other.
         /// </summary>
         public object Clone()
         {
-            return MemberwiseClone();
+            GeneralSettingsScenario clone = (GeneralSettingsScenario)MemberwiseClone();
+            clone.teamNames = (string[])teamNames.Clone();
+            return clone;
         }
     }
 
@@ -167,7 +178,7 @@ namespace UpdaterUI.ScenarioBundle
         
         public WeaponRaceOptions weaponRaceOptions = new WeaponRaceOptions();
         public ZombieModeOptions zombieModeOptions = new ZombieModeOptions();
-        public VampiresModeOptions vampiresModeOptions;
+        public VampiresModeOptions vampiresModeOptions = new VampiresModeOptions();
         
         [Serializable]
         public class WeaponRaceOptions
