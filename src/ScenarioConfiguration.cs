@@ -16,67 +16,67 @@ public class ScenarioConfiguration : MonoBehaviour
 
     [SerializeField] private PresetDropdown playersPreset;
 
-    [SerializeField] private LocalizedStringStepper teamAmount;
+    [SerializeField] private MultyTypeIntParameter teamAmount;
 
-    [SerializeField] private LocalizedStringStepper friendlyFire;
+    [SerializeField] private MultyTypeIntParameter friendlyFire;
 
     #endregion
 
     #region Checkboxes
 
-    [SerializeField] private InputFieldIntParameter hit;
+    [SerializeField] private MultyTypeIntParameter hit;
 
-    [SerializeField] private InputFieldIntParameter kill;
+    [SerializeField] private MultyTypeIntParameter kill;
 
-    [SerializeField] private InputFieldIntParameter hitTeammate;
+    [SerializeField] private MultyTypeIntParameter hitTeammate;
 
-    [SerializeField] private InputFieldIntParameter killTeammate;
+    [SerializeField] private MultyTypeIntParameter killTeammate;
 
-    [SerializeField] private InputFieldIntParameter injure;
+    [SerializeField] private MultyTypeIntParameter injure;
 
-    [SerializeField] private InputFieldIntParameter death;
+    [SerializeField] private MultyTypeIntParameter death;
 
-    [SerializeField] private InputFieldIntParameter ressurection;
+    [SerializeField] private MultyTypeIntParameter ressurection;
 
-    [SerializeField] private InputFieldIntParameter controlPointHit;
+    [SerializeField] private MultyTypeIntParameter controlPointHit;
 
-    [SerializeField] private InputFieldIntParameter controlPointHold;
+    [SerializeField] private MultyTypeIntParameter controlPointHold;
 
-    [SerializeField] private InputFieldIntParameter bombPlanted;
+    [SerializeField] private MultyTypeIntParameter bombPlanted;
 
-    [SerializeField] private InputFieldIntParameter bombDefused;
+    [SerializeField] private MultyTypeIntParameter bombDefused;
 
-    [SerializeField] private InputFieldIntParameter killDifferentEnemies;
+    [SerializeField] private MultyTypeIntParameter killDifferentEnemies;
 
-    [SerializeField] private InputFieldIntParameter hitDifferentEnemies;
+    [SerializeField] private MultyTypeIntParameter hitDifferentEnemies;
 
-    [SerializeField] private InputFieldIntParameter dontDieInFirstMinutes;
+    [SerializeField] private MultyTypeIntParameter dontDieInFirstMinutes;
 
 
-    [SerializeField] private InputFieldIntParameter dontInjureInFirstMinutes;
+    [SerializeField] private MultyTypeIntParameter dontInjureInFirstMinutes;
 
     #endregion
 
     #region Ending Game
 
-    [SerializeField] private ToggleParameter time;
+    [SerializeField] private MultyTypeIntParameter time;
 
-    [SerializeField] private ToggleParameter controlPointCapture;
+    [SerializeField] private MultyTypeIntParameter controlPointCapture;
 
-    [SerializeField] private ToggleParameter bombExplode;
+    [SerializeField] private MultyTypeIntParameter bombExplode;
 
-    [SerializeField] private ToggleParameter bombDefuse;
+    [SerializeField] private MultyTypeIntParameter bombDefuse;
 
-    [SerializeField] private ToggleParameter killedAllEnemies;
+    [SerializeField] private MultyTypeIntParameter killedAllEnemies;
 
-    [SerializeField] private ToggleParameter baseDestroyed;
+    [SerializeField] private MultyTypeIntParameter baseDestroyed;
 
-    [SerializeField] private ToggleParameter vipKilled;
+    [SerializeField] private MultyTypeIntParameter vipKilled;
 
-    [SerializeField] private InputFieldIntParameter kills;
+    [SerializeField] private MultyTypeIntParameter kills;
 
-    [SerializeField] private InputFieldIntParameter score;
-    [SerializeField] private ToggleParameter applySettingsWarmup;
+    [SerializeField] private MultyTypeIntParameter score;
+    [SerializeField] private MultyTypeIntParameter applySettingsWarmup;
 
     #endregion
 
@@ -96,7 +96,7 @@ public class ScenarioConfiguration : MonoBehaviour
 
     [Header("Special Scenario")]
     [SerializeField] private SpecialScenarioConfigurator specialScenarioConfigurator;
-    [SerializeField] private LocalizedStringStepper specialScenarioStepper;
+    [SerializeField] private MultyTypeIntParameter specialScenarioStepper;
 
     private void Start()
     {

@@ -41,7 +41,8 @@ namespace UnityEngine
         /// object paths (names from a root joined by '/'), and whose values set serialized fields of those components;
         /// a number for a list or array of scene references makes that many child objects, and {"count": n, "with": [type
         /// names]} gives each of them those components too; under an object path, "children": [{"name", "with": {type name:
-        /// field values}}] adds child objects with those components.
+        /// field values}}] adds child objects with those components; {"component": type name} gives a field of an abstract
+        /// type a child object with that component.
         /// </summary>
         internal static void ApplyValues(string path)
         {
@@ -98,9 +99,13 @@ namespace UnityEngine
                     }
                     field.SetValue(component, field.FieldType.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list);
                 }
+                else if (IsSceneReference(field.FieldType) && value["component"] != null)
+                {
+                    field.SetValue(component, Resolve(ComponentType((string)value["component"]), field.Name, component.gameObject, 0));
+                }
                 else
                 {
-                    field.SetValue(component, value.ToObject(field.FieldType));
+                    field.SetValue(component, JsonUtility.FromJson(value.ToString(Newtonsoft.Json.Formatting.None), field.FieldType));
                 }
             }
         }

@@ -438,6 +438,20 @@ namespace UnityEngine
             }
 
             // Fields of the type and its bases, base fields first; the engine's own base classes add none.
+            // Unity makes a class without a parameterless constructor without calling one.
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                JsonObjectContract contract = base.CreateObjectContract(objectType);
+                if (objectType.GetConstructor(Type.EmptyTypes) == null && !objectType.IsValueType)
+                {
+                    contract.OverrideCreator = null;
+                    contract.CreatorParameters.Clear();
+                    contract.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+                    contract.DefaultCreatorNonPublic = false;
+                }
+                return contract;
+            }
+
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
                 List<Type> chain = new List<Type>();

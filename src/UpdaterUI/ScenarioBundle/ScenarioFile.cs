@@ -26,13 +26,6 @@ namespace UpdaterUI.ScenarioBundle
         public Action onUpdate;
 
         /// <summary>
-        /// An empty scenario, for the JSON read and the scene data to fill.
-        /// </summary>
-        public Scenario()
-        {
-        }
-
-        /// <summary>
         /// Copies each settings block, so the new scenario can be edited without touching the
         /// source. isAdminScenario and onUpdate are not copied.
         /// </summary>
