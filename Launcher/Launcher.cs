@@ -13,6 +13,8 @@ public static class Launcher
     {
         LoadMainScene();
         HostConsole.Run(Console.In);
+        // Quitting destroys the scene's objects as the engine does, so what they save on destroy is written.
+        EngineLoop.Reset();
     }
 
     public static void LoadMainScene()

@@ -97,7 +97,7 @@ public class Handler : MonoBehaviour
         commander.FindDeviceConf(device, callback, priority);
     }
 
-    /// <summary>A device whose configuration is known goes to the headband or the control-point list.</summary>
+    /// <summary>A device whose configuration is known goes to the headband or the control-point list; a control point also joins the game.</summary>
     public void PutDeviceInContent(Device device)
     {
         if (device.IsControlPoint)
@@ -105,6 +105,7 @@ public class Handler : MonoBehaviour
             ControlPoint point = new ControlPoint { uid = device.uid, config = device.config };
             Saver.AdditionalNameSaver.LoadName(point);
             additionalAdder.AddAdditional(point);
+            Gameplay.instance.PutAdditionalInGame(point);
         }
         else
         {

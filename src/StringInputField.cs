@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+[RequireComponent(typeof(InputField))]
 public class StringInputField : MonoBehaviour
 {
     public delegate void OnValueChanged(string value);
