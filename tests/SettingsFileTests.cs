@@ -66,20 +66,32 @@ public class SettingsFileTests
         return server;
     }
 
+    /// <summary>The host-console path of the control point's admin card, once there is one.</summary>
+    private static string AdminCard()
+    {
+        GameObject card = EngineLoop.AllComponents().OfType<AdditionalUIAdmin>().Select(c => c.gameObject).FirstOrDefault(g => g.name.EndsWith("(Clone)"));
+        string path = null;
+        for (Transform t = card?.transform; t != null; t = t.parent)
+        {
+            path = path == null ? t.name : t.name + "/" + path;
+        }
+        return path;
+    }
+
     [Fact]
     public void AControlPointsNameComesBackWhenItIsFoundAfterARestart()
     {
         string data = NewData();
         Start(data);
         HostConsole.Execute("click MenuPanelSwitcher/mainConf");
-        RunUntil(() => HostConsole.Find("AdditionalAdder/additionalUIAdmin(Clone)") != null);
+        RunUntil(() => AdminCard() != null);
 
-        HostConsole.Execute("type AdditionalAdder/additionalUIAdmin(Clone)/nameField Gate");
+        HostConsole.Execute("type " + AdminCard() + "/nameField Gate");
         Start(data);
         HostConsole.Execute("click MenuPanelSwitcher/mainConf");
 
-        RunUntil(() => HostConsole.Find("AdditionalAdder/additionalUIAdmin(Clone)") != null);
-        Assert.Equal("Gate", Text("AdditionalAdder/additionalUIAdmin(Clone)/nameField"));
+        RunUntil(() => AdminCard() != null);
+        Assert.Equal("Gate", Text(AdminCard() + "/nameField"));
         Assert.True(File.Exists(Path.Combine(data, "customize", "additionalNames", "D1000001.json")));
     }
 

@@ -240,8 +240,8 @@ namespace UnityEngine
             {
                 return null;
             }
-            Component atRoot = EngineLoop.AllGameObjects().Where(g => g.transform.parent == null)
-                .SelectMany(g => g.components).FirstOrDefault(c => c.GetType() == type);
+            Component atRoot = typeof(Transform).IsAssignableFrom(type) ? null : EngineLoop.AllGameObjects()
+                .Where(g => g.transform.parent == null).SelectMany(g => g.components).FirstOrDefault(c => c.GetType() == type);
             if (atRoot != null)
             {
                 return atRoot;
