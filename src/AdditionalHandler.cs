@@ -36,11 +36,11 @@ public class AdditionalHandler : MonoBehaviour
     /// <param name="time"></param>
     public void StartGame(AdditionalDevice device, uint time, Action<Base> callback = null, Priority priority = Priority.Default)
     {
-        // The time is split into two ints: the upper part shifted back left by 8, then the full
-        // value. For time 300, that gives 256 and 300. Later code must reduce these to bytes.
+        // The time is split into two ints, the high byte then the full value, each sent as a byte.
+        // For time 300, that gives 1 and 300 (0x01 0x2C on the wire).
         List<int> timeRound = new List<int> //byteArray
          {
-            (int)(time >> 8) << 8,
+            (int)(time >> 8),
             (int)time,
          };
         ControlPoint controlPoint = device as ControlPoint;
