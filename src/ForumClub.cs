@@ -162,6 +162,7 @@ public class ForumClub : MonoBehaviour
         isLogin = true;
         ID_CLUB = club.idclub;
         CLUB_LOGIN = clubName;
+        CLUB_NAME = clubName;
         CLUB_PASSWORD = clubPassword;
 
         playerDRADELORSpawner.ClearPlayers();
