@@ -19,7 +19,7 @@ public static class Launcher
 
     public static void LoadMainScene()
     {
-        foreach (Type manager in typeof(Handler).Assembly.GetTypes().Where(EngineLoop.IsManager))
+        foreach (Type manager in typeof(Handler).Assembly.GetTypes().Where(EngineLoop.IsManager).OrderBy(manager => manager != typeof(SpawnerSettings)))
         {
             new GameObject(manager.Name).AddComponent(manager);
         }

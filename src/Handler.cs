@@ -97,7 +97,7 @@ public class Handler : MonoBehaviour
         commander.FindDeviceConf(device, callback, priority);
     }
 
-    /// <summary>A device whose configuration is known goes to the headband or the control-point list; a control point also joins the game.</summary>
+    /// <summary>A device whose configuration is known goes to the headband or the control-point list; a control point joins the game, and a headband as a player.</summary>
     public void PutDeviceInContent(Device device)
     {
         if (device.IsControlPoint)
@@ -109,7 +109,9 @@ public class Handler : MonoBehaviour
         }
         else
         {
-            headbandsAdder.AddHeadband(FromDeviceToHeadband(device));
+            HeadBand band = FromDeviceToHeadband(device);
+            headbandsAdder.AddHeadband(band);
+            Gameplay.instance.PutPlayerToGame(band);
         }
     }
 

@@ -36,6 +36,7 @@ public class TeamAdminUI : HideTeamAdmin {
         // in OnAddPlayer.
         teamColor = SpawnerSettings.TEAM_COLORS_STATIC[teamID];
         nameField.onValueChanged.AddListener(ChangeName);
+        InitializeTeam(Gameplay.teams[teamID]);
     }
 
     private void HideTeam() {

@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class PlayerTests
+{
+    /// <summary>Starts the console as the start does, with no teams and players left from an earlier start, as in a new
+    /// process, and opens the configurator, which finds the headbands.</summary>
+    private static void Start()
+    {
+        RadioBase.Load(RadioBase.DefaultSettingsPath);
+        EngineLoop.Reset();
+        Gameplay.teams.Clear();
+        Gameplay.playersList.Clear();
+        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Directory.CreateTempSubdirectory("console-test").FullName);
+        Launcher.LoadMainScene();
+        EngineLoop.Frame();
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+    }
+
+    private static void RunUntil(Func<bool> condition)
+    {
+        Assert.True(EngineLoop.RunUntil(condition, 40f));
+    }
+
+    private static Player Player(uint uid)
+    {
+        return Gameplay.playersList.First(p => p.UID == uid);
+    }
+
+    /// <summary>The player's team column in the admin menu and the name on its card.</summary>
+    private static (int team, string name) Card(Player player)
+    {
+        return (player.playerUIAdmin.transform.parent.parent.GetComponent<TeamAdminUI>().teamID,
+            player.playerUIAdmin.GetComponentsInChildren<Text>().First(t => t.name == "nameText").text);
+    }
+
+    [Fact]
+    public void HeadbandsBecomePlayersInTheirTeamsAndChangeTeam()
+    {
+        Start();
+        RunUntil(() => Gameplay.playersList.Count == 3);
+        HostConsole.Execute("click MenuPanelSwitcher/newGame");
+
+        Assert.Equal((0, Player(0xA1000001).profile.name), Card(Player(0xA1000001)));
+        Assert.Equal((1, Player(0xA1000002).profile.name), Card(Player(0xA1000002)));
+        Assert.Equal((0, Player(0xA1000003).profile.name), Card(Player(0xA1000003)));
+        Assert.Equal(3, Gameplay.playersList.Select(p => p.profile.name).Where(n => n != "").Distinct().Count());
+        Assert.All(Gameplay.playersList, p => Assert.NotNull(p.profile.avatar));
+
+        Team.ChangeTeam(Player(0xA1000003), 1);
+        RunUntil(() => RadioBase.FindHeadband(0xA1000003).team == 1 && Card(Player(0xA1000003)).team == 1);
+        Assert.Equal(new[] { 0xA1000002u, 0xA1000003u }, Gameplay.teams[1].players.Select(p => p.UID).OrderBy(u => u));
+
+        // From one team, random teams for two teams deal the three players two and one.
+        Team.ChangeTeam(Player(0xA1000001), 1);
+        RunUntil(() => Gameplay.teams[1].players.Count == 3);
+        HostConsole.Find("AdminMenuManager").GetComponent<AdminMenuManager>().RandomTeamPlayers();
+        RunUntil(() => Gameplay.teams[0].players.Count == 2 && Gameplay.teams[1].players.Count == 1
+            && Gameplay.playersList.All(p => RadioBase.FindHeadband(p.UID).team == p.team && Card(p).team == p.team));
+    }
+}
