@@ -97,7 +97,7 @@ public class Handler : MonoBehaviour
         commander.FindDeviceConf(device, callback, priority);
     }
 
-    /// <summary>A device whose configuration is known goes to the headband or the control-point list; a control point joins the game, and a headband as a player.</summary>
+    /// <summary>A device whose configuration is known goes to the headband or the control-point list; a control point joins the game, and the listed headband as a player.</summary>
     public void PutDeviceInContent(Device device)
     {
         if (device.IsControlPoint)
@@ -109,9 +109,8 @@ public class Handler : MonoBehaviour
         }
         else
         {
-            HeadBand band = FromDeviceToHeadband(device);
-            headbandsAdder.AddHeadband(band);
-            Gameplay.instance.PutPlayerToGame(band);
+            headbandsAdder.AddHeadband(FromDeviceToHeadband(device));
+            Gameplay.instance.PutPlayerToGame(headbandsAdder.allHeadBands.Find(band => band.uid == device.uid));
         }
     }
 

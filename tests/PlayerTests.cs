@@ -63,4 +63,17 @@ public class PlayerTests
         RunUntil(() => Gameplay.teams[0].players.Count == 2 && Gameplay.teams[1].players.Count == 1
             && Gameplay.playersList.All(p => RadioBase.FindHeadband(p.UID).team == p.team && Card(p).team == p.team));
     }
+
+    [Fact]
+    public void AHeadbandFoundAgainKeepsItsPlayerOnTheListedHeadband()
+    {
+        Start();
+        RunUntil(() => Gameplay.playersList.Count == 3);
+
+        Handler.instance.FindAllHeadbands();
+        EngineLoop.Run(3f);
+
+        Assert.Equal(3, Gameplay.playersList.Count);
+        Assert.All(Gameplay.playersList, p => Assert.Contains(p.headband, HeadbandsAdder.instance.allHeadBands));
+    }
 }
