@@ -97,7 +97,7 @@ public class Handler : MonoBehaviour
         commander.FindDeviceConf(device, callback, priority);
     }
 
-    /// <summary>A device whose configuration is known goes to the headband or the control-point list; a control point also joins the game.</summary>
+    /// <summary>A device whose configuration is known goes to the headband or the control-point list; a control point joins the game, and the listed headband as a player.</summary>
     public void PutDeviceInContent(Device device)
     {
         if (device.IsControlPoint)
@@ -110,6 +110,7 @@ public class Handler : MonoBehaviour
         else
         {
             headbandsAdder.AddHeadband(FromDeviceToHeadband(device));
+            Gameplay.instance.PutPlayerToGame(headbandsAdder.allHeadBands.Find(band => band.uid == device.uid));
         }
     }
 
