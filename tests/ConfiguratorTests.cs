@@ -10,17 +10,8 @@ public class ConfiguratorTests
     /// <summary>Starts the console as the start does, on the stand-in base of the settings file, and opens the configurator.</summary>
     private static void Start(string settings = null)
     {
-        RadioBase.Load(settings ?? RadioBase.DefaultSettingsPath);
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Directory.CreateTempSubdirectory("console-test").FullName);
-        Launcher.LoadMainScene();
-        EngineLoop.Frame();
+        Scene.StartConsole(radiobase: settings);
         HostConsole.Execute("click MenuPanelSwitcher/mainConf");
-    }
-
-    private static void RunUntil(Func<bool> condition)
-    {
-        Assert.True(EngineLoop.RunUntil(condition, 40f));
     }
 
     private static HeadBand Band(uint uid)
@@ -31,7 +22,7 @@ public class ConfiguratorTests
     private static HeadBand SelectedBand()
     {
         Start();
-        RunUntil(() => Band(0xA1000002) != null);
+        Scene.RunUntil(() => Band(0xA1000002) != null);
         HeadBand band = Band(0xA1000002);
         HeadBandConfiguration.instance.SelectHeadband(band);
         return band;
@@ -41,7 +32,7 @@ public class ConfiguratorTests
     public void TheStartShowsTheBaseAndItsHeadbandsTaggersAndControlPoint()
     {
         Start();
-        RunUntil(() => Band(0xA1000001) != null && Band(0xA1000002) != null && AdditionalAdder.instance.allAdditinalDevices.Count == 1
+        Scene.RunUntil(() => Band(0xA1000001) != null && Band(0xA1000002) != null && AdditionalAdder.instance.allAdditinalDevices.Count == 1
             && HeadbandsAdder.instance.allHeadBands.Count == 3);
 
         Assert.Equal("B0000001", HostConsole.Find("RadiobaseConfiguration/uid/valueText").GetComponent<UnityEngine.UI.Text>().text);
@@ -53,14 +44,14 @@ public class ConfiguratorTests
     public void ASelectedHeadbandShowsItsSettingsAndItsChangesReachTheBase()
     {
         HeadBand band = SelectedBand();
-        RunUntil(() => HostConsole.Find("HeadBandConfiguration/life/inputField").GetComponent<UnityEngine.UI.InputField>().text == "5");
+        Scene.RunUntil(() => HostConsole.Find("HeadBandConfiguration/life/inputField").GetComponent<UnityEngine.UI.InputField>().text == "5");
 
         HostConsole.Execute("type HeadBandConfiguration/life/inputField 7");
-        RunUntil(() => RadioBase.FindHeadband(0xA1000002).life == 7);
+        Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000002).life == 7);
 
         TaggerConfiguration.instance.SelectTager(band.taggers[0]);
         HostConsole.Execute("type TaggerConfiguration/fireRate/inputField 900");
-        RunUntil(() => RadioBase.FindTagger(0xC1000002).fireRate == 900);
+        Scene.RunUntil(() => RadioBase.FindTagger(0xC1000002).fireRate == 900);
     }
 
     [Fact]
@@ -72,7 +63,7 @@ public class ConfiguratorTests
 
         HeadBandConfiguration.instance.OnPresetPeek(preset);
 
-        RunUntil(() => RadioBase.FindHeadband(0xA1000002).health == 250);
+        Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000002).health == 250);
     }
 
     [Fact]
@@ -85,11 +76,11 @@ public class ConfiguratorTests
         HeadbandHandler.instance.Indicate(band);
         HeadbandHandler.instance.TestHeadband(band);
         MasterSlaveHandler.instance.SetSlaveToMasterByID(3, 2);
-        RunUntil(() => indicated && RadioBase.FindHeadband(0xA1000002).lastGroupCommand?.SequenceEqual(new byte[] { 3, 1 }) == true
+        Scene.RunUntil(() => indicated && RadioBase.FindHeadband(0xA1000002).lastGroupCommand?.SequenceEqual(new byte[] { 3, 1 }) == true
             && RadioBase.FindHeadband(0xA1000002).slaveUid == 0xA1000003);
 
         HostConsole.Execute("type RadiobaseConfiguration/freqInputField/inputField 5");
-        RunUntil(() => RadioBase.Frequency == 5 && HeadbandsAdder.instance.allHeadBands.Count == 0);
+        Scene.RunUntil(() => RadioBase.Frequency == 5 && HeadbandsAdder.instance.allHeadBands.Count == 0);
     }
 
     [Fact]
@@ -99,7 +90,7 @@ public class ConfiguratorTests
         File.WriteAllText(settings, "{\"port\": 9, \"answers\": false}");
         Start(settings);
 
-        RunUntil(() => HostConsole.Find("MessagesCofigurator/messageBlocksDevice1").activeSelf
+        Scene.RunUntil(() => HostConsole.Find("MessagesCofigurator/messageBlocksDevice1").activeSelf
             && !HostConsole.Find("MessagesCofigurator/messageBlocksDevice0").activeSelf);
     }
 }

@@ -12,19 +12,8 @@ public class PlayerTests
     /// process, and opens the configurator, which finds the headbands.</summary>
     private static void Start()
     {
-        RadioBase.Load(RadioBase.DefaultSettingsPath);
-        EngineLoop.Reset();
-        Gameplay.teams.Clear();
-        Gameplay.playersList.Clear();
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Directory.CreateTempSubdirectory("console-test").FullName);
-        Launcher.LoadMainScene();
-        EngineLoop.Frame();
+        Scene.StartConsole();
         HostConsole.Execute("click MenuPanelSwitcher/mainConf");
-    }
-
-    private static void RunUntil(Func<bool> condition)
-    {
-        Assert.True(EngineLoop.RunUntil(condition, 40f));
     }
 
     private static Player Player(uint uid)
@@ -43,7 +32,7 @@ public class PlayerTests
     public void HeadbandsBecomePlayersInTheirTeamsAndChangeTeam()
     {
         Start();
-        RunUntil(() => Gameplay.playersList.Count == 3);
+        Scene.RunUntil(() => Gameplay.playersList.Count == 3);
         HostConsole.Execute("click MenuPanelSwitcher/newGame");
 
         Assert.Equal((0, Player(0xA1000001).profile.name), Card(Player(0xA1000001)));
@@ -53,14 +42,14 @@ public class PlayerTests
         Assert.All(Gameplay.playersList, p => Assert.NotNull(p.profile.avatar));
 
         Team.ChangeTeam(Player(0xA1000003), 1);
-        RunUntil(() => RadioBase.FindHeadband(0xA1000003).team == 1 && Card(Player(0xA1000003)).team == 1);
+        Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000003).team == 1 && Card(Player(0xA1000003)).team == 1);
         Assert.Equal(new[] { 0xA1000002u, 0xA1000003u }, Gameplay.teams[1].players.Select(p => p.UID).OrderBy(u => u));
 
         // From one team, random teams for two teams deal the three players two and one.
         Team.ChangeTeam(Player(0xA1000001), 1);
-        RunUntil(() => Gameplay.teams[1].players.Count == 3);
+        Scene.RunUntil(() => Gameplay.teams[1].players.Count == 3);
         HostConsole.Find("AdminMenuManager").GetComponent<AdminMenuManager>().RandomTeamPlayers();
-        RunUntil(() => Gameplay.teams[0].players.Count == 2 && Gameplay.teams[1].players.Count == 1
+        Scene.RunUntil(() => Gameplay.teams[0].players.Count == 2 && Gameplay.teams[1].players.Count == 1
             && Gameplay.playersList.All(p => RadioBase.FindHeadband(p.UID).team == p.team && Card(p).team == p.team));
     }
 
@@ -68,7 +57,7 @@ public class PlayerTests
     public void AHeadbandFoundAgainKeepsItsPlayerOnTheListedHeadband()
     {
         Start();
-        RunUntil(() => Gameplay.playersList.Count == 3);
+        Scene.RunUntil(() => Gameplay.playersList.Count == 3);
 
         Handler.instance.FindAllHeadbands();
         EngineLoop.Run(3f);

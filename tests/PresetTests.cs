@@ -13,18 +13,7 @@ public class PresetTests
     /// <summary>Starts the console as the start does, on the data folder given or a new one.</summary>
     private static string Start(string data = null)
     {
-        RadioBase.Load(RadioBase.DefaultSettingsPath);
-        EngineLoop.Reset();
-        data = data ?? Directory.CreateTempSubdirectory("console-test").FullName;
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", data);
-        Launcher.LoadMainScene();
-        EngineLoop.Frame();
-        return data;
-    }
-
-    private static void RunUntil(Func<bool> condition)
-    {
-        Assert.True(EngineLoop.RunUntil(condition, 10f));
+        return Scene.StartConsole(data);
     }
 
     private static bool Lists(string configurator, string name)
@@ -42,7 +31,7 @@ public class PresetTests
     public void APresetIsCreatedEditedFilteredKeptAcrossARestartAndDeleted()
     {
         string data = Start();
-        RunUntil(() => PresetConfigurationSpawner.instance.GetAllPresets().Count(p => p.defaultPreset) == 3
+        Scene.RunUntil(() => PresetConfigurationSpawner.instance.GetAllPresets().Count(p => p.defaultPreset) == 3
             && Lists("HeadBandConfiguration", "Presets/band") && Lists("TaggerConfiguration", "Presets/tag")
             && Lists("ControlPointConfiguration", "Presets/additional"));
 
@@ -53,13 +42,13 @@ public class PresetTests
         HostConsole.Execute("type " + MANAGER + "commentFieldPreset for the test");
         HostConsole.Execute("pick " + MANAGER + "typeDropdown 1");
         HostConsole.Execute("type " + MANAGER + "bandConfiguration/health/inputField 150");
-        RunUntil(() => Lists("HeadBandConfiguration", "mine"));
+        Scene.RunUntil(() => Lists("HeadBandConfiguration", "mine"));
         HostConsole.Execute("pick " + MANAGER + "typeDropdown 2");
         HostConsole.Execute("type " + MANAGER + "tagConfiguration/fireRate/inputField 900");
-        RunUntil(() => Lists("TaggerConfiguration", "mine") && !Lists("HeadBandConfiguration", "mine"));
+        Scene.RunUntil(() => Lists("TaggerConfiguration", "mine") && !Lists("HeadBandConfiguration", "mine"));
         HostConsole.Execute("pick " + MANAGER + "typeDropdown 3");
         HostConsole.Execute("type " + MANAGER + "additionalConfiguration/hits0/inputField 7");
-        RunUntil(() => Lists("ControlPointConfiguration", "mine") && !Lists("TaggerConfiguration", "mine"));
+        Scene.RunUntil(() => Lists("ControlPointConfiguration", "mine") && !Lists("TaggerConfiguration", "mine"));
 
         PresetConfiguration saved = Saved(data, preset.UID);
         Assert.Equal(("mine", "for the test", PresetConfiguration.presetType.additional), (saved.name, saved.comment, saved.type));
@@ -72,13 +61,13 @@ public class PresetTests
         Assert.False(HostConsole.Find("PresetConfigurationSpawner/spawnContainer/defaultPresetTag").activeSelf);
 
         Start(data);
-        RunUntil(() => Lists("ControlPointConfiguration", "mine"));
+        Scene.RunUntil(() => Lists("ControlPointConfiguration", "mine"));
         PresetConfiguration loaded = PresetConfigurationSpawner.GetPresetByUID(preset.UID);
         Assert.Equal(("for the test", 150, 900, 7), (loaded.comment, loaded.configBand[0], loaded.configTag[10], loaded.configAdditionalCP[2]));
 
         HostConsole.Execute("click PresetConfigurationSpawner/spawnContainer/prefabPreset(Clone)");
         HostConsole.Execute("click " + MANAGER + "deletePresetButton");
-        RunUntil(() => !Lists("ControlPointConfiguration", "mine"));
+        Scene.RunUntil(() => !Lists("ControlPointConfiguration", "mine"));
         Assert.Null(PresetConfigurationSpawner.GetPresetByUID(preset.UID));
         Assert.Empty(Directory.GetFiles(Path.Combine(data, PresetConfiguration.LOAD_FOLDER)));
     }

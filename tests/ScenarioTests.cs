@@ -17,19 +17,8 @@ public class ScenarioTests
     /// </summary>
     private static void Start(string dataPath)
     {
-        RadioBase.Load(RadioBase.DefaultSettingsPath);
-        EngineLoop.Reset();
-        Gameplay.teams.Clear();
-        SpawnerSettings.instance = null;
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath);
-        Launcher.LoadMainScene();
-        EngineLoop.Frame();
-        RunUntil(() => ScenarioSpawner.instance.selectedScenario != null);
-    }
-
-    private static void RunUntil(Func<bool> condition)
-    {
-        Assert.True(EngineLoop.RunUntil(condition, 40f));
+        Scene.StartConsole(dataPath);
+        Scene.RunUntil(() => ScenarioSpawner.instance.selectedScenario != null);
     }
 
     private static string[] AdminDropdown()

@@ -1,12 +1,16 @@
 using System;
 using System.IO;
+using System.IO.Ports;
+using FinalStatistic;
 using UnityEngine;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Starts a scene as the start does: root objects with the manager components, the scene load, the first frame.</summary>
+/// <summary>Starts a scene as the start does.</summary>
 internal static class Scene
 {
+    /// <summary>Root objects with the given manager components, the scene load, the first frame.</summary>
     public static void Start(params Type[] managers)
     {
         EngineLoop.Reset();
@@ -17,5 +21,32 @@ internal static class Scene
         }
         EngineLoop.LoadScene();
         EngineLoop.Frame();
+    }
+
+    /// <summary>
+    /// The whole console as the start makes it, on the stand-in base of the radio base settings file and the given data
+    /// folder (a new one by default), after its first frame; returns the data folder.
+    /// </summary>
+    public static string StartConsole(string data = null, string radiobase = null)
+    {
+        RadioBase.Load(radiobase ?? RadioBase.DefaultSettingsPath);
+        EngineLoop.Reset();
+        // Static lists and events outlive the scene here; a new process starts without them.
+        Gameplay.teams.Clear();
+        Gameplay.playersList.Clear();
+        Gameplay.additionallist.Clear();
+        AdditionalSpawner.gameCP.Clear();
+        SpawnerSettings.instance = null;
+        FinalStatisticSettings.onSync = null;
+        data = data ?? Directory.CreateTempSubdirectory("console-test").FullName;
+        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", data);
+        Launcher.LoadMainScene();
+        EngineLoop.Frame();
+        return data;
+    }
+
+    public static void RunUntil(Func<bool> condition, float seconds = 40f)
+    {
+        Assert.True(EngineLoop.RunUntil(condition, seconds));
     }
 }

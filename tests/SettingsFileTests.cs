@@ -18,24 +18,12 @@ public class SettingsFileTests
     /// restart does, and the static lists and events its classes fill start empty, as in a new process.</summary>
     private static void Start(string data)
     {
-        RadioBase.Load(RadioBase.DefaultSettingsPath);
-        EngineLoop.Reset();
-        Gameplay.additionallist.Clear();
-        AdditionalSpawner.gameCP.Clear();
-        FinalStatisticSettings.onSync = null;
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", data);
-        Launcher.LoadMainScene();
-        EngineLoop.Frame();
+        Scene.StartConsole(data);
     }
 
     private static string NewData()
     {
         return Directory.CreateTempSubdirectory("console-test").FullName;
-    }
-
-    private static void RunUntil(Func<bool> condition)
-    {
-        Assert.True(EngineLoop.RunUntil(condition, 40f));
     }
 
     private static string Text(string path)
@@ -84,13 +72,13 @@ public class SettingsFileTests
         string data = NewData();
         Start(data);
         HostConsole.Execute("click MenuPanelSwitcher/mainConf");
-        RunUntil(() => AdminCard() != null);
+        Scene.RunUntil(() => AdminCard() != null);
 
         HostConsole.Execute("type " + AdminCard() + "/nameField Gate");
         Start(data);
         HostConsole.Execute("click MenuPanelSwitcher/mainConf");
 
-        RunUntil(() => AdminCard() != null);
+        Scene.RunUntil(() => AdminCard() != null);
         Assert.Equal("Gate", Text(AdminCard() + "/nameField"));
         Assert.True(File.Exists(Path.Combine(data, "customize", "additionalNames", "D1000001.json")));
     }
@@ -122,7 +110,7 @@ public class SettingsFileTests
         Start(data);
 
         SoundSettings settings = HostConsole.Find("SoundSettings").GetComponent<SoundSettings>();
-        RunUntil(() => settings.backgroundSoundSettings.settings_volume_background_menu == 0.3f);
+        Scene.RunUntil(() => settings.backgroundSoundSettings.settings_volume_background_menu == 0.3f);
         Assert.Equal(0.6f, settings.effectSoundSettings.settings_volume_effects);
         Assert.Equal(0.3f, HostConsole.Find("SoundSettings/audioSource_volumeMenu").GetComponent<AudioSource>().volume);
         Assert.True(File.Exists(Path.Combine(data, "customize", "music", "default", "customMusicSettings.json")));
@@ -141,7 +129,7 @@ public class SettingsFileTests
             HostConsole.Execute("type EndGameSettings/clubPhoneField 555");
             Start(data);
 
-            RunUntil(() => HostConsole.Find("ForumClub/loginClubText").GetComponent<Text>().text == "arena");
+            Scene.RunUntil(() => HostConsole.Find("ForumClub/loginClubText").GetComponent<Text>().text == "arena");
             Assert.Equal("Arena", Text("EndGameSettings/clubNameField"));
             Assert.Equal("555", Text("EndGameSettings/clubPhoneField"));
             Assert.Contains("Arena", File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
@@ -160,7 +148,7 @@ public class SettingsFileTests
         HostConsole.Execute("click MenuPanelSwitcher/mainConf");
 
         string logs = Path.Combine(data, "Save_Logs");
-        RunUntil(() => Directory.Exists(logs) && Directory.GetFiles(logs, "*.txt", SearchOption.AllDirectories)
+        Scene.RunUntil(() => Directory.Exists(logs) && Directory.GetFiles(logs, "*.txt", SearchOption.AllDirectories)
             .Any(file => File.ReadAllText(file).Contains("LogTo: ")));
     }
 }

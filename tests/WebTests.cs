@@ -23,23 +23,14 @@ public class WebTests : IDisposable
         server.Start(port, Directory.CreateTempSubdirectory("firmware").FullName);
         Environment.SetEnvironmentVariable("WEB_SERVER", "http://127.0.0.1:" + port);
 
-        RadioBase.Load(RadioBase.DefaultSettingsPath);
-        EngineLoop.Reset();
         WebManager.haveInternetConnection = false;
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Directory.CreateTempSubdirectory("console-test").FullName);
-        Launcher.LoadMainScene();
-        EngineLoop.Frame();
+        Scene.StartConsole();
     }
 
     public void Dispose()
     {
         Environment.SetEnvironmentVariable("WEB_SERVER", null);
         server.Stop();
-    }
-
-    private static void RunUntil(Func<bool> condition)
-    {
-        Assert.True(EngineLoop.RunUntil(condition, 40f));
     }
 
     private static bool Notified(int id)
@@ -58,7 +49,7 @@ public class WebTests : IDisposable
         HostConsole.Execute("type " + Form + "contactsField 555");
         HostConsole.Execute("type " + Form + "cityField Riga");
         HostConsole.Execute("click " + Form + "registerButton");
-        RunUntil(() => HostConsole.Find("ForumClub/loginClubText").GetComponent<Text>().text == login);
+        Scene.RunUntil(() => HostConsole.Find("ForumClub/loginClubText").GetComponent<Text>().text == login);
     }
 
     private static void Login(string login, string password)
@@ -71,7 +62,7 @@ public class WebTests : IDisposable
     [Fact]
     public void TheConnectionShowsOnline()
     {
-        RunUntil(() => WebManager.haveInternetConnection);
+        Scene.RunUntil(() => WebManager.haveInternetConnection);
         Assert.Equal(WebSender.ConnectionResult.success, WebManager.Connection);
     }
 
@@ -88,7 +79,7 @@ public class WebTests : IDisposable
 
         Login("arena", "secret");
 
-        RunUntil(() => EngineLoop.AllComponents().OfType<Button>().Any(b => b.gameObject.name == "Eve"));
+        Scene.RunUntil(() => EngineLoop.AllComponents().OfType<Button>().Any(b => b.gameObject.name == "Eve"));
         Assert.Contains(EngineLoop.AllComponents().OfType<Button>(), b => b.gameObject.name == "Bob");
         Assert.Equal(server.Clubs[0].idclub, ForumClub.ID_CLUB);
     }
@@ -100,6 +91,6 @@ public class WebTests : IDisposable
 
         Login("arena", "wrong");
 
-        RunUntil(() => Notified(17));
+        Scene.RunUntil(() => Notified(17));
     }
 }
