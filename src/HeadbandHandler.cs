@@ -230,15 +230,14 @@ public class HeadbandHandler : MonoBehaviour
                         }
                     default:
                         {
-                            // Any status other than Loading ends the transfer; success is told
-                            // apart only by the exact text "completed" in msg.
-                            if (msg == "completed")
+                            // Every status but Loading lands here, the Log after the header too.
+                            if (status == UpdateStatus.Completed)
                             {
                                 LoadingUpdatesManager.instance.SetComplete();
                             }
                             else
                             {
-                                LoadingUpdatesManager.instance.SetError(msg);
+                                LoadingUpdatesManager.instance.SetError(status == UpdateStatus.Bad_revision ? "bad revision" : msg);
                             }
                             break;
                         }

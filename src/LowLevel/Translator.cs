@@ -517,9 +517,8 @@ namespace LowLevel
                 Debug.Log(result2);
 
             }
-            // TimeoutUSB is returned when the header step fails, so the header's own failure
-            // reason reaches only logCallback.
-            return result2;
+            // A failed header returns its own reason.
+            return result1 == UpdateReturn.OK ? result2 : result1;
         }
 
         /// <summary>
