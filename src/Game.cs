@@ -58,11 +58,16 @@ public class Game
 
 	public void StopRound(List<Player> players) 
 	{
+		if (rounds.Count > 0)
+		{
+			rounds[rounds.Count - 1].StopRound(players);
+		}
 		SaveGame();
     }
 
 	public void StartRound(List<Player> players)
     {
+		rounds.Add(new Round(players));
 		SaveGame();
     }
 

@@ -175,7 +175,7 @@ public class PlayerStat
     public PlayerStat   Clone()
     {
         // cp1 and cp2 are not copied, and callbacks are not carried over.
-        return (new PlayerStat() { score = this.score, kills = this.kills, deaths = this.deaths, hits = this.hits, injury = this.injury, shots = this.shots, reloads = this.reloads});
+        return (new PlayerStat() { score = this.score, kills = this.kills, deaths = this.deaths, shots = this.shots, hits = this.hits, injury = this.injury, reloads = this.reloads});
     }
 
     public void         SetNewStatistic(PlayerStat stat)
@@ -183,10 +183,9 @@ public class PlayerStat
         score = stat.score;
         kills = stat.kills;
         deaths = stat.deaths;
+        shots = stat.shots;
         hits = stat.hits;
         injury = stat.injury;
-        // hits is assigned before shots, so accuracy uses the previous shot count.
-        shots = stat.shots;
         reloads = stat.reloads;
         cp1 = stat.cp1;
         cp2 = stat.cp2;
