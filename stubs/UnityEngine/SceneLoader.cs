@@ -185,7 +185,7 @@ namespace UnityEngine
             {
                 return Resolve(type, fieldName, owner, depth);
             }
-            if (type == typeof(Sprite) || typeof(Texture).IsAssignableFrom(type))
+            if (type == typeof(Sprite) || typeof(Texture).IsAssignableFrom(type) || type == typeof(AudioClip))
             {
                 return Placeholder(type);
             }
@@ -204,9 +204,13 @@ namespace UnityEngine
             return type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : RuntimeHelpers.GetUninitializedObject(type);
         }
 
-        /// <summary>Missing art: a blank 16 by 16 texture, or a sprite of it.</summary>
+        /// <summary>Missing art: a blank 16 by 16 texture, or a sprite of it; a second of silence for a sound.</summary>
         private static Object Placeholder(Type type)
         {
+            if (type == typeof(AudioClip))
+            {
+                return AudioClip.Create("placeholder", 44100, 1, 44100, false);
+            }
             Texture2D texture = new Texture2D(16, 16);
             texture.name = "placeholder";
             if (type == typeof(Sprite))
