@@ -74,8 +74,8 @@ public class FinalStatisticPDFManager : MonoBehaviour
         bool complete = false;
         Thread myNewThread = new Thread(delegate ()
         {
-            // Colons are replaced because they are not allowed in Windows file names.
-            string name = DateTime.Now.ToString("G").Replace(':', '-') + ".pdf";
+            // Colons and slashes are replaced because they are not allowed in file names.
+            string name = DateTime.Now.ToString("G").Replace(':', '-').Replace('/', '-') + ".pdf";
             string fullPath = Path.Combine(Directory.GetParent(Saver.Saver.ApplicationDataPath).FullName, "Games_PDF", name);
 
             CreateNewThread(texturesByte, backgroundArrayBytes, fullPath);
