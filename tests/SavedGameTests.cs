@@ -54,8 +54,6 @@ public class SavedGameTests
         int events = game.gameEvents.currentEvents.Count;
 
         Scene.StartConsole(data, radiobase);
-        // The scene's list item carries the entry; the stand-in's scene data cannot give a prefab a component.
-        HostConsole.Find("GameSaver/gameSaverUIHandler/scrollGame/scrollView").GetComponent<ScrollView>().itemPrefab.gameObject.AddComponent<GameSaveUI>();
         FindPlayers();
         Scene.RunUntil(() => GameSaver.LastGameCount == 1);
         EngineLoop.Frame();

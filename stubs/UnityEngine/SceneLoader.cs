@@ -42,7 +42,7 @@ namespace UnityEngine
         /// a number for a list or array of scene references makes that many child objects, and {"count": n, "with": [type
         /// names]} gives each of them those components too; under an object path, "children": [{"name", "with": {type name:
         /// field values}}] adds child objects with those components; {"component": type name} gives a field of an abstract
-        /// type a child object with that component.
+        /// type, or a template object or transform, an object with that component.
         /// </summary>
         internal static void ApplyValues(string path)
         {
@@ -101,7 +101,9 @@ namespace UnityEngine
                 }
                 else if (IsSceneReference(field.FieldType) && value["component"] != null)
                 {
-                    field.SetValue(component, Resolve(ComponentType((string)value["component"]), field.Name, component.gameObject, 0));
+                    Component made = (Component)Resolve(ComponentType((string)value["component"]), field.Name, component.gameObject, 0);
+                    field.SetValue(component, field.FieldType == typeof(GameObject) ? made.gameObject
+                        : typeof(Transform).IsAssignableFrom(field.FieldType) ? made.transform : (object)made);
                 }
                 else
                 {
