@@ -207,6 +207,15 @@ namespace UnityEngine
             }
         }
 
+        private static T Get<T>(string key, T defaultValue)
+        {
+            lock (sync)
+            {
+                object value;
+                return Values().TryGetValue(key, out value) && value is T stored ? stored : defaultValue;
+            }
+        }
+
         public static string GetString(string key)
         {
             return GetString(key, "");
@@ -214,11 +223,7 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue)
         {
-            lock (sync)
-            {
-                object value;
-                return Values().TryGetValue(key, out value) && value is string s ? s : defaultValue;
-            }
+            return Get(key, defaultValue);
         }
 
         public static int GetInt(string key)
@@ -228,11 +233,7 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue)
         {
-            lock (sync)
-            {
-                object value;
-                return Values().TryGetValue(key, out value) && value is int i ? i : defaultValue;
-            }
+            return Get(key, defaultValue);
         }
 
         public static float GetFloat(string key)
@@ -242,11 +243,7 @@ namespace UnityEngine
 
         public static float GetFloat(string key, float defaultValue)
         {
-            lock (sync)
-            {
-                object value;
-                return Values().TryGetValue(key, out value) && value is float f ? f : defaultValue;
-            }
+            return Get(key, defaultValue);
         }
 
         public static void SetString(string key, string value)
