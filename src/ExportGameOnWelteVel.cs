@@ -119,15 +119,15 @@ public class ExportGameOnWelteVel :  MonoBehaviour
         gameToExport.game_info.poligon = polygonName;
         try
         {
-            // Start time and duration are in Unix seconds. If reading the game times throws,
-            // values based on the current time are used instead.
+            // Start time is in Unix seconds, the duration in seconds. If reading the game times
+            // throws, the start is now and the duration one hour.
             gameToExport.game_info.date_start_game = (int)new DateTimeOffset(currentGame.info.StartGameTime).ToUnixTimeSeconds();
             gameToExport.game_info.duration_of_the_game = (int)new DateTimeOffset(currentGame.info.EndGameTime).ToUnixTimeSeconds() - (int)new DateTimeOffset(currentGame.info.StartGameTime).ToUnixTimeSeconds();
         }
         catch
         {
             gameToExport.game_info.date_start_game = (int)new DateTimeOffset(DateTime.Now).ToUnixTimeSeconds();
-            gameToExport.game_info.duration_of_the_game = (int)new DateTimeOffset(DateTime.Now.AddHours(1)).ToUnixTimeSeconds();
+            gameToExport.game_info.duration_of_the_game = 3600;
         }
 
 

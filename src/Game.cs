@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// A saved game record. Players always come from the live list, and the setter ignores any value it
@@ -76,11 +77,14 @@ public class Game
 		gameEvents.SetEvent(pack);
 	}
 
+	/// <summary>
+	/// The events of the pages still held; pages freed after a save are left out.
+	/// </summary>
 	public List<EventPacket> AllEvents
 	{
 		get
 		{
-			return null;
+			return gameEvents.events.Where(page => page != null).SelectMany(page => page).ToList();
 		}
 	}
 

@@ -56,7 +56,8 @@ public class WebManager : MonoBehaviour
 
     private static string m_link_post_custom = null;
 
-    public static string LANGUAGE = "ru";
+    // The QR page opens in the console's language.
+    public static string LANGUAGE => I2.Loc.LocalizationManager.CurrentLanguage == "Russian" ? "ru" : "en";
 
     IEnumerator Start()
     {

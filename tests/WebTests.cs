@@ -11,7 +11,9 @@ using Xunit;
 public class WebTests : IDisposable
 {
     private const string Form = "ForumClub/forumRegistration/";
+    private const string PlayerCard = "ForumClub/editCardPlayer/";
     private readonly WebStatsServer server = new WebStatsServer();
+    private readonly string data;
 
     /// <summary>The server stand-in on a free port, WEB_SERVER pointing at it, and the console started as the start does.</summary>
     public WebTests()
@@ -24,7 +26,8 @@ public class WebTests : IDisposable
         Environment.SetEnvironmentVariable("WEB_SERVER", "http://127.0.0.1:" + port);
 
         WebManager.haveInternetConnection = false;
-        Scene.StartConsole();
+        ForumClub.isLogin = false;
+        data = Scene.StartConsole();
     }
 
     public void Dispose()
@@ -50,6 +53,11 @@ public class WebTests : IDisposable
         HostConsole.Execute("type " + Form + "cityField Riga");
         HostConsole.Execute("click " + Form + "registerButton");
         Scene.RunUntil(() => HostConsole.Find("ForumClub/loginClubText").GetComponent<Text>().text == login);
+    }
+
+    private static bool Card(string name)
+    {
+        return EngineLoop.AllComponents().OfType<Button>().Any(b => b.gameObject.name == name && b.gameObject.activeInHierarchy);
     }
 
     private static void Login(string login, string password)
@@ -92,5 +100,87 @@ public class WebTests : IDisposable
         Login("arena", "wrong");
 
         Scene.RunUntil(() => Notified(17));
+    }
+
+    [Fact]
+    public void AClubLoggedInAtQuitIsLoggedInAgainAtStartAndALoggedOutOneIsNot()
+    {
+        Register("arena", "secret");
+        lock (server)
+        {
+            server.Clubs[0].players.Add(new WebStatsServer.Player { idplayer = 50, name = "Bob" });
+        }
+
+        Scene.StartConsole(data);
+        Scene.RunUntil(() => Card("Bob"));
+
+        HostConsole.Execute("call ForumClub Exit");
+        Assert.False(ForumClub.isLogin);
+        Assert.Equal(1f, HostConsole.Find("ForumMenu/registrationContainer").GetComponent<CanvasGroup>().alpha);
+        Scene.StartConsole(data);
+        Assert.False(File.Exists(Path.Combine(data, "club.json")));
+    }
+
+    [Fact]
+    public void AClubPlayerIsAddedEditedGivenAnAvatarAndDeleted()
+    {
+        Register("arena", "secret");
+        HostConsole.Execute("call ForumClub AddPlayer");
+        HostConsole.Execute("type ForumPlayerAdder/username Bob");
+        HostConsole.Execute("call ForumPlayerAdder AddPlayer");
+        Scene.RunUntil(() => Card("Bob"));
+        WebStatsServer.Player bob = server.Clubs[0].players.Single();
+        Assert.Equal(bob.idplayer.ToString(), HostConsole.Find(PlayerCard + "idText").GetComponent<Text>().text);
+        Assert.Equal(bob.temppas, HostConsole.Find(PlayerCard + "tempPassText").GetComponent<Text>().text);
+
+        HostConsole.Execute("type " + PlayerCard + "username Robert");
+        HostConsole.Execute("type " + PlayerCard + "cityField Riga");
+        HostConsole.Execute("call " + PlayerCard.TrimEnd('/') + " ApplySettings");
+        Scene.RunUntil(() => Card("Robert"));
+        Assert.Equal("Riga", bob.cityname);
+
+        string png = Path.Combine(data, "face.png");
+        File.WriteAllBytes(png, new Texture2D(40, 30).EncodeToPNG());
+        HostConsole.Execute("click " + PlayerCard + "imagePickerAvatar/buttonPick");
+        HostConsole.Execute("file " + png);
+        Scene.RunUntil(() => HostConsole.Find(PlayerCard + "avatar").GetComponent<RawImage>().texture.width == 40);
+        Assert.Equal(1, bob.is_setavatar);
+
+        HostConsole.Execute("call " + PlayerCard.TrimEnd('/') + " DeletePlayer");
+        Scene.RunUntil(() => !Card("Robert"));
+        Assert.Empty(server.Clubs[0].players);
+    }
+
+    [Fact]
+    public void AClubTeamIsAddedGivenToAPlayerEditedAndDeleted()
+    {
+        Register("arena", "secret");
+        lock (server)
+        {
+            server.Clubs[0].players.Add(new WebStatsServer.Player { idplayer = 50, name = "Bob" });
+        }
+        Login("arena", "secret");
+        Scene.RunUntil(() => Card("Bob"));
+        HostConsole.Execute("call ForumClub AddTeam");
+        HostConsole.Execute("type ForumTeamAdder/username Reds");
+        HostConsole.Execute("call ForumTeamAdder AddTeam");
+        Scene.RunUntil(() => Card("Reds"));
+        WebStatsServer.Team reds = server.Clubs[0].teams.Single();
+        HostConsole.Execute("click PlayerDRADELORSpawner/container/Bob");
+        HostConsole.Execute("click " + PlayerCard + "teamPicker");
+        HostConsole.Execute("click TeamDRADELORSpawner/container/Reds");
+        Assert.Equal("Reds", HostConsole.Find(PlayerCard + "teamName").GetComponent<Text>().text);
+        HostConsole.Execute("call " + PlayerCard.TrimEnd('/') + " ApplySettings");
+        Scene.RunUntil(() => server.Clubs[0].players[0].currteam == reds.idteam.ToString());
+
+        HostConsole.Execute("click TeamDRADELORSpawner/container/Reds");
+        HostConsole.Execute("type ForumClub/editCardTeam/teamName Blues");
+        HostConsole.Execute("call ForumClub/editCardTeam ApplySettings");
+        Scene.RunUntil(() => Card("Blues"));
+        Assert.Equal("Blues", reds.name);
+
+        HostConsole.Execute("call ForumClub/editCardTeam DeleteTeam");
+        Scene.RunUntil(() => !Card("Blues"));
+        Assert.Empty(server.Clubs[0].teams);
     }
 }
