@@ -3,10 +3,15 @@ using System.IO;
 using System.IO.Ports;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.UI;
+using Newtonsoft.Json.Linq;
 using Xunit;
+using ZXing;
+using ZXing.Common;
+using ZXing.QrCode;
 
 public class WebTests : IDisposable
 {
@@ -58,6 +63,19 @@ public class WebTests : IDisposable
     private static bool Card(string name)
     {
         return EngineLoop.AllComponents().OfType<Button>().Any(b => b.gameObject.name == name && b.gameObject.activeInHierarchy);
+    }
+
+    /// <summary>What a phone reads from the code on screen: the texture's rows top first, as shown.</summary>
+    private static string ReadQR(Texture2D texture)
+    {
+        Color32[] pixels = texture.GetPixels32();
+        byte[] grey = new byte[pixels.Length];
+        for (int i = 0; i < pixels.Length; i++)
+        {
+            grey[(texture.height - 1 - i / texture.width) * texture.width + i % texture.width] = pixels[i].r;
+        }
+        LuminanceSource source = new RGBLuminanceSource(grey, texture.width, texture.height, RGBLuminanceSource.BitmapFormat.Gray8);
+        return new QRCodeReader().decode(new BinaryBitmap(new HybridBinarizer(source))).Text;
     }
 
     private static void Login(string login, string password)
@@ -182,5 +200,79 @@ public class WebTests : IDisposable
         HostConsole.Execute("call ForumClub/editCardTeam DeleteTeam");
         Scene.RunUntil(() => !Card("Blues"));
         Assert.Empty(server.Clubs[0].teams);
+    }
+
+    [Fact]
+    public void AQRCodeScannedOnThePhoneLinksItsPlayerWithNameAndAvatar()
+    {
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+        Scene.RunUntil(() => Gameplay.playersList.Count == 3);
+        Register("arena", "secret");
+        lock (server)
+        {
+            server.Clubs[0].players.Add(new WebStatsServer.Player { idplayer = 50, name = "Bob" });
+            server.Avatars[50] = new Texture2D(40, 30).EncodeToPNG();
+        }
+
+        HostConsole.Execute("call QRAuthorization StartQRAuthorisation");
+        Scene.RunUntil(() => QRAuthorization.IsAuthorisationActive);
+        RawImage code = HostConsole.Find("QRSwitcher/imageQRcode").GetComponent<RawImage>();
+        Player first = Gameplay.playersList[0];
+        string link = ReadQR((Texture2D)code.texture);
+        Assert.Contains("&idplayer=" + first.id + "&idclub=" + server.Clubs[0].idclub + "&", link);
+        Assert.EndsWith("&lang=en", link);
+        using (HttpClient phone = new HttpClient())
+        {
+            phone.GetAsync("http://127.0.0.1:" + server.Port + new Uri(link).PathAndQuery + "&global=50").Wait();
+        }
+
+        Scene.RunUntil(() => code.texture.width == 40);
+        Assert.Equal(50, first.profile.welteVelID);
+        Assert.Equal("Bob", first.profile.name);
+        Assert.Equal("Bob", HostConsole.Find("QRSwitcher/successText").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void AFinishedGameIsExportedToTheServer()
+    {
+        Register("arena", "secret");
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+        Scene.RunUntil(() => Gameplay.playersList.Count == 3 && Gameplay.playersList.All(p => p.statsCheck.lastEmptyPacket));
+        HostConsole.Execute("click MenuPanelSwitcher/newGame");
+        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 1");
+        HostConsole.Execute("type AdminMenuManager/startDelayUI/secondField 1");
+        HostConsole.Execute("call AdminMenuManager/statisticChecker StartGame");
+        Scene.RunUntil(() => Gameplay.playersList.Any(p => p.statistic.kills > 0));
+        HostConsole.Execute("call GameCycle StopGame");
+        Scene.RunUntil(() => GameCycle.gameState == GameState.AfterRound);
+        HostConsole.Execute("call GameCycle EndGame");
+        Scene.RunUntil(() => GameCycle.CurrentGame.info.gameOver);
+
+        HostConsole.Execute("call ExportGameOnWelteVel ShowContainer");
+        HostConsole.Execute("type ExportGameOnWelteVel/gameNameField Final");
+        HostConsole.Execute("type ExportGameOnWelteVel/polygonField Hangar");
+        HostConsole.Execute("click ExportGameOnWelteVel/sendButton");
+
+        Scene.RunUntil(() => server.Games.Count == 1);
+        JObject game = JObject.Parse(server.Games[0]);
+        Assert.Equal("arena", (string)game["login"]);
+        Assert.Equal(WebManager.CreateMD5_1("secret"), (string)game["hash"]);
+        Assert.Equal("Hangar", (string)game["game_info"]["poligon"]);
+        Assert.Equal(3, game["players"].Count());
+        Assert.Contains(game["events"], e => (int)e["type"] == 1);
+    }
+
+    [Fact]
+    public void AWebLinkSetIsKeptForTheNextStartAndAnEmptyOneRestoresTheDefault()
+    {
+        string link = "https://stats.example/custom/upload.php";
+        HostConsole.Execute("type WebLinkSettings/gameLinkField " + link);
+        Assert.Equal(link, WebManager.LINK_GAME_EXPORT);
+
+        Scene.StartConsole(data);
+        Assert.Equal(link, HostConsole.Find("WebLinkSettings/gameLinkField").GetComponent<InputField>().text);
+        HostConsole.Execute("type WebLinkSettings/gameLinkField");
+        Assert.Equal("https://stats-server.example/control/control-upload-post.php", WebManager.LINK_GAME_EXPORT);
+        Assert.False(PlayerPrefs.HasKey("WEB_GAME_LINK_KEY"));
     }
 }
