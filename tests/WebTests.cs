@@ -203,6 +203,28 @@ public class WebTests : IDisposable
     }
 
     [Fact]
+    public void DeletingATeamTheServerNoLongerHasShowsTheServersMessage()
+    {
+        Register("arena", "secret");
+        lock (server)
+        {
+            server.Clubs[0].teams.Add(new WebStatsServer.Team { idteam = 60, name = "Reds" });
+        }
+        Login("arena", "secret");
+        Scene.RunUntil(() => Card("Reds"));
+        HostConsole.Execute("click TeamDRADELORSpawner/container/Reds");
+        lock (server)
+        {
+            server.Clubs[0].teams.Clear();
+        }
+
+        HostConsole.Execute("call ForumClub/editCardTeam DeleteTeam");
+
+        Scene.RunUntil(() => HostConsole.Find("NotificationManager/container").GetComponentsInChildren<NotificationsUI>().Any(n => n.currentText == "Not found"));
+        Assert.True(Card("Reds"));
+    }
+
+    [Fact]
     public void AQRCodeScannedOnThePhoneLinksItsPlayerWithNameAndAvatar()
     {
         HostConsole.Execute("click MenuPanelSwitcher/mainConf");
