@@ -22,8 +22,8 @@ public class ImagePicker : MonoBehaviour
 
     /// <summary>
     /// Opens the file dialog for the extensions (images when none are given). A picked image goes
-    /// into the texture, onImageChanged is raised, then onPicked gets the path. A cancelled dialog
-    /// or a file that is not an image changes nothing.
+    /// into the texture, onPicked gets the path, then onImageChanged is raised, so its listeners
+    /// have the last word. A cancelled dialog or a file that is not an image changes nothing.
     /// </summary>
     protected void LoadImage(Action<string> onPicked, string[] extensions)
     {
@@ -54,7 +54,7 @@ public class ImagePicker : MonoBehaviour
         }
 
         m_texture = texture;
-        onImageChanged?.Invoke();
         onPicked?.Invoke(path);
+        onImageChanged?.Invoke();
     }
 }

@@ -81,6 +81,7 @@ public class PackageDistribution : MonoBehaviour
     /// </summary>
     public void PacketTypeSwitch(EventPacket packet, Player player)
     {
+        StatisticReader.DeveloperLog(packet, player);
         if (packet.isConnectionLost)
         {
             player.statsCheck.lastConnectionLost = true;
@@ -431,6 +432,7 @@ public class PackageDistribution : MonoBehaviour
     /// </summary>
     public void PacketTypeSwitch(EventPacket packet, ControlPoint point)
     {
+        StatisticReader.DeveloperLog(packet);
         if (packet.isConnectionLost)
         {
             point.statsCheck.lastConnectionLost = true;

@@ -39,10 +39,14 @@ namespace UnityEngine
         /// <summary>
         /// The scene's own values, in place of the scene file: a JSON object whose keys are component type names, or
         /// object paths (names from a root joined by '/'), and whose values set serialized fields of those components;
-        /// a number for a list or array of scene references makes that many child objects, and {"count": n, "with": [type
-        /// names]} gives each of them those components too; under an object path, "children": [{"name", "with": {type name:
-        /// field values}}] adds child objects with those components; {"component": type name} gives a field of an abstract
-        /// type, or a template object or transform, an object with that component.
+        /// a number for a list or array of scene references makes that many child objects, and {"count": n, "with":
+        /// [type names]} gives each of them those components too, and an array of objects makes one child each, of the
+        /// type its "component" names if any, with its values; a number for an array of sounds makes that many
+        /// placeholder sounds; values for a reference that is filled set the fields of the component it refers to;
+        /// {"component": type name} gives a field of an abstract type, or a template object or transform, an object
+        /// with that component; {"path": object path} points a reference at that scene object; under an object path,
+        /// "with": {type name: field values} adds those components to the object, and "children": [{"name", "with":
+        /// {type name: field values}}] adds child objects with those components.
         /// </summary>
         internal static void ApplyValues(string path)
         {
@@ -55,6 +59,10 @@ namespace UnityEngine
                 foreach (Component component in targets.ToList())
                 {
                     ApplyValues(component, (JObject)entry.Value);
+                }
+                foreach (JProperty added in ((JObject)entry.Value["with"] ?? new JObject()).Properties())
+                {
+                    ApplyValues(HostConsole.Find(entry.Name).AddComponent(ComponentType(added.Name), 0), (JObject)added.Value);
                 }
                 foreach (JToken child in entry.Value["children"] ?? new JArray())
                 {
@@ -84,26 +92,41 @@ namespace UnityEngine
                 }
                 Type element = field.FieldType.IsArray ? field.FieldType.GetElementType()
                     : field.FieldType.IsGenericType ? field.FieldType.GetGenericArguments()[0] : null;
-                if (element != null && IsSceneReference(element) && value.Type != JTokenType.Array)
+                if (element != null && (IsSceneReference(element) || element == typeof(AudioClip) && value.Type == JTokenType.Integer))
                 {
                     IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
-                    int count = value.Type == JTokenType.Integer ? (int)value : (int)value["count"];
+                    int count = value.Type == JTokenType.Integer ? (int)value : value.Type == JTokenType.Array ? ((JArray)value).Count : (int)value["count"];
                     for (int i = 0; i < count; i++)
                     {
-                        object made = Resolve(element, field.Name + i, component.gameObject, 0);
+                        JObject each = value.Type == JTokenType.Array ? (JObject)value[i] : null;
+                        object made = !IsSceneReference(element) ? Placeholder(element)
+                            : Resolve(each?["component"] != null ? ComponentType((string)each["component"]) : element, field.Name + i, component.gameObject, 0);
                         foreach (JToken with in value.Type == JTokenType.Object ? (JArray)value["with"] : new JArray())
                         {
                             (made as GameObject ?? ((Component)made).gameObject).AddComponent(ComponentType((string)with), 0);
                         }
+                        if (each != null)
+                        {
+                            ApplyValues((Component)made, each);
+                        }
                         list.Add(made);
                     }
                     field.SetValue(component, field.FieldType.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list);
+                }
+                else if (IsSceneReference(field.FieldType) && value["path"] != null)
+                {
+                    GameObject found = HostConsole.Find((string)value["path"]);
+                    field.SetValue(component, field.FieldType == typeof(GameObject) ? found : (object)found.GetComponent(field.FieldType));
                 }
                 else if (IsSceneReference(field.FieldType) && value["component"] != null)
                 {
                     Component made = (Component)Resolve(ComponentType((string)value["component"]), field.Name, component.gameObject, 0);
                     field.SetValue(component, field.FieldType == typeof(GameObject) ? made.gameObject
                         : typeof(Transform).IsAssignableFrom(field.FieldType) ? made.transform : (object)made);
+                }
+                else if (IsSceneReference(field.FieldType) && value.Type == JTokenType.Object && field.GetValue(component) is Component referenced)
+                {
+                    ApplyValues(referenced, (JObject)value);
                 }
                 else
                 {
