@@ -120,7 +120,7 @@ public class SettingsTests : IDisposable
     }
 
     [Fact]
-    public void ACustomMp3CannotBeDecodedHereSoTheRowsKeepTheirDefaultsWhileTogglesAndTimesApply()
+    public void ACustomMp3CannotBeDecodedHereSoTheRowsKeepTheirDefaultsWhileTogglesAndTimesApplyAndAreKept()
     {
         string data = Scene.StartConsole();
         EngineLoop.Run(0.2f);
@@ -146,6 +146,13 @@ public class SettingsTests : IDisposable
         HostConsole.Execute("toggle CustomSoundManager/startGameSIF/toggleUI off");
         HostConsole.Execute("type CustomSoundManager/endIn1SecSIF/inputFieldParams/inputField 30");
         Assert.Null(container.voiceSounds.game_start);
+        Assert.Equal(30, SoundManager.TimeLastTime[0]);
+
+        Scene.StartConsole(data);
+        EngineLoop.Run(0.2f);
+        container = HostConsole.Find("SoundContainer").GetComponent<SoundContainer>();
+        Assert.Null(container.voiceSounds.game_start);
+        Assert.NotNull(container.voiceSounds.round_start);
         Assert.Equal(30, SoundManager.TimeLastTime[0]);
     }
 

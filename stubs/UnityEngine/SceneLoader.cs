@@ -45,12 +45,20 @@ namespace UnityEngine
         /// placeholder sounds; values for a reference that is filled set the fields of the component it refers to;
         /// {"component": type name} gives a field of an abstract type, or a template object or transform, an object
         /// with that component; {"path": object path} points a reference at that scene object; under an object path,
-        /// "with": {type name: field values} adds those components to the object, and "children": [{"name", "with":
+        /// "with": {type name: field values} adds those components to the object first, and "children": [{"name", "with":
         /// {type name: field values}}] adds child objects with those components.
         /// </summary>
         internal static void ApplyValues(string path)
         {
-            foreach (JProperty entry in JObject.Parse(File.ReadAllText(path)).Properties().Where(p => p.Name != "roots"))
+            List<JProperty> entries = JObject.Parse(File.ReadAllText(path)).Properties().Where(p => p.Name != "roots").ToList();
+            foreach (JProperty entry in entries)
+            {
+                foreach (JProperty added in ((JObject)entry.Value["with"] ?? new JObject()).Properties())
+                {
+                    ApplyValues(HostConsole.Find(entry.Name).AddComponent(ComponentType(added.Name), 0), (JObject)added.Value);
+                }
+            }
+            foreach (JProperty entry in entries)
             {
                 IEnumerable<Component> targets = entry.Name.Contains("/")
                     ? HostConsole.Find(entry.Name)?.components ?? new List<Component>()
@@ -59,10 +67,6 @@ namespace UnityEngine
                 foreach (Component component in targets.ToList())
                 {
                     ApplyValues(component, (JObject)entry.Value);
-                }
-                foreach (JProperty added in ((JObject)entry.Value["with"] ?? new JObject()).Properties())
-                {
-                    ApplyValues(HostConsole.Find(entry.Name).AddComponent(ComponentType(added.Name), 0), (JObject)added.Value);
                 }
                 foreach (JToken child in entry.Value["children"] ?? new JArray())
                 {
