@@ -76,7 +76,7 @@ public class MonitorSettingsHandler : MonoBehaviour
     private Display FindAdditionalDisplay()
     {
         Display[] displays = Display.displays;
-        int index = userDisplaysSettings.additionalDisplay.number - 1;
+        int index = (userDisplaysSettings.additionalDisplay?.number ?? 0) - 1;
         if (index < 1 || index >= displays.Length)
         {
             return null;
@@ -138,7 +138,8 @@ public class MonitorSettingsHandler : MonoBehaviour
     #region Saving
 
     /// <summary>
-    /// A missing or unreadable file, or a missing part of it, gives the defaults.
+    /// A missing or unreadable file, or a missing part of it, gives the defaults; so does the
+    /// additional display when there is only one display.
     /// </summary>
     private static UserDisplaysSettings LoadSettings()
     {
@@ -161,7 +162,7 @@ public class MonitorSettingsHandler : MonoBehaviour
         {
             settings.mainDisplay = defaults.mainDisplay;
         }
-        if (!HasResolution(settings.additionalDisplay))
+        if (!HasResolution(settings.additionalDisplay) || defaults.additionalDisplay == null)
         {
             settings.additionalDisplay = defaults.additionalDisplay;
         }
@@ -176,7 +177,7 @@ public class MonitorSettingsHandler : MonoBehaviour
 
     /// <summary>
     /// The main display full screen at its current resolution; display 2 as the additional one,
-    /// with the second screen off.
+    /// with the second screen off. With one display there are no additional display settings.
     /// </summary>
     private static UserDisplaysSettings CreateDefaultSettings()
     {
@@ -195,6 +196,10 @@ public class MonitorSettingsHandler : MonoBehaviour
         settings.additionalDisplay.fullScreen = 1;
         settings.additionalDisplay.number = 2;
 
+        if (displays.Length < 2)
+        {
+            settings.additionalDisplay = null;
+        }
         return settings;
     }
 

@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// The saved settings of all displays: the main display, the additional display and whether the
-/// second screen is shown on it.
+/// The saved settings of all displays: the main display, the additional display (null while there
+/// is only one display) and whether the second screen is shown on it.
 /// </summary>
 [Serializable]
 public class UserDisplaysSettings

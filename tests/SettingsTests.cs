@@ -157,11 +157,14 @@ public class SettingsTests : IDisposable
     }
 
     [Fact]
-    public void TheSecondScreenGoesOnThePickedDisplayAndTheDisplaySettingsAreKeptAcrossARestart()
+    public void TheSecondScreenIsOfferedWithASecondDisplayGoesOnThePickedOneAndIsKeptAcrossARestart()
     {
-        Environment.SetEnvironmentVariable("UNITY_DISPLAYS", "3");
         string data = Scene.StartConsole();
+        Assert.False(Active("AdminAdditionalFunctionsAbility/secondScreen"));
 
+        Environment.SetEnvironmentVariable("UNITY_DISPLAYS", "3");
+        Scene.StartConsole(data);
+        Assert.True(Active("AdminAdditionalFunctionsAbility/secondScreen"));
         HostConsole.Execute("click MonitorSettingsHandler/displayPickersContainer/displayPickerPrefab(Clone)[2]");
         HostConsole.Execute("toggle ToggleDisplay/fullScreenToggle on");
         HostConsole.Execute("click MonitorSettingsHandler/mainDisplaySettings/fullScreen/prev");
