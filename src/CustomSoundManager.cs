@@ -778,7 +778,7 @@ public class CustomSoundManager : MonoBehaviour
                 break;
 
             case SoundNameEnum.winRed:
-                customVoiceContainer.round_stop = clip;
+                customVoiceContainer.team_win[0] = clip;
                 if (haveToggle)
                     customVoiceContainer.toggles[10] = toggle;
 
@@ -793,7 +793,7 @@ public class CustomSoundManager : MonoBehaviour
                 break;
 
             case SoundNameEnum.winBlue:
-                customVoiceContainer.round_pause = clip;
+                customVoiceContainer.team_win[1] = clip;
                 if (haveToggle)
                     customVoiceContainer.toggles[11] = toggle;
 
@@ -808,7 +808,7 @@ public class CustomSoundManager : MonoBehaviour
                 break;
 
             case SoundNameEnum.winYellow:
-                customVoiceContainer.round_unPause = clip;
+                customVoiceContainer.team_win[2] = clip;
                 if (haveToggle)
                     customVoiceContainer.toggles[12] = toggle;
 
@@ -823,7 +823,7 @@ public class CustomSoundManager : MonoBehaviour
                 break;
 
             case SoundNameEnum.winGreen:
-                customVoiceContainer.game_end = clip;
+                customVoiceContainer.team_win[3] = clip;
                 if (haveToggle)
                     customVoiceContainer.toggles[13] = toggle;
 
