@@ -74,6 +74,7 @@ public class SettingsTests : IDisposable
         HostConsole.Execute("key BackQuote");
         EngineLoop.Run(0.1f);
         Assert.True(Active("DevLog/Container"));
+        Scene.RunUntil(() => Text("FPScounter/fpsText").StartsWith("fps: ") && Text("FPScounter/fpsText") != "fps: 0");
 
         HostConsole.Execute("type ForumClub/forumRegistration/loginField arena");
         HostConsole.Execute("type ForumClub/forumRegistration/passwordField secret");
