@@ -463,8 +463,8 @@ public class GameCycle : MonoBehaviour
 
     void CheckForEvents()
     {
-        // Sorted in place, so this reorders SoundManager's own array on every tick.
-        int[] arr = SoundManager.TimeLastTime;
+        // A sorted copy, so the times stay paired with their clips.
+        int[] arr = (int[])SoundManager.TimeLastTime.Clone();
         Array.Sort(arr); // отсноление к неубыванию
         Array.Reverse(arr); // отсноление к невозрастанию
 

@@ -93,8 +93,8 @@ public class HexagonStatistic : MonoBehaviour
     {
         // Kills and deaths are divided as stored; a player with zero deaths can make this ratio
         // undefined or infinite.
-        Player maxKD = FindMax(allPlayers, (a, b) => (a.statistic.kills / a.statistic.deaths).CompareTo(b.statistic.kills / b.statistic.deaths));
-        Player minKD = FindMin(allPlayers, (a, b) => (a.statistic.kills / a.statistic.deaths).CompareTo(b.statistic.kills / b.statistic.deaths));
+        Player maxKD = FindMax(allPlayers, (a, b) => ((float)a.statistic.kills / a.statistic.deaths).CompareTo((float)b.statistic.kills / b.statistic.deaths));
+        Player minKD = FindMin(allPlayers, (a, b) => ((float)a.statistic.kills / a.statistic.deaths).CompareTo((float)b.statistic.kills / b.statistic.deaths));
 
         // Changes countRounds on the shared Player objects, so zero becomes 1 for every later
         // reader too.
@@ -165,7 +165,7 @@ public class HexagonStatistic : MonoBehaviour
         // damage per round when defence is zero.
         if (avgATK == 0)
         {
-            slidersAll[0].value = FillSlider(maxKD.statistic.kills / maxKD.statistic.deaths, minKD.statistic.kills / minKD.statistic.deaths, avgK_D);
+            slidersAll[0].value = FillSlider((float)maxKD.statistic.kills / maxKD.statistic.deaths, (float)minKD.statistic.kills / minKD.statistic.deaths, avgK_D);
         }
         else
         {

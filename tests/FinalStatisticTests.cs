@@ -32,21 +32,28 @@ public class FinalStatisticTests
         FinalStatisticMenu menu = HostConsole.Find("FinalStatisticMenu").GetComponent<FinalStatisticMenu>();
         Assert.Equal(3, menu.Players.Count);
 
-        // A player's card as a page of the menu shows it: the first player's kills and score.
-        FinalPlayerCard card = new GameObject("card").AddComponent<FinalPlayerCard>();
-        card.Show(GameCycle.CurrentGame, true, true);
+        // The pages: a card for each player (the first player's kills and score first), the summary table with a row
+        // for each team and player, then a hexagon for each player; back again to the first.
         Player first = GameCycle.CurrentGame.players[0];
-        Assert.Equal(first.statistic.kills.ToString(), HostConsole.Find("card/cardStatistic/frags/value").GetComponent<Text>().text);
-        Assert.Equal(first.statistic.score.ToString(), HostConsole.Find("card/cardStatistic/Score/value").GetComponent<Text>().text);
-        Assert.False(card.Next());
-        Assert.Equal(GameCycle.CurrentGame.players[1].statistic.kills.ToString(), HostConsole.Find("card/cardStatistic/frags/value").GetComponent<Text>().text);
-
-        // The menu's two pages: next reaches the last, back the first again.
-        Assert.False(menu.IsCurrentLast());
+        Assert.Equal(first.statistic.kills.ToString(), HostConsole.Find("FinalStatisticMenu/menues0/cardStatistic/frags/value").GetComponent<Text>().text);
+        Assert.Equal(first.statistic.score.ToString(), HostConsole.Find("FinalStatisticMenu/menues0/cardStatistic/Score/value").GetComponent<Text>().text);
+        menu.NextMenu();
+        Assert.Equal(GameCycle.CurrentGame.players[1].statistic.kills.ToString(), HostConsole.Find("FinalStatisticMenu/menues0/cardStatistic/frags/value").GetComponent<Text>().text);
+        menu.NextMenu();
+        menu.NextMenu();
+        Assert.False(HostConsole.Find("FinalStatisticMenu/menues0").activeSelf);
+        Assert.Equal(5, HostConsole.Find("FinalStatisticMenu/menues1/container").transform.childCount);
+        menu.NextMenu();
+        Assert.True(HostConsole.Find("FinalStatisticMenu/menues2").activeSelf);
+        menu.NextMenu();
         menu.NextMenu();
         Assert.True(menu.IsCurrentLast());
-        menu.PrevMenu();
-        Assert.False(menu.IsCurrentLast());
+        for (int i = 0; i < 6; i++)
+        {
+            menu.PrevMenu();
+        }
+        Assert.True(HostConsole.Find("FinalStatisticMenu/menues0").activeSelf);
+        Assert.False(HostConsole.Find("FinalStatisticMenu/prevButton").GetComponent<Button>().interactable);
 
         HostConsole.Execute("call Canvas/FinalStatisticPDFManager SaveFinalStatistic");
         Scene.RunUntil(() => Directory.Exists(folder) && Directory.GetFiles(folder).Length == 1
@@ -55,6 +62,6 @@ public class FinalStatisticTests
         string pdf = Directory.GetFiles(folder)[0];
         Assert.StartsWith("%PDF", File.ReadAllText(pdf));
         // A page for each page of the menu.
-        Assert.Equal(2, new PdfReader(pdf).NumberOfPages);
+        Assert.Equal(7, new PdfReader(pdf).NumberOfPages);
     }
 }

@@ -39,8 +39,10 @@ namespace UnityEngine
         /// <summary>
         /// The scene's own values, in place of the scene file: a JSON object whose keys are component type names, or
         /// object paths (names from a root joined by '/'), and whose values set serialized fields of those components;
-        /// a number for a list or array of scene references makes that many child objects, and {"count": n, "with": [type
-        /// names]} gives each of them those components too; under an object path, "children": [{"name", "with": {type name:
+        /// a number for a list or array of scene references makes that many child objects (of sounds, that many silent
+        /// placeholders), {"count": n, "with": [type names]} gives each of them those components too, and [{"component":
+        /// type name, field: value...}, ...] makes one child object with that component (a subclass of the element type)
+        /// and those values for each entry; under an object path, "children": [{"name", "with": {type name:
         /// field values}}] adds child objects with those components; {"component": type name} gives a field of an abstract
         /// type, or a template object or transform, an object with that component.
         /// </summary>
@@ -84,16 +86,22 @@ namespace UnityEngine
                 }
                 Type element = field.FieldType.IsArray ? field.FieldType.GetElementType()
                     : field.FieldType.IsGenericType ? field.FieldType.GetGenericArguments()[0] : null;
-                if (element != null && IsSceneReference(element) && value.Type != JTokenType.Array)
+                if (element != null && (IsSceneReference(element) || element == typeof(AudioClip))
+                    && (value.Type != JTokenType.Array || value.First?["component"] != null))
                 {
                     IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
-                    int count = value.Type == JTokenType.Integer ? (int)value : (int)value["count"];
+                    int count = value.Type == JTokenType.Integer ? (int)value : value.Type == JTokenType.Array ? value.Count() : (int)value["count"];
                     for (int i = 0; i < count; i++)
                     {
-                        object made = Resolve(element, field.Name + i, component.gameObject, 0);
+                        object made = element == typeof(AudioClip) ? Placeholder(element) : Resolve(value.Type == JTokenType.Array
+                            ? ComponentType((string)value[i]["component"]) : element, field.Name + i, component.gameObject, 0);
                         foreach (JToken with in value.Type == JTokenType.Object ? (JArray)value["with"] : new JArray())
                         {
                             (made as GameObject ?? ((Component)made).gameObject).AddComponent(ComponentType((string)with), 0);
+                        }
+                        if (value.Type == JTokenType.Array)
+                        {
+                            ApplyValues((Component)made, (JObject)value[i]);
                         }
                         list.Add(made);
                     }
