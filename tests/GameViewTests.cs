@@ -55,4 +55,84 @@ public class GameViewTests
         Scene.RunUntil(() => GameCycle.gameState == GameState.AfterRound, 10);
         Scene.RunUntil(() => RadioBase.Headbands.All(h => h.status == 4));
     }
+
+    [Fact]
+    public void TheEventFeedListsHitsAndKillsFiltersThemAndLocksToTheNewest()
+    {
+        NewGame(600, 1);
+        HostConsole.Execute("call AdminMenuManager/statisticChecker StartGame");
+        Scene.RunUntil(() => Gameplay.playersList.Sum(p => p.statistic.kills) > 1);
+        HostConsole.Execute("call GameCycle PauseGame");
+        Scene.RunUntil(() => RadioBase.Headbands.All(h => h.status == 2));
+        EngineLoop.RunUntil(() => false, 1);
+        Transform rows = HostConsole.Find("ScrollLogSpawner/scrollView/m_Content").transform;
+        int kills = Gameplay.playersList.Sum(p => p.statistic.kills);
+        Assert.True(rows.childCount > kills);
+        // The newest entry on top, with the shooter's and the victim's names.
+        Player[] last = Gameplay.playersList.Where(p => p.statistic.injury > 0).ToArray();
+        Assert.Contains(last, p => p.profile.name == rows.GetChild(0).Find("player2Name").GetComponent<Text>().text);
+
+        // Hits filtered out: the kills are left.
+        HostConsole.Execute("toggle ScrollLogFilter/container/filter0/toggle off");
+        EngineLoop.Frame();
+        Assert.Equal(kills, rows.childCount);
+        HostConsole.Execute("toggle ScrollLogFilter/container/filter0/toggle on");
+        Assert.True(rows.childCount > kills);
+
+        // Locked to the newest entry, the list stays there and its scroll bar is hidden.
+        ScrollRect list = HostConsole.Find("ScrollLogSpawner/scrollView").GetComponent<ScrollRect>();
+        HostConsole.Execute("click ScrollLogSpawner/lockButton");
+        list.verticalNormalizedPosition = 0f;
+        EngineLoop.Frame();
+        Assert.Equal(1f, list.verticalNormalizedPosition);
+        Assert.Equal(0f, HostConsole.Find("ScrollLogSpawner/scrollBar").GetComponent<CanvasGroup>().alpha);
+    }
+
+    [Fact]
+    public void AchievementsOfTheRoundShowAsBadgesOnTheFinalCards()
+    {
+        NewGame(600, 1);
+        HostConsole.Execute("call AdminMenuManager/statisticChecker StartGame");
+        Scene.RunUntil(() => Gameplay.playersList.Sum(p => p.statistic.kills) > 0);
+        // The first kill of the round is the opening frag.
+        Assert.Single(Gameplay.playersList, p => p.advancedStatistic.achieves.Contains(AchiveType.openFrag));
+        HostConsole.Execute("call GameCycle StopGame");
+        Scene.RunUntil(() => RadioBase.Headbands.All(h => h.status == 4));
+        HostConsole.Execute("call GameCycle EndGame");
+        Scene.RunUntil(() => RadioBase.Headbands.All(h => h.status == 5));
+
+        HostConsole.Execute("call Gameplay ShowFinalStatistic");
+        Player first = GameCycle.CurrentGame.players[0];
+        Transform badges = HostConsole.Find("FinalStatisticMenu/menues0/cardAchivements/container").transform;
+        Assert.Equal(first.advancedStatistic.achieves.AsEnumerable().Reverse(),
+            Enumerable.Range(0, badges.childCount).Select(i => badges.GetChild(i).GetComponent<AchivementUI>().type));
+    }
+
+    [Fact]
+    public void TheGameViewShowsTheTeamsTimerStyleControlPointAndBoards()
+    {
+        NewGame(600, 1);
+        Scenario team = Admin.currentScenario;
+        team.endingGame.time = true;
+        team.endingGame.kills = 5;
+        team.specialScenarioOptions.scenarioType = SpecialScenarioOptions.SpecialScenarioType.vampiresMode;
+        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 0");
+        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 1");
+
+        HostConsole.Execute("call MenuPanelSwitcher/gameMenuShower Toggle");
+        Assert.Equal(1f, HostConsole.Find("MenuPanelSwitcher/gameMenuShower/gameMenu").GetComponent<CanvasGroup>().alpha);
+        // A panel for each team with a card for each of its players.
+        Assert.Equal(Gameplay.teams[0].name, HostConsole.Find("GameMenuSpawner/teams0/nameText").GetComponent<Text>().text);
+        Assert.Equal(2, HostConsole.Find("GameMenuSpawner/teams0/playerContainer").transform.childCount);
+        Assert.Equal(1, HostConsole.Find("GameMenuSpawner/teams1/playerContainer").transform.childCount);
+        // A scenario with an ending or a control point has the timer take turns with the scenario name.
+        Assert.False(HostConsole.Find("AdminMenuManager/styleGameMenuManager/styleGameMenuCenter/timer_style/background_timer").activeSelf);
+        // The control point, score and kill boards, the vampire teams.
+        AdditionalGameMenu menu = HostConsole.Find("AdditionalGameMenu").GetComponent<AdditionalGameMenu>();
+        Assert.Equal(new[] { typeof(ControlPointGameMenu), typeof(LeadershipScore), typeof(LeadershipKills), typeof(VampiresModeGameMenu) },
+            menu.elements.Select(e => e.GetType()));
+
+        HostConsole.Execute("call MenuPanelSwitcher/gameMenuShower Toggle");
+        Assert.Equal(0f, HostConsole.Find("MenuPanelSwitcher/gameMenuShower/gameMenu").GetComponent<CanvasGroup>().alpha);
+    }
 }
