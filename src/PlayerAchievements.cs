@@ -142,7 +142,7 @@ public class PlayerAchievements : MonoBehaviour
 
     /// <summary>
     /// Keeps at most the last three kill times. Kills within 1 time unit count as double; three
-    /// within 1 as triple, but the double check wins when the last two are that close.
+    /// within 1 as triple.
     /// </summary>
     void CheckDoubleTripple(Player killer, EventsDRADELOR.Hit_event hitEvent)
     {
@@ -179,14 +179,14 @@ public class PlayerAchievements : MonoBehaviour
         }
         else if (killer.advancedStatistic.timeKills.Count == 3)
         {
-            if (killer.advancedStatistic.timeKills[2] - killer.advancedStatistic.timeKills[1] <= 1)
-            {
-                Add(killer, AchiveType.doubleKill);
-                return;
-            }
-            else if (killer.advancedStatistic.timeKills[2] - killer.advancedStatistic.timeKills[0] <= 1)
+            if (killer.advancedStatistic.timeKills[2] - killer.advancedStatistic.timeKills[0] <= 1)
             {
                 Add(killer, AchiveType.trippleKill);
+                return;
+            }
+            else if (killer.advancedStatistic.timeKills[2] - killer.advancedStatistic.timeKills[1] <= 1)
+            {
+                Add(killer, AchiveType.doubleKill);
                 return;
             }
         }

@@ -26,9 +26,9 @@ public class GameViewTests
     }
 
     /// <summary>A packet of a device as the base sends it: device id, event, value, health.</summary>
-    private static EventPacket Packet(int id, int eventId, int value = 0, int health = 0)
+    private static EventPacket Packet(int id, int eventId, int value = 0, int health = 0, int seconds = 5)
     {
-        return new EventPacket(new byte[] { (byte)id, (byte)eventId, (byte)(value >> 8), (byte)value, 0, 0, (byte)(health >> 8), (byte)health, 1, 0, 0, 5 });
+        return new EventPacket(new byte[] { (byte)id, (byte)eventId, (byte)(value >> 8), (byte)value, 0, 0, (byte)(health >> 8), (byte)health, 1, 0, 0, (byte)seconds });
     }
 
     [Fact]
@@ -134,5 +134,24 @@ public class GameViewTests
 
         HostConsole.Execute("call MenuPanelSwitcher/gameMenuShower Toggle");
         Assert.Equal(0f, HostConsole.Find("MenuPanelSwitcher/gameMenuShower/gameMenu").GetComponent<CanvasGroup>().alpha);
+    }
+
+    [Fact]
+    public void KillsInQuickSuccessionEarnTheOpeningDoubleTripleAndStreakBadges()
+    {
+        Scene.StartConsole();
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+        Scene.RunUntil(() => Gameplay.playersList.Count == 3);
+        Player killer = Gameplay.GetPlayerByID(1), victim = Gameplay.GetPlayerByID(2);
+        // Three kills of headband 2, the only one of its team, by headband 1, in seconds 10, 10 and 11.
+        foreach (int second in new[] { 10, 10, 11 })
+        {
+            Distribution.PacketTypeSwitch(Packet(2, 1, seconds: second), victim);
+        }
+
+        Assert.Equal(3, killer.statistic.kills);
+        Assert.Equal(3, victim.statistic.deaths);
+        Assert.Equal(new[] { AchiveType.openFrag, AchiveType.ace, AchiveType.doubleKill, AchiveType.trippleKill, AchiveType.killsx3 },
+            killer.advancedStatistic.achieves);
     }
 }
