@@ -42,9 +42,9 @@ public class GameViewTests
         Assert.NotEqual(GameState.Play, GameCycle.gameState);
         Scene.RunUntil(() => GameCycle.gameState == GameState.Play);
 
-        // A shot at the holding point: its hold time for the shooter's team grows each second.
+        // A shot of headband 1 at the holding point: its hold time for the shooter's team grows each second.
         ControlPoint point = (ControlPoint)Gameplay.additionallist[0];
-        Distribution.PacketTypeSwitch(Packet(1, 1), point);
+        Distribution.PacketTypeSwitch(Packet(100, 1), point);
         Scene.RunUntil(() => point.gamePoint.values[0] >= 2);
 
         // The voice cue of the last seconds; the cue times keep their order, paired with their clips.
@@ -153,5 +153,17 @@ public class GameViewTests
         Assert.Equal(3, victim.statistic.deaths);
         Assert.Equal(new[] { AchiveType.openFrag, AchiveType.ace, AchiveType.doubleKill, AchiveType.trippleKill, AchiveType.killsx3 },
             killer.advancedStatistic.achieves);
+    }
+
+    [Fact]
+    public void TheKillGoalEndsTheRoundWhenATeamReachesIt()
+    {
+        NewGame(600, 1);
+        Admin.currentScenario.endingGame.kills = 2;
+        HostConsole.Execute("call AdminMenuManager/statisticChecker StartGame");
+        Scene.RunUntil(() => GameCycle.gameState == GameState.Play);
+        Scene.RunUntil(() => GameCycle.gameState == GameState.AfterRound);
+        Scene.RunUntil(() => RadioBase.Headbands.All(h => h.status == 4));
+        Assert.Equal(2, Gameplay.teams.Max(t => t.advancedStatistic.KillsForRound));
     }
 }
