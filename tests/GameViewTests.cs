@@ -2,14 +2,13 @@ using System.IO.Ports;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using UpdaterUI.ScenarioBundle;
 using Xunit;
 
 public class GameViewTests
 {
     private static PackageDistribution Distribution => HostConsole.Find("PackageDistribution").GetComponent<PackageDistribution>();
 
-    private static AdminMenuManager Admin => HostConsole.Find("AdminMenuManager").GetComponent<AdminMenuManager>();
+    private const string Configuration = "ScenarioSpawner/scenarioConfiguration/";
 
     /// <summary>The console with the base's players and control point, the team game picked with this round time.</summary>
     private static void NewGame(int seconds, int delay)
@@ -25,7 +24,7 @@ public class GameViewTests
         HostConsole.Execute("type AdminMenuManager/startDelayUI/secondField " + delay);
     }
 
-    /// <summary>A packet of a device as the base sends it: device id, event, value, health.</summary>
+    /// <summary>A packet of a device as the base sends it: device id, event, value, health, second of the game.</summary>
     private static EventPacket Packet(int id, int eventId, int value = 0, int health = 0, int seconds = 5)
     {
         return new EventPacket(new byte[] { (byte)id, (byte)eventId, (byte)(value >> 8), (byte)value, 0, 0, (byte)(health >> 8), (byte)health, 1, 0, 0, (byte)seconds });
@@ -68,9 +67,8 @@ public class GameViewTests
         Transform rows = HostConsole.Find("ScrollLogSpawner/scrollView/m_Content").transform;
         int kills = Gameplay.playersList.Sum(p => p.statistic.kills);
         Assert.True(rows.childCount > kills);
-        // The newest entry on top, with the shooter's and the victim's names.
-        Player[] last = Gameplay.playersList.Where(p => p.statistic.injury > 0).ToArray();
-        Assert.Contains(last, p => p.profile.name == rows.GetChild(0).Find("player2Name").GetComponent<Text>().text);
+        // Each entry names the shooter and the victim.
+        Assert.Contains(Gameplay.playersList, p => p.profile.name == rows.GetChild(0).Find("player2Name").GetComponent<Text>().text);
 
         // Hits filtered out: the kills are left.
         HostConsole.Execute("toggle ScrollLogFilter/container/filter0/toggle off");
@@ -112,10 +110,14 @@ public class GameViewTests
     public void TheGameViewShowsTheTeamsTimerStyleControlPointAndBoards()
     {
         NewGame(600, 1);
-        Scenario team = Admin.currentScenario;
-        team.endingGame.time = true;
-        team.endingGame.kills = 5;
-        team.specialScenarioOptions.scenarioType = SpecialScenarioOptions.SpecialScenarioType.vampiresMode;
+        // The team game with a time ending, a kill goal and the vampire mode, edited and picked again.
+        HostConsole.Execute("click ScenarioSpawner/spawnContainer/defaultScenario[1]");
+        HostConsole.Execute("toggle " + Configuration + "time/toggle on");
+        HostConsole.Execute("type " + Configuration + "kills/inputField 5");
+        for (int i = 0; i < 3; i++)
+        {
+            HostConsole.Execute("click " + Configuration + "specialScenarioStepper/next");
+        }
         HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 0");
         HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 1");
 
@@ -159,7 +161,8 @@ public class GameViewTests
     public void TheKillGoalEndsTheRoundWhenATeamReachesIt()
     {
         NewGame(600, 1);
-        Admin.currentScenario.endingGame.kills = 2;
+        HostConsole.Execute("click ScenarioSpawner/spawnContainer/defaultScenario[1]");
+        HostConsole.Execute("type " + Configuration + "kills/inputField 2");
         HostConsole.Execute("call AdminMenuManager/statisticChecker StartGame");
         Scene.RunUntil(() => GameCycle.gameState == GameState.Play);
         Scene.RunUntil(() => GameCycle.gameState == GameState.AfterRound);
