@@ -197,7 +197,8 @@ public class SettingsTests : IDisposable
         Scene.StartConsole(data);
         Assert.Equal(saved, Text("EndGameSettings/logoPicker/imageName"));
         Assert.Equal(8, HostConsole.Find("EndGameSettings/logoImage").GetComponent<RawImage>().texture.width);
-        HostConsole.Execute("call Gameplay ShowFinalStatistic");
+        // The results fill their club info as they open.
+        HostConsole.Execute("call FinalStatisticMenu/clubInfo Fill");
         Assert.Equal(8, HostConsole.Find("FinalStatisticMenu/clubInfo/clubLogo").GetComponent<RawImage>().texture.width);
     }
 
