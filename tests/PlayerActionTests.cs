@@ -1,0 +1,144 @@
+using System.IO.Ports;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlayerActionTests
+{
+    /// <summary>Headband statuses as the base keeps them.</summary>
+    private const int Game = 1, Pause = 2, UnPause = 3, Stop = 4, End = 5;
+
+    /// <summary>The console started as the start does, its headbands found as players, the admin menu open on the team game.</summary>
+    private static void Start()
+    {
+        Scene.StartConsole();
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+        Scene.RunUntil(() => Gameplay.playersList.Count == 3 && Gameplay.playersList.All(p => p.statsCheck.lastEmptyPacket));
+        HostConsole.Execute("click MenuPanelSwitcher/newGame");
+        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 1");
+    }
+
+    private static void StartGame()
+    {
+        HostConsole.Execute("type AdminMenuManager/startDelayUI/secondField 1");
+        HostConsole.Execute("call AdminMenuManager/statisticChecker StartGame");
+        Scene.RunUntil(() => RadioBase.Headbands.All(h => h.status == Game) && GameCycle.gameState == GameState.Play);
+    }
+
+    private static Player Player(uint uid)
+    {
+        return Gameplay.playersList.First(p => p.UID == uid);
+    }
+
+    /// <summary>The host console path of a scene object.</summary>
+    private static string PathOf(GameObject go)
+    {
+        string path = "";
+        Transform t = go.transform;
+        for (; t.parent != null; t = t.parent)
+        {
+            Transform parent = t.parent;
+            int index = Enumerable.Range(0, t.GetSiblingIndex()).Count(i => parent.GetChild(i).name == t.name);
+            path = "/" + t.name + "[" + index + "]" + path;
+        }
+        return t.name + path;
+    }
+
+    private static void Menu(Player player, string action)
+    {
+        HostConsole.Execute("rclick " + PathOf(player.playerUIAdmin.gameObject));
+        HostConsole.Execute("call ContextMenuContainer/playerContextMenu " + action);
+    }
+
+    [Fact]
+    public void ThePlayerMenuStartsPausesResumesStopsEndsRespawnsAndDeletesOneHeadband()
+    {
+        Start();
+        Player player = Player(0xA1000002);
+        RadioBase.Headband band = RadioBase.FindHeadband(0xA1000002);
+
+        Menu(player, "StartPlayer");
+        Scene.RunUntil(() => band.status == Game && player.status == Status.Game);
+        Assert.All(RadioBase.Headbands.Where(h => h != band), h => Assert.NotEqual(Game, h.status));
+        Menu(player, "PausePlayer");
+        Scene.RunUntil(() => band.status == Pause && player.status == Status.Pause);
+        Menu(player, "UnPausePlayer");
+        Scene.RunUntil(() => band.status == UnPause);
+        band.currentHealth = 1;
+        Menu(player, "Respawn");
+        Scene.RunUntil(() => band.currentHealth == band.health);
+        Menu(player, "Indicate");
+        Menu(player, "StopPlayer");
+        Scene.RunUntil(() => band.status == Stop && player.status == Status.Stop);
+        Menu(player, "EndPlayer");
+        Scene.RunUntil(() => band.status == End && player.status == Status.End);
+        Menu(player, "MakeVip");
+        Assert.True(player.profile.VIP);
+        Assert.False(HostConsole.Find("ContextMenuContainer/playerContextMenu").activeSelf);
+
+        Menu(player, "DeletePlayer");
+        Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000002) == null);
+    }
+
+    private static bool[] Hidden()
+    {
+        return Enumerable.Range(0, 4).Select(i => HostConsole.Find("TeamAdminHidder/teams" + i).GetComponent<TeamAdminUI>().teamHide).ToArray();
+    }
+
+    [Fact]
+    public void ATeamIsRenamedHiddenAndAddedBack()
+    {
+        Start();
+
+        HostConsole.Execute("type TeamAdminHidder/teams1/nameField Sharks");
+        Assert.Equal("Sharks", Gameplay.teams[1].name);
+        // The team game shows the two teams with players; the empty ones are hidden and "+ team" shows the first of them.
+        Assert.Equal(new[] { false, false, true, true }, Hidden());
+        HostConsole.Execute("click TeamAdminHidder/showTeamAdminButton");
+        Assert.Equal(new[] { false, false, false, true }, Hidden());
+        HostConsole.Execute("click TeamAdminHidder/showTeamAdminButton");
+        Assert.Equal(new[] { false, false, false, false }, Hidden());
+        Assert.False(HostConsole.Find("TeamAdminHidder/showTeamAdminButton").activeSelf);
+        HostConsole.Execute("click TeamAdminHidder/teams2/hideTeamButton");
+        Assert.Equal(new[] { false, false, true, false }, Hidden());
+        Assert.True(HostConsole.Find("TeamAdminHidder/showTeamAdminButton").activeSelf);
+    }
+
+    [Fact]
+    public void FriendlyFireIsSetDuringTheGameAndTheStatisticsAreClearedAfterIt()
+    {
+        Start();
+        StartGame();
+
+        HostConsole.Execute("click AdminMenuManager/friendlyFireStepper/next");
+        HostConsole.Execute("click AdminMenuManager/friendlyFireStepper/next");
+        Scene.RunUntil(() => RadioBase.Headbands.All(h => h.friendlyHit == 1));
+        Scene.RunUntil(() => Gameplay.playersList.Sum(p => p.statistic.hits) > 0);
+        HostConsole.Execute("call GameCycle StopGame");
+        Scene.RunUntil(() => RadioBase.Headbands.All(h => h.status == Stop));
+
+        HostConsole.Execute("call AdminMenuManager ClearStatisticAndPackets");
+        Assert.All(Gameplay.playersList, p => Assert.Equal(0, p.statistic.hits));
+        Scene.RunUntil(() => Gameplay.playersList.All(p => p.statsCheck.isStatisticReset) && RadioBase.Headbands.All(h => h.record == null));
+    }
+
+    [Fact]
+    public void OnTheStartScreenEveryoneIsRevivedUnlinkedAndStopped()
+    {
+        Start();
+        Player linked = Player(0xA1000001);
+        linked.profile.welteVelID = 7;
+        linked.profile.name = "Club player";
+        foreach (RadioBase.Headband band in RadioBase.Headbands)
+        {
+            band.currentHealth = 1;
+        }
+
+        HostConsole.Execute("call AdminMenuManager ReliveAllPlayers");
+        Scene.RunUntil(() => RadioBase.Headbands.All(h => h.currentHealth == h.health));
+        HostConsole.Execute("call AdminMenuManager UnLinkAllPlayers");
+        Assert.Equal((-1, "Player " + linked.profile.id), (linked.profile.welteVelID, linked.profile.name));
+        HostConsole.Execute("click GameCycle/stateButtons/stopGameOnStartButton");
+        Scene.RunUntil(() => RadioBase.Headbands.All(h => h.status == Stop));
+    }
+}
