@@ -143,9 +143,6 @@ public class SpecialScenariosChecker : MonoBehaviour
                 callback?.Invoke();
                 return;
             });
-            // callback is also invoked straight away here, without waiting for the team change, so
-            // it runs twice.
-            callback?.Invoke();
             return;
         }
 

@@ -141,4 +141,78 @@ public class PlayerActionTests
         HostConsole.Execute("click GameCycle/stateButtons/stopGameOnStartButton");
         Scene.RunUntil(() => RadioBase.Headbands.All(h => h.status == Stop));
     }
+
+    private const string Special = "ScenarioSpawner/scenarioConfiguration/specialScenarioConfigurator/";
+
+    /// <summary>A new preset of the given type (1 headband, 2 tagger) made on the preset screen; the newest is listed first.</summary>
+    private static void NewPreset(int type)
+    {
+        HostConsole.Execute("click PresetConfigurationSpawner/newPresetButton");
+        HostConsole.Execute("click PresetConfigurationSpawner/spawnContainer/prefabPreset(Clone)");
+        HostConsole.Execute("pick PresetConfigurationManager/typeDropdown " + type);
+    }
+
+    /// <summary>A new scenario of the special mode the stepper reaches in the given steps (1 weapon race, 2 zombies, 3 vampires).</summary>
+    private static void NewSpecialScenario(int steps)
+    {
+        HostConsole.Execute("click ScenarioSpawner/newScenarioButton");
+        for (int i = 0; i < steps; i++)
+        {
+            HostConsole.Execute("click ScenarioSpawner/scenarioConfiguration/specialScenarioStepper/next");
+        }
+        // A frame, as the start runs between commands, ends the rows the mode's screen replaced.
+        EngineLoop.Frame();
+    }
+
+    /// <summary>The new scenario picked in the admin menu and started.</summary>
+    private static void PlaySpecialScenario()
+    {
+        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 2");
+        StartGame();
+    }
+
+    [Fact]
+    public void InZombieModeTheInfectedPlayerGoesToTheZombieTeamOnItsHeadband()
+    {
+        Start();
+        NewSpecialScenario(2);
+        HostConsole.Execute("pick " + Special + "zombieMode/playerPresetDropdown/dropdownParameter/dropdown 1");
+        HostConsole.Execute("pick " + Special + "zombieMode/zombiePresetDropdown/dropdownParameter/dropdown 1");
+        HostConsole.Execute("type " + Special + "zombieMode/infectedPercent/inputField 34");
+        PlaySpecialScenario();
+
+        Scene.RunUntil(() => Gameplay.teams[3].players.Count == 1);
+        Player zombie = Gameplay.teams[3].players[0];
+        Assert.True(zombie.scenarioStatistic.zombie_mode_isZombie);
+        Assert.Equal(3, RadioBase.FindHeadband(zombie.UID).team);
+        Scene.RunUntil(() => Gameplay.playersList.Count(p => p.scenarioStatistic.zombie_mode_isSurvival) == 2);
+    }
+
+    [Fact]
+    public void InVampireModeAKillTurnsTheVictimAndTheRoundStopsWithOneTeamLeft()
+    {
+        Start();
+        NewSpecialScenario(3);
+        HostConsole.Execute("click " + Special + "vampiresMode/infectionType/next");
+        PlaySpecialScenario();
+
+        // Carriers infect, health not raised: infection type 5, sent to every headband as the vampire mode.
+        Assert.All(RadioBase.Headbands, h => Assert.Equal(new byte[] { 2, 5 }, h.lastGroupCommand));
+        Scene.RunUntil(() => GameCycle.gameState == GameState.AfterRound, 60f);
+        Assert.Single(Gameplay.teams, t => t.havePlayers);
+    }
+
+    [Fact]
+    public void InTheWeaponRaceThePlayersWithTaggersGetTheFirstWeapon()
+    {
+        Start();
+        NewPreset(2);
+        HostConsole.Execute("type PresetConfigurationManager/tagConfiguration/fireRate/inputField 900");
+        NewSpecialScenario(1);
+        HostConsole.Execute("click " + Special + "weaponRace/presetsContainer/presetPrefab(Clone)[1]");
+        PlaySpecialScenario();
+
+        Scene.RunUntil(() => RadioBase.FindTagger(0xC1000001).fireRate == 900 && RadioBase.FindTagger(0xC1000002).fireRate == 900);
+        Scene.RunUntil(() => Gameplay.playersList.Count(p => p.scenarioStatistic.weapon_race_weaponNum == 0) == 2);
+    }
 }
