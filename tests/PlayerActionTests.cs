@@ -76,8 +76,13 @@ public class PlayerActionTests
         Assert.True(player.profile.VIP);
         Assert.False(HostConsole.Find("ContextMenuContainer/playerContextMenu").activeSelf);
 
+        // A connected headband is switched off on the base; a player whose headband has no connection leaves the game at once.
         Menu(player, "DeletePlayer");
         Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000002) == null);
+        Player unconnected = Player(0xA1000003);
+        unconnected.headband.connection = 0;
+        Menu(unconnected, "DeletePlayer");
+        Assert.DoesNotContain(unconnected, Gameplay.playersList);
     }
 
     private static bool[] Hidden()
@@ -181,11 +186,12 @@ public class PlayerActionTests
         HostConsole.Execute("type " + Special + "zombieMode/infectedPercent/inputField 34");
         PlaySpecialScenario();
 
-        Scene.RunUntil(() => Gameplay.teams[3].players.Count == 1);
+        // One in three (34 %) is infected at the start; the others are set up as survivors.
+        Scene.RunUntil(() => Gameplay.teams[3].players.Count == 1
+            && Gameplay.playersList.Count(p => p.scenarioStatistic.zombie_mode_isSurvival) == 2);
         Player zombie = Gameplay.teams[3].players[0];
         Assert.True(zombie.scenarioStatistic.zombie_mode_isZombie);
         Assert.Equal(3, RadioBase.FindHeadband(zombie.UID).team);
-        Scene.RunUntil(() => Gameplay.playersList.Count(p => p.scenarioStatistic.zombie_mode_isSurvival) == 2);
     }
 
     [Fact]
