@@ -192,6 +192,9 @@ public class PlayerActionTests
         Player zombie = Gameplay.teams[3].players[0];
         Assert.True(zombie.scenarioStatistic.zombie_mode_isZombie);
         Assert.Equal(3, RadioBase.FindHeadband(zombie.UID).team);
+        // Bitten survivors turn; with none left the zombies win the round.
+        Scene.RunUntil(() => GameCycle.gameState == GameState.AfterRound, 60f);
+        Scene.RunUntil(() => Gameplay.playersList.All(p => p.scenarioStatistic.zombie_mode_isZombie) && RadioBase.Headbands.All(h => h.team == 3));
     }
 
     [Fact]
@@ -220,5 +223,7 @@ public class PlayerActionTests
 
         Scene.RunUntil(() => RadioBase.FindTagger(0xC1000001).fireRate == 900 && RadioBase.FindTagger(0xC1000002).fireRate == 900);
         Scene.RunUntil(() => Gameplay.playersList.Count(p => p.scenarioStatistic.weapon_race_weaponNum == 0) == 2);
+        // One weapon: the first kill on it wins the round.
+        Scene.RunUntil(() => GameCycle.gameState == GameState.AfterRound);
     }
 }
