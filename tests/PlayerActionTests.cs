@@ -149,14 +149,6 @@ public class PlayerActionTests
 
     private const string Special = "ScenarioSpawner/scenarioConfiguration/specialScenarioConfigurator/";
 
-    /// <summary>A new preset of the given type (1 headband, 2 tagger) made on the preset screen; the newest is listed first.</summary>
-    private static void NewPreset(int type)
-    {
-        HostConsole.Execute("click PresetConfigurationSpawner/newPresetButton");
-        HostConsole.Execute("click PresetConfigurationSpawner/spawnContainer/prefabPreset(Clone)");
-        HostConsole.Execute("pick PresetConfigurationManager/typeDropdown " + type);
-    }
-
     /// <summary>A new scenario of the special mode the stepper reaches in the given steps (1 weapon race, 2 zombies, 3 vampires).</summary>
     private static void NewSpecialScenario(int steps)
     {
@@ -177,13 +169,14 @@ public class PlayerActionTests
     }
 
     [Fact]
-    public void InZombieModeTheInfectedPlayerGoesToTheZombieTeamOnItsHeadband()
+    public void InZombieModeTheInfectedGoToTheZombieTeamOnTheirHeadbandsAndWinWhenNoneSurvive()
     {
         Start();
         NewSpecialScenario(2);
         HostConsole.Execute("pick " + Special + "zombieMode/playerPresetDropdown/dropdownParameter/dropdown 1");
         HostConsole.Execute("pick " + Special + "zombieMode/zombiePresetDropdown/dropdownParameter/dropdown 1");
         HostConsole.Execute("type " + Special + "zombieMode/infectedPercent/inputField 34");
+        HostConsole.Execute("click " + Special + "zombieMode/infectedAfterDeath/next");
         PlaySpecialScenario();
 
         // One in three (34 %) is infected at the start; the others are set up as survivors.
@@ -192,7 +185,7 @@ public class PlayerActionTests
         Player zombie = Gameplay.teams[3].players[0];
         Assert.True(zombie.scenarioStatistic.zombie_mode_isZombie);
         Assert.Equal(3, RadioBase.FindHeadband(zombie.UID).team);
-        // Bitten survivors turn; with none left the zombies win the round.
+        // Survivors who die turn; with none left the zombies win the round.
         Scene.RunUntil(() => GameCycle.gameState == GameState.AfterRound, 60f);
         Scene.RunUntil(() => Gameplay.playersList.All(p => p.scenarioStatistic.zombie_mode_isZombie) && RadioBase.Headbands.All(h => h.team == 3));
     }
@@ -212,10 +205,12 @@ public class PlayerActionTests
     }
 
     [Fact]
-    public void InTheWeaponRaceThePlayersWithTaggersGetTheFirstWeapon()
+    public void InTheWeaponRaceThePlayersWithTaggersGetTheFirstWeaponAndAKillOnTheLastWins()
     {
         Start();
-        NewPreset(2);
+        HostConsole.Execute("click PresetConfigurationSpawner/newPresetButton");
+        HostConsole.Execute("click PresetConfigurationSpawner/spawnContainer/prefabPreset(Clone)");
+        HostConsole.Execute("pick PresetConfigurationManager/typeDropdown 2");
         HostConsole.Execute("type PresetConfigurationManager/tagConfiguration/fireRate/inputField 900");
         NewSpecialScenario(1);
         HostConsole.Execute("click " + Special + "weaponRace/presetsContainer/presetPrefab(Clone)[1]");
