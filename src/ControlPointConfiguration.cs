@@ -63,6 +63,8 @@ public class ControlPointConfiguration : MonoBehaviour
     [Header("Preset Dropdown")]
     [SerializeField] private PresetDropdown presetDropdown;
 
+    [SerializeField] private UpdateMenuAdditional updateMenuAdditional;
+
     /// <summary>
     /// The scenario table must be built before any InitConfiguration call, since
     /// CheckActiveParameters indexes into it.
@@ -141,6 +143,8 @@ public class ControlPointConfiguration : MonoBehaviour
             hitMode.Value = 0;
             hitMode.SetInteractable(false);
         }
+
+        updateMenuAdditional.Set(point);
     }
 
     /// <summary>

@@ -148,7 +148,7 @@ public class FirmwareUpdater : MonoBehaviour
         {
             lognName += " " + tagger.UID8X + " ";
         }
-        lognName += " " + System.DateTime.Now.ToString("G").Replace(':', '-');
+        lognName += " " + System.DateTime.Now.ToString("G").Replace(':', '-').Replace('/', '-');
 
         Saver.Saver.SaveUpdateLog(logData, lognName + ".txt");
     }

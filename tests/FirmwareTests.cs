@@ -1,11 +1,40 @@
+using System;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
-public class FirmwareTests
+public class FirmwareTests : IDisposable
 {
+    private WebStatsServer server;
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("WEB_SERVER", null);
+        server?.Stop();
+    }
+
+    /// <summary>The server stand-in serving the given firmware files (newest last), WEB_SERVER pointing at it.</summary>
+    private void Serve(params string[] files)
+    {
+        string folder = Directory.CreateTempSubdirectory("firmware-server").FullName;
+        for (int i = 0; i < files.Length; i++)
+        {
+            File.Copy(files[i], Path.Combine(folder, "v" + i + ".bin"));
+        }
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        server = new WebStatsServer();
+        server.Start(port, folder);
+        Environment.SetEnvironmentVariable("WEB_SERVER", "http://127.0.0.1:" + port);
+    }
+
     /// <summary>A firmware file: the header (version, revision), a 300-byte image and the big-endian sum of those bytes.</summary>
     private static string FirmwareFile(byte version, byte revision, int sumOffset = 0)
     {
@@ -66,5 +95,50 @@ public class FirmwareTests
 
         Assert.False(HostConsole.Find("LoadingUpdatesManager/container").activeSelf);
         Assert.Equal(5, RadioBase.FindHeadband(0xA1000002).VERSION);
+    }
+
+    [Fact]
+    public void AHeadbandIsUpdatedToTheServersLastVersion()
+    {
+        Serve(FirmwareFile(7, 3), FirmwareFile(9, 3));
+        HeadBand band = StartWithBand();
+        HeadBandConfiguration.instance.SelectHeadband(band);
+
+        HostConsole.Execute("click HeadBandConfiguration/updateMenuHeadband/updateLastButton");
+        Scene.RunUntil(() => HostConsole.Find("HeadBandConfiguration/updateMenuHeadband/updateLoadBar/loadMessage").GetComponent<Text>().text == "Обновление завершено");
+        Assert.Equal(WindowOpen.Updating, MenuPanelSwitcher.window);
+        Assert.Contains("Обновление завершено", File.ReadAllText(Directory.GetFiles(Path.Combine(Application.dataPath, "Update_Logs"), "A1000002 *.txt").Single()));
+
+        Scene.RunUntil(() => HeadbandsAdder.instance.allHeadBands.Any(b => b.uid == 0xA1000002 && b.VERSION == 9));
+        Assert.Equal(WindowOpen.Configurator, MenuPanelSwitcher.window);
+    }
+
+    [Fact]
+    public void ATaggerIsUpdatedToAVersionPickedFromTheServersList()
+    {
+        Serve(FirmwareFile(7, 2), FirmwareFile(8, 2));
+        Tagger tagger = StartWithBand().taggers[0];
+        TaggerConfiguration.instance.SelectTager(tagger);
+
+        HostConsole.Execute("click TaggerConfiguration/updateMenuTagger/pickVersionButton");
+        Scene.RunUntil(() => HostConsole.Find("TaggerConfiguration/updateMenuTagger/versionContainer").transform.childCount == 2);
+        HostConsole.Execute("click TaggerConfiguration/updateMenuTagger/versionContainer/firmwareVersionUIPrefab(Clone)[0]/DownloadButton");
+        Scene.RunUntil(() => HostConsole.Find("TaggerConfiguration/updateMenuTagger/updateLoadBar/loadMessage").GetComponent<Text>().text == "Обновление завершено");
+
+        TaggerConfiguration.instance.SelectTager(tagger);
+        Scene.RunUntil(() => tagger.VERSION == 7);
+    }
+
+    [Fact]
+    public void AControlPointIsUpdatedToTheServersLastVersion()
+    {
+        Serve(FirmwareFile(6, 1));
+        Scene.StartConsole();
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+        Scene.RunUntil(() => AdditionalAdder.instance.allAdditinalDevices.Count == 1);
+        ControlPointConfiguration.instance.InitConfiguration((ControlPoint)AdditionalAdder.instance.allAdditinalDevices[0]);
+
+        HostConsole.Execute("click ControlPointConfiguration/updateMenuAdditional/updateLastButton");
+        Scene.RunUntil(() => AdditionalAdder.instance.allAdditinalDevices.Any(p => p.VERSION == 6));
     }
 }

@@ -41,8 +41,9 @@ namespace UnityEngine
         /// object paths (names from a root joined by '/'), and whose values set serialized fields of those components;
         /// a number for a list or array of scene references makes that many child objects, and {"count": n, "with": [type
         /// names]} gives each of them those components too; under an object path, "children": [{"name", "with": {type name:
-        /// field values}}] adds child objects with those components; {"component": type name} gives a field of an abstract
-        /// type, or a template object or transform, an object with that component.
+        /// field values}}] adds child objects with those components, and "with": [type names] adds those components to the
+        /// object itself; {"component": type name} gives a field of an abstract type, or a template object or transform, an
+        /// object with that component.
         /// </summary>
         internal static void ApplyValues(string path)
         {
@@ -55,6 +56,10 @@ namespace UnityEngine
                 foreach (Component component in targets.ToList())
                 {
                     ApplyValues(component, (JObject)entry.Value);
+                }
+                foreach (JToken with in entry.Value["with"] ?? new JArray())
+                {
+                    HostConsole.Find(entry.Name).AddComponent(ComponentType((string)with), 0);
                 }
                 foreach (JToken child in entry.Value["children"] ?? new JArray())
                 {
