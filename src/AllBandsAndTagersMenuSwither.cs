@@ -22,6 +22,6 @@ public class AllBandsAndTagersMenuSwither : MonoBehaviour, IRightClickSwitcher
 
     public void ShowHeadband()
     {
-
+        gridSpawner.SpawnComplects(HeadbandsAdder.instance.allHeadBands);
     }
 }

@@ -131,8 +131,6 @@ public enum UpdateStatus
 {
     Loading,
     Completed,
-    LoadingFirmware = Loading,
-    Downloaded = Completed,
     Error,
     Usb_is_dead,
     RadioBase_is_dead,

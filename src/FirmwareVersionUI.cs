@@ -19,10 +19,6 @@ public class FirmwareVersionUI : MonoBehaviour
     private Action<UpdateWebHelper.VersionFirmware> onDescription;
     private Action<UpdateWebHelper.VersionFirmware> onUpdateLast;
 
-    public void Init(VersionGridMenu.VersionFirmware firmware) 
-    { 
-    
-    }
     public void Init(UpdateWebHelper.VersionFirmware firmware,System.Action<UpdateWebHelper.VersionFirmware> onDescription, System.Action<UpdateWebHelper.VersionFirmware> onUpdateLast)
     {
         currentFirmware = firmware;

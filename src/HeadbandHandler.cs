@@ -183,6 +183,8 @@ public class HeadbandHandler : MonoBehaviour
                         Debug.Log("Load status : " + msg);
                         return;
                     }
+                case (UpdateStatus.Log):
+                    return;
                 case (UpdateStatus.Completed):
                     {
                         callback.Invoke(0f,index,UpdateStatus.Completed);
@@ -228,9 +230,10 @@ public class HeadbandHandler : MonoBehaviour
                             Debug.Log("Load status : " + msg);
                             return;
                         }
+                    case (UpdateStatus.Log):
+                        return;
                     default:
                         {
-                            // Every status but Loading lands here, the Log after the header too.
                             if (status == UpdateStatus.Completed)
                             {
                                 LoadingUpdatesManager.instance.SetComplete();

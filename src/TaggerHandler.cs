@@ -47,7 +47,7 @@ public class TaggerHandler : MonoBehaviour
             byte[] firm = Handler.FromValidFirmware(res1);
             this.commander.UpdateTagger(band, tag, firm, (status, msg) =>
             {
-                if (status == UpdateStatus.Downloaded)
+                if (status == UpdateStatus.Completed)
                 {
                     Debug.Log(msg);
                 }

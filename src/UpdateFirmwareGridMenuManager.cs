@@ -19,7 +19,7 @@ public class UpdateFirmwareGridMenuManager : MonoBehaviour
         startUpdateButton.gameObject.SetActive(false);
         cancelUpdateButton.gameObject.SetActive(false);
     }
-    public void UpdateSelected(VersionGridMenu.VersionFirmware firmware)
+    public void UpdateSelected(UpdateWebHelper.VersionFirmware firmware)
     {
         isUpdating = true;
         UpdateBackground(true);
@@ -68,7 +68,7 @@ public class UpdateFirmwareGridMenuManager : MonoBehaviour
 
 
 
-    private void UpdateSelectedHeadbands(List<HeadBand> bands, VersionGridMenu.VersionFirmware firmware)
+    private void UpdateSelectedHeadbands(List<HeadBand> bands, UpdateWebHelper.VersionFirmware firmware)
     {
 
         WebManager.GetFile(firmware.link, (byte[] data) =>
@@ -82,7 +82,7 @@ public class UpdateFirmwareGridMenuManager : MonoBehaviour
                 Debug.Log($"Percent = {perc} Index = {index} Status = {status}");
                 switch (status)
                 {
-                    case UpdateStatus.LoadingFirmware:
+                    case UpdateStatus.Loading:
                         {
                             if (perc - curPercent > 0.01)
                             {

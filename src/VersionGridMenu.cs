@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using static UpdateWebHelper;
 
 public class VersionGridMenu : MonoBehaviour
 {
@@ -127,10 +128,7 @@ public class VersionGridMenu : MonoBehaviour
         foreach (var i in answ.versions)
         {
             var firmware = Instantiate(firmwareUIPrefab, spawnVersionContainer);
-            firmware.Init(i);
-            firmware.DownloadButton.onClick.AddListener(delegate
-            {
-            });
+            firmware.Init(i, null, UpdateFirmwareGridMenuManager.UpdateSelected);
         }
     }
 
@@ -157,27 +155,5 @@ public class VersionGridMenu : MonoBehaviour
         {
             return null;
         }
-    }
-    [System.Serializable]
-    public class FirmwareAnswer
-    {
-        public VersionFirmware[] versions;
-        public RevisionFirmware[] revisions;
-    }
-    [System.Serializable]
-    public class VersionFirmware
-    {
-        public string id_revision;
-        public string id_version;
-        public string dateadd;
-        public string comment;
-        public string link;
-    }
-    [System.Serializable]
-    public class RevisionFirmware
-    {
-        public string id_revision;
-        public string dateadd;
-        public string comment;
     }
 }

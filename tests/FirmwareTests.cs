@@ -66,6 +66,8 @@ public class FirmwareTests : IDisposable
         ContextMenuManager.instance.Show(band);
         HostConsole.Execute("call ContextMenuManager/contextMenuMain/contextMenuHeadband UpdateHeadband");
         HostConsole.Execute("file " + FirmwareFile(9, 4));
+        Scene.RunUntil(() => LoadingUpdatesManager.instance.loadingPanel.image.fillAmount > 0.3f);
+        Assert.False(HostConsole.Find("LoadingUpdatesManager/okButton").activeSelf);
         Scene.RunUntil(() => LoadText() == "Обновление успешно установлено на повязку");
         Assert.True(HostConsole.Find("LoadingUpdatesManager/okButton").activeSelf);
         Assert.True(LoadingUpdatesManager.instance.loadingPanel.image.fillAmount > 0.5f);
@@ -84,16 +86,20 @@ public class FirmwareTests : IDisposable
     }
 
     [Fact]
-    public void AFileWithAWrongSumIsRefused()
+    public void AFileWithAWrongSumIsRefusedAndTheServerUpdateSaysSo()
     {
+        Serve(FirmwareFile(9, 4, 1));
         HeadBand band = StartWithBand();
 
         ContextMenuManager.instance.Show(band);
         HostConsole.Execute("call ContextMenuManager/contextMenuMain/contextMenuHeadband UpdateHeadband");
         HostConsole.Execute("file " + FirmwareFile(9, 4, 1));
         EngineLoop.RunUntil(() => false, 2f);
-
         Assert.False(HostConsole.Find("LoadingUpdatesManager/container").activeSelf);
+
+        HeadBandConfiguration.instance.SelectHeadband(band);
+        HostConsole.Execute("click HeadBandConfiguration/updateMenuHeadband/updateLastButton");
+        Scene.RunUntil(() => HostConsole.Find("HeadBandConfiguration/updateMenuHeadband/updateLoadBar/loadMessage").GetComponent<Text>().text == "Файл прошивки не подходит");
         Assert.Equal(5, RadioBase.FindHeadband(0xA1000002).VERSION);
     }
 
@@ -140,5 +146,29 @@ public class FirmwareTests : IDisposable
 
         HostConsole.Execute("click ControlPointConfiguration/updateMenuAdditional/updateLastButton");
         Scene.RunUntil(() => AdditionalAdder.instance.allAdditinalDevices.Any(p => p.VERSION == 6));
+    }
+
+    [Fact]
+    public void SelectedHeadbandsAreUpdatedFromTheGridToTheServersLastVersion()
+    {
+        Serve(FirmwareFile(9, 3));
+        HeadBand first = StartWithBand();
+        Scene.RunUntil(() => HeadbandsAdder.instance.allHeadBands.Count == 3);
+        HostConsole.Execute("rclick OptionsSwitcher");
+        string[] rows = new uint[] { 0xA1000002, 0xA1000003 }.Select(uid => "GridComplectSpawner/container/gridComplectPrefab(Clone)["
+            + HeadbandsAdder.instance.allHeadBands.FindIndex(b => b.uid == uid) + "]/bandComplect/").ToArray();
+        HostConsole.Execute("click " + rows[0] + "button");
+        HostConsole.Execute("click " + rows[1] + "button");
+        Scene.RunUntil(() => HostConsole.Find("VersionGridMenu/downloadLastVersionButton").activeSelf);
+
+        HostConsole.Execute("call VersionGridMenu DownloadLastVersion");
+        Scene.RunUntil(() => HostConsole.Find("VersionGridMenu/UpdateFirmwareGridMenuManager/startUpdateButton").activeSelf);
+        HostConsole.Execute("click VersionGridMenu/UpdateFirmwareGridMenuManager/startUpdateButton");
+        Scene.RunUntil(() => HostConsole.Find(rows[0] + "loadBar").GetComponent<ProgressBar>().image.fillAmount > 0.5f);
+
+        Scene.RunUntil(() => !UpdateFirmwareGridMenuManager.isUpdating, 60);
+        Assert.Equal(new[] { 5, 9, 9 }, new uint[] { 0xA1000001, 0xA1000002, 0xA1000003 }.Select(uid => (int)RadioBase.FindHeadband(uid).VERSION));
+        HeadBandConfiguration.instance.SelectHeadband(first);
+        Scene.RunUntil(() => first.VERSION == 9);
     }
 }
