@@ -149,9 +149,9 @@ public class FirmwareTests : IDisposable
     }
 
     [Fact]
-    public void SelectedHeadbandsAreUpdatedFromTheGridToTheServersLastVersion()
+    public void SelectedHeadbandsAreUpdatedFromTheGridToAVersionPickedFromTheServersList()
     {
-        Serve(FirmwareFile(9, 3));
+        Serve(FirmwareFile(8, 3), FirmwareFile(9, 3));
         HeadBand first = StartWithBand();
         Scene.RunUntil(() => HeadbandsAdder.instance.allHeadBands.Count == 3);
         HostConsole.Execute("rclick OptionsSwitcher");
@@ -159,16 +159,17 @@ public class FirmwareTests : IDisposable
             + HeadbandsAdder.instance.allHeadBands.FindIndex(b => b.uid == uid) + "]/bandComplect/").ToArray();
         HostConsole.Execute("click " + rows[0] + "button");
         HostConsole.Execute("click " + rows[1] + "button");
-        Scene.RunUntil(() => HostConsole.Find("VersionGridMenu/downloadLastVersionButton").activeSelf);
+        Scene.RunUntil(() => HostConsole.Find("VersionGridMenu/showAllVersionButton").activeSelf);
 
-        HostConsole.Execute("call VersionGridMenu DownloadLastVersion");
-        Scene.RunUntil(() => HostConsole.Find("VersionGridMenu/UpdateFirmwareGridMenuManager/startUpdateButton").activeSelf);
+        HostConsole.Execute("call VersionGridMenu ShowAllVersions");
+        Scene.RunUntil(() => HostConsole.Find("VersionGridMenu/spawnVersionContainer").transform.childCount == 2);
+        HostConsole.Execute("click VersionGridMenu/spawnVersionContainer/firmwareUIPrefab(Clone)[0]/DownloadButton");
         HostConsole.Execute("click VersionGridMenu/UpdateFirmwareGridMenuManager/startUpdateButton");
         Scene.RunUntil(() => HostConsole.Find(rows[0] + "loadBar").GetComponent<ProgressBar>().image.fillAmount > 0.5f);
 
         Scene.RunUntil(() => !UpdateFirmwareGridMenuManager.isUpdating, 60);
-        Assert.Equal(new[] { 5, 9, 9 }, new uint[] { 0xA1000001, 0xA1000002, 0xA1000003 }.Select(uid => (int)RadioBase.FindHeadband(uid).VERSION));
+        Assert.Equal(new[] { 5, 8, 8 }, new uint[] { 0xA1000001, 0xA1000002, 0xA1000003 }.Select(uid => (int)RadioBase.FindHeadband(uid).VERSION));
         HeadBandConfiguration.instance.SelectHeadband(first);
-        Scene.RunUntil(() => first.VERSION == 9);
+        Scene.RunUntil(() => first.VERSION == 8);
     }
 }

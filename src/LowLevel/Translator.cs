@@ -655,10 +655,10 @@ namespace LowLevel
 
                 int comandFailedCount = 0;
                 int uidTimeoutCount = 0;
-                // Each chunk gets at most UPDATE_FIRMWARE_CYCLE_COUNT attempts. If every attempt
-                // ends in a tolerated reply, the loop falls through and the next chunk is sent
-                // anyway.
-                for (int attempt = 0; attempt < UPDATE_FIRMWARE_CYCLE_COUNT; attempt++)
+                // Each chunk gets at most UPDATE_FIRMWARE_CYCLE_COUNT attempts; without an OK in
+                // them the update fails.
+                int attempt = 0;
+                for (; attempt < UPDATE_FIRMWARE_CYCLE_COUNT; attempt++)
                 {
                     if (this.Opros_to(sendBytes, parityBit, logCallback) < 0)
                     {
@@ -753,6 +753,11 @@ namespace LowLevel
                         }
 
                     }
+                }
+
+                if (attempt == UPDATE_FIRMWARE_CYCLE_COUNT)
+                {
+                    return UpdateReturn.ErrorValue;
                 }
 
                 // Progress is the offset of the chunk just sent, so it reports 0 after the first
