@@ -1,4 +1,6 @@
+using System.IO;
 using System.IO.Ports;
+using Newtonsoft.Json.Linq;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -51,6 +53,28 @@ public class GameTests
         Assert.True(GameCycle.CurrentGame.info.gameOver);
         Assert.Equal(Gameplay.playersList.Select(p => p.statistic.kills).OrderBy(k => k),
             GameCycle.CurrentGame.gamePlayers.players.Select(p => p.statistic.kills).OrderBy(k => k));
+    }
+
+    [Fact]
+    public void UnreadStatisticsHoldTheStartUntilTheyAreCleared()
+    {
+        // Headband 1 is still in a round, so its statistics are never empty.
+        JObject settings = JObject.Parse(File.ReadAllText(RadioBase.DefaultSettingsPath));
+        settings["headbands"][0]["status"] = Game;
+        string radiobase = Path.Combine(Directory.CreateTempSubdirectory("radiobase").FullName, "radiobase.json");
+        File.WriteAllText(radiobase, settings.ToString());
+        Scene.StartConsole(null, radiobase);
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+        Scene.RunUntil(() => Gameplay.playersList.Count == 3 && Gameplay.playersList.Count(p => p.statsCheck.lastEmptyPacket) == 2);
+        HostConsole.Execute("click MenuPanelSwitcher/newGame");
+
+        HostConsole.Execute("call AdminMenuManager/statisticChecker StartGame");
+        Assert.True(HostConsole.Find("AdminMenuManager/statisticChecker/container").activeSelf);
+        Assert.NotEqual(GameState.Play, GameCycle.gameState);
+        HostConsole.Execute("call AdminMenuManager/statisticChecker ClearAndStart");
+        Scene.RunUntil(() => BaseStatus(Game));
+        Assert.False(HostConsole.Find("AdminMenuManager/statisticChecker/container").activeSelf);
+        Assert.All(Gameplay.playersList, p => Assert.True(p.statsCheck.isStatisticReset));
     }
 
     [Fact]
