@@ -14,10 +14,7 @@ public class FinalStatisticTests
         // The PDF folder is next to the data folder.
         string folder = Path.Combine(Directory.CreateTempSubdirectory("console-test").FullName, "Games_PDF");
         Scene.StartConsole(Path.Combine(Directory.GetParent(folder).FullName, "Data"));
-        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
-        Scene.RunUntil(() => Gameplay.playersList.Count == 3 && Gameplay.playersList.All(p => p.statsCheck.lastEmptyPacket));
-        HostConsole.Execute("click MenuPanelSwitcher/newGame");
-        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 1");
+        Scene.NewTeamGame();
         HostConsole.Execute("type AdminMenuManager/roundTimeUI/minuteField 10");
         HostConsole.Execute("type AdminMenuManager/startDelayUI/secondField 1");
         HostConsole.Execute("call AdminMenuManager/statisticChecker StartGame");

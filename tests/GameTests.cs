@@ -19,10 +19,7 @@ public class GameTests
     public void AGameStartsReadsTheBaseEventsPausesResumesStopsAndEnds()
     {
         Scene.StartConsole();
-        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
-        Scene.RunUntil(() => Gameplay.playersList.Count == 3 && Gameplay.playersList.All(p => p.statsCheck.lastEmptyPacket));
-        HostConsole.Execute("click MenuPanelSwitcher/newGame");
-        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 1");
+        Scene.NewTeamGame();
         HostConsole.Execute("type AdminMenuManager/roundTimeUI/minuteField 10");
         HostConsole.Execute("type AdminMenuManager/startDelayUI/secondField 1");
         Assert.Equal(600, HostConsole.Find("AdminMenuManager").GetComponent<AdminMenuManager>().roundTime);

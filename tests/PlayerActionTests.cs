@@ -12,10 +12,7 @@ public class PlayerActionTests
     private static void Start()
     {
         Scene.StartConsole();
-        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
-        Scene.RunUntil(() => Gameplay.playersList.Count == 3 && Gameplay.playersList.All(p => p.statsCheck.lastEmptyPacket));
-        HostConsole.Execute("click MenuPanelSwitcher/newGame");
-        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 1");
+        Scene.NewTeamGame();
     }
 
     private static void StartGame()

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Ports;
+using System.Linq;
 using FinalStatistic;
 using UnityEngine;
 using Xunit;
@@ -43,6 +44,15 @@ internal static class Scene
         Launcher.LoadMainScene();
         EngineLoop.Frame();
         return data;
+    }
+
+    /// <summary>The base's three headbands joined as players with empty statistics, the admin menu open on the team game.</summary>
+    public static void NewTeamGame()
+    {
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+        RunUntil(() => Gameplay.playersList.Count == 3 && Gameplay.playersList.All(p => p.statsCheck.lastEmptyPacket));
+        HostConsole.Execute("click MenuPanelSwitcher/newGame");
+        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 1");
     }
 
     public static void RunUntil(Func<bool> condition, float seconds = 40f)

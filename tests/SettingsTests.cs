@@ -81,10 +81,7 @@ public class SettingsTests : IDisposable
         HostConsole.Execute("click ForumClub/forumRegistration/loginButton");
         Assert.Contains(HostConsole.Find("ServerRequestReader/container").GetComponentsInChildren<Text>(), t => t.text.Contains("login=arena"));
 
-        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
-        Scene.RunUntil(() => Gameplay.playersList.Count == 3 && Gameplay.playersList.All(p => p.statsCheck.lastEmptyPacket));
-        HostConsole.Execute("click MenuPanelSwitcher/newGame");
-        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 1");
+        Scene.NewTeamGame();
         HostConsole.Execute("type AdminMenuManager/startDelayUI/secondField 1");
         HostConsole.Execute("call AdminMenuManager/statisticChecker StartGame");
         Scene.RunUntil(() => Text("DevLog/EventsCounterText") is string count && count != "" && count != "0");

@@ -258,10 +258,7 @@ public class WebTests : IDisposable
     public void AFinishedGameIsExportedToTheServer()
     {
         Register("arena", "secret");
-        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
-        Scene.RunUntil(() => Gameplay.playersList.Count == 3 && Gameplay.playersList.All(p => p.statsCheck.lastEmptyPacket));
-        HostConsole.Execute("click MenuPanelSwitcher/newGame");
-        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 1");
+        Scene.NewTeamGame();
         HostConsole.Execute("type AdminMenuManager/startDelayUI/secondField 1");
         HostConsole.Execute("call AdminMenuManager/statisticChecker StartGame");
         Scene.RunUntil(() => Gameplay.playersList.Any(p => p.statistic.kills > 0));
