@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using FinalStatistic;
 using UnityEngine;
 using Xunit;
@@ -30,8 +32,15 @@ internal static class Scene
     /// </summary>
     public static string StartConsole(string data = null, string radiobase = null)
     {
-        RadioBase.Load(radiobase ?? RadioBase.DefaultSettingsPath);
         EngineLoop.Reset();
+        // The last start's radio requests still on their threads finish first, and their replies are dropped with it.
+        Assert.True(SpinWait.SpinUntil(() => Queued("lastQuery") == 0 && Queued("lastQueryHightPriority") == 0, 60000));
+        System.Collections.IList replies = (System.Collections.IList)typeof(UnityThread).GetField("actionQueue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        lock (replies)
+        {
+            replies.Clear();
+        }
+        RadioBase.Load(radiobase ?? RadioBase.DefaultSettingsPath);
         // Static lists and events outlive the scene here; a new process starts without them.
         Gameplay.teams.Clear();
         Gameplay.playersList.Clear();
@@ -44,6 +53,11 @@ internal static class Scene
         Launcher.LoadMainScene();
         EngineLoop.Frame();
         return data;
+    }
+
+    private static int Queued(string ticket)
+    {
+        return (int)typeof(Commander).GetField(ticket, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
     }
 
     /// <summary>The base's three headbands joined as players with empty statistics, the admin menu open on the team game.</summary>
