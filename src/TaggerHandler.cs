@@ -72,8 +72,7 @@ public class TaggerHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Tagger selection is done by the commander from tag. Only taggers[0] on the band gets
-    /// onUpdate.
+    /// Tagger selection is done by the commander from tag; the configured tagger gets onUpdate.
     /// </summary>
     public void SetConfig(TaggerConfigScenario type, HeadBand band, Tagger tag, PresetConfiguration preset, Action<Base> calback, Priority priority = Priority.Default)
     {
@@ -83,8 +82,7 @@ public class TaggerHandler : MonoBehaviour
             // code, so WeaponRace_SetNewWeapon sees it as a failure and retries.
             if (msg == Base.OK || msg == Base.UIDUndefined)
             {
-                // This needs band.taggers to be non-empty, and it throws otherwise.
-                band.taggers[0].onUpdate?.Invoke();
+                tag.onUpdate?.Invoke();
             }
             if (msg == Base.UndefinedCommand)
             {
