@@ -1,0 +1,165 @@
+using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class DeviceTests
+{
+    /// <summary>Starts the console as the start does, on the stand-in base of the settings file, and opens the configurator.</summary>
+    private static void Start(string settings = null)
+    {
+        Scene.StartConsole(radiobase: settings);
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+        Scene.RunUntil(() => HeadbandsAdder.instance.allHeadBands.Count(b => b.taggers.Count > 0) == 2
+            && AdditionalAdder.instance.allAdditinalDevices.Count == 1);
+    }
+
+    private static HeadBand Band(uint uid)
+    {
+        return HeadbandsAdder.instance.allHeadBands.FirstOrDefault(b => b.uid == uid);
+    }
+
+    private static ControlPoint Point()
+    {
+        return (ControlPoint)AdditionalAdder.instance.allAdditinalDevices[0];
+    }
+
+    /// <summary>The host-console path of a scene object.</summary>
+    private static string PathOf(GameObject go)
+    {
+        string path = "";
+        Transform t = go.transform;
+        for (; t.parent != null; t = t.parent)
+        {
+            Transform parent = t.parent;
+            int index = Enumerable.Range(0, t.GetSiblingIndex()).Count(i => parent.GetChild(i).name == t.name);
+            path = "/" + t.name + "[" + index + "]" + path;
+        }
+        return t.name + path;
+    }
+
+    [Fact]
+    public void PollingRaisesTheConnectionDropsASilentHeadbandAndFindsNewDevices()
+    {
+        string settings = Path.Combine(Directory.CreateTempSubdirectory("radiobase").FullName, "radiobase.json");
+        string devices = File.ReadAllText(RadioBase.DefaultSettingsPath);
+        File.WriteAllText(settings, devices.Replace("\"controlPoints\": [", "\"controlPoints\": [ { \"uid\": \"D1000002\", \"id\": 101, \"frequency\": 2 },")
+            .Replace("\"headbands\": [", "\"headbands\": [ { \"uid\": \"A1000004\", \"id\": 4, \"frequency\": 2 },"));
+        Start(settings);
+        Scene.RunUntil(() => Band(0xA1000001).connection >= 50);
+
+        RadioBase.FindHeadband(0xA1000003).frequency = 2;
+        Scene.RunUntil(() => Band(0xA1000003) == null);
+
+        RadioBase.FindHeadband(0xA1000004).frequency = 1;
+        RadioBase.FindControlPoint(0xD1000002).frequency = 1;
+        HostConsole.Execute("call AutomaticDeviceConfiguration FindNewDevices");
+        Scene.RunUntil(() => Band(0xA1000004) != null && AdditionalAdder.instance.allAdditinalDevices.Count == 2
+            && HostConsole.Find("UndefinedDevicesAdder").GetComponent<UndefinedDevicesAdder>().allDevices.Count == 0);
+    }
+
+    [Fact]
+    public void ArrowsAndSelectAllSelectHeadbands()
+    {
+        Start();
+        HostConsole.Execute("key DownArrow");
+        EngineLoop.Frame();
+        Assert.Equal(new[] { HeadbandsAdder.instance.allHeadbandsUI[0].band }, HeadBandConfiguration.instance.selectedHeadbands);
+        HostConsole.Execute("key DownArrow");
+        EngineLoop.Frame();
+        Assert.Equal(new[] { HeadbandsAdder.instance.allHeadbandsUI[1].band }, HeadBandConfiguration.instance.selectedHeadbands);
+
+        HostConsole.Execute("call HeadBandConfiguration SelectAllHeadbands");
+        Assert.Equal(3, HeadBandConfiguration.instance.selectedHeadbands.Count);
+    }
+
+    [Fact]
+    public void AHeadbandDroppedOnTheDeleteAreaIsForgottenByTheBase()
+    {
+        Start();
+        HeadBand band = Band(0xA1000002);
+        DeleteAreaHeadband area = EngineLoop.AllComponents().OfType<DeleteAreaHeadband>().Single();
+
+        area.OnDrop(new PointerEventData { pointerDrag = band.bandUI.gameObject });
+
+        Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000002) == null && Band(0xA1000002) == null);
+    }
+
+    [Fact]
+    public void AClickedTaggerShowsItsSettingsAndTakesAPreset()
+    {
+        Start();
+        HeadBandConfiguration.instance.SelectHeadband(Band(0xA1000002));
+        Scene.RunUntil(() => HostConsole.Find("TaggerAdder/taggersContainer/tagPrefab(Clone)") != null);
+
+        HostConsole.Execute("click TaggerAdder/taggersContainer/tagPrefab(Clone)");
+        Assert.Equal(0xC1000002u, TaggerConfiguration.instance.selectedTaggers.Single().uid);
+        Scene.RunUntil(() => HostConsole.Find("TaggerConfiguration/fireRate/inputField").GetComponent<UnityEngine.UI.InputField>().text != "");
+        PresetConfiguration preset = new PresetConfiguration { name = "test" };
+        preset.configTag[10] = 700;
+
+        HostConsole.Find("TaggerConfiguration/presetDropdown").GetComponent<PresetDropdown>().onPeek(preset);
+
+        Scene.RunUntil(() => RadioBase.FindTagger(0xC1000002).fireRate == 700);
+    }
+
+    [Fact]
+    public void AClickedControlPointIsConfiguredAndTakesAPreset()
+    {
+        Start();
+        HostConsole.Execute("click AdditionalAdder/container/prefab(Clone)");
+        HostConsole.Execute("type ControlPointConfiguration/hits0/inputField 7");
+        Scene.RunUntil(() => RadioBase.FindControlPoint(0xD1000001).hits[0] == 7);
+
+        PresetConfiguration preset = new PresetConfiguration { name = "test" };
+        preset.configAdditionalCP[2] = 9;
+        HostConsole.Find("ControlPointConfiguration/presetDropdown").GetComponent<PresetDropdown>().onPeek(preset);
+
+        Scene.RunUntil(() => RadioBase.FindControlPoint(0xD1000001).hits[0] == 9);
+    }
+
+    [Fact]
+    public void TheControlPointMenuIndicatesAndMovesItToAnotherChannel()
+    {
+        Start();
+        HostConsole.Execute("rclick AdditionalAdder/container/prefab(Clone)");
+        HostConsole.Execute("call ContextMenuManager/contextMenuAdditional/contextMenuControlPoint Indicate");
+        HostConsole.Execute("rclick AdditionalAdder/container/prefab(Clone)");
+        HostConsole.Execute("type ContextMenuManager/contextMenuAdditional/contextMenuControlPoint/inputFrequency/inputField 3");
+        HostConsole.Execute("call ContextMenuManager/contextMenuAdditional/contextMenuControlPoint ChangeFrequency");
+
+        Scene.RunUntil(() => RadioBase.FindControlPoint(0xD1000001).frequency == 3 && AdditionalAdder.instance.allAdditinalDevices.Count == 0);
+    }
+
+    [Fact]
+    public void TheAdminMenuStartsPausesStopsFaultsAndDeletesAControlPoint()
+    {
+        Start();
+        HostConsole.Execute("click MenuPanelSwitcher/newGame");
+        RadioBase.ControlPoint base_ = RadioBase.FindControlPoint(0xD1000001);
+        GameObject card = EngineLoop.AllComponents().OfType<AdditionalUIAdmin>().Select(c => c.gameObject).First(g => g.name.EndsWith("(Clone)"));
+        void Menu(string action)
+        {
+            HostConsole.Execute("rclick " + PathOf(card));
+            HostConsole.Execute("call ContextMenuContainer/additionalContextMenu " + action);
+        }
+
+        Menu("StartPlayer");
+        Scene.RunUntil(() => base_.status == 1 && Point().status == Status.Game);
+        Menu("PausePlayer");
+        Scene.RunUntil(() => base_.status == 2);
+        Menu("UnPausePlayer");
+        Scene.RunUntil(() => base_.status == 3);
+        Menu("StopPlayer");
+        Scene.RunUntil(() => base_.status == 4);
+        Menu("EndPlayer");
+        Scene.RunUntil(() => base_.status == 5 && Point().status == Status.End);
+        Menu("Indicate");
+        Menu("FaultTeamYellow");
+        Scene.RunUntil(() => base_.team == 2);
+        Menu("DeleteAdditional");
+        Scene.RunUntil(() => RadioBase.FindControlPoint(0xD1000001) == null && AdditionalAdder.instance.allAdditinalDevices.Count == 0);
+    }
+}
