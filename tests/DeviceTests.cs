@@ -88,21 +88,25 @@ public class DeviceTests
     }
 
     [Fact]
-    public void AClickedTaggerShowsItsSettingsAndTakesAPreset()
+    public void TaggersAreClickedSteppedWithArrowsSelectedAllAndTakeAPreset()
     {
         Start();
-        HeadBandConfiguration.instance.SelectHeadband(Band(0xA1000002));
-        Scene.RunUntil(() => HostConsole.Find("TaggerAdder/taggersContainer/tagPrefab(Clone)") != null);
+        HeadBandConfiguration.instance.SelectAllHeadbands();
+        Scene.RunUntil(() => HostConsole.Find("TaggerAdder/taggersContainer/tagPrefab(Clone)[1]") != null);
 
-        HostConsole.Execute("click TaggerAdder/taggersContainer/tagPrefab(Clone)");
-        Assert.Equal(0xC1000002u, TaggerConfiguration.instance.selectedTaggers.Single().uid);
-        Scene.RunUntil(() => HostConsole.Find("TaggerConfiguration/fireRate/inputField").GetComponent<UnityEngine.UI.InputField>().text != "");
+        HostConsole.Execute("click TaggerAdder/taggersContainer/tagPrefab(Clone)[0]");
+        Tagger first = TaggerConfiguration.instance.selectedTaggers.Single();
+        HostConsole.Execute("key RightArrow");
+        EngineLoop.Frame();
+        Assert.NotEqual(first, TaggerConfiguration.instance.selectedTaggers.Single());
+        HostConsole.Execute("call TaggerConfiguration SelectAllTagers");
+        Assert.Equal(2, TaggerConfiguration.instance.selectedTaggers.Count);
         PresetConfiguration preset = new PresetConfiguration { name = "test" };
         preset.configTag[10] = 700;
 
         HostConsole.Find("TaggerConfiguration/presetDropdown").GetComponent<PresetDropdown>().onPeek(preset);
 
-        Scene.RunUntil(() => RadioBase.FindTagger(0xC1000002).fireRate == 700);
+        Scene.RunUntil(() => RadioBase.FindTagger(0xC1000001).fireRate == 700 && RadioBase.FindTagger(0xC1000002).fireRate == 700);
     }
 
     [Fact]
