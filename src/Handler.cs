@@ -114,8 +114,13 @@ public class Handler : MonoBehaviour
         }
     }
 
+    /// <summary>A headband stays itself and a tagger is none; a device found undefined becomes a headband with its configuration.</summary>
     public static HeadBand FromDeviceToHeadband(Device device)
     {
+        if (device is HeadBand || device is Tagger)
+        {
+            return device as HeadBand;
+        }
         HeadBand band = new HeadBand { uid = device.uid };
         if (device.config != null)
         {
@@ -124,8 +129,13 @@ public class Handler : MonoBehaviour
         return band;
     }
 
+    /// <summary>A tagger stays itself and a headband is none; another device becomes a tagger with its configuration.</summary>
     public static Tagger FromDeviceToTagger(Device device)
     {
+        if (device is Tagger || device is HeadBand)
+        {
+            return device as Tagger;
+        }
         Tagger tag = new Tagger { uid = device.uid };
         if (device.config != null)
         {

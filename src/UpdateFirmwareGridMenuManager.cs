@@ -40,6 +40,7 @@ public class UpdateFirmwareGridMenuManager : MonoBehaviour
             List<Tagger> tags = complectSpawner.GetSelectedTags();
             if (tags != null)
             {
+                UpdateSelectedTaggers(tags, firmware);
                 return;
             }
             isUpdating = false;
@@ -123,6 +124,47 @@ public class UpdateFirmwareGridMenuManager : MonoBehaviour
                         }
                 }
             });
+        });
+    }
+
+    private void UpdateSelectedTaggers(List<Tagger> tags, UpdateWebHelper.VersionFirmware firmware)
+    {
+        WebManager.GetFile(firmware.link, (byte[] data) =>
+        {
+            if (!Handler.IsValidFirmware(data))
+            {
+                StartCoroutine(afterUpdate());
+                return;
+            }
+            UpdateTaggers(tags, 0, Handler.FromValidFirmware(data));
+        });
+    }
+
+    /// <summary>
+    /// Taggers are flashed in sequence, as the headbands are; one that errors still moves on to the next.
+    /// </summary>
+    private void UpdateTaggers(List<Tagger> tags, int index, byte[] file)
+    {
+        if (index == tags.Count)
+        {
+            StartCoroutine(afterUpdate());
+            return;
+        }
+        GridComplectTager tagComplect = complectSpawner.GetGridComplectband(tags[index]);
+        tagComplect.StartFirmwareUpdate();
+        Handler.instance.commander.UpdateTagger(tags[index].currentBand, tags[index], file, (UpdateStatus status, string msg) =>
+        {
+            if (status == UpdateStatus.Loading)
+            {
+                tagComplect.FirmwareUpdateStatus(float.Parse(msg));
+                return;
+            }
+            if (status == UpdateStatus.Log)
+            {
+                return;
+            }
+            tagComplect.StopFirmwareUpdate(status);
+            UpdateTaggers(tags, index + 1, file);
         });
     }
 

@@ -172,4 +172,25 @@ public class FirmwareTests : IDisposable
         HeadBandConfiguration.instance.SelectHeadband(first);
         Scene.RunUntil(() => first.VERSION == 8);
     }
+
+    [Fact]
+    public void SelectedTaggersAreUpdatedFromTheGrid()
+    {
+        Serve(FirmwareFile(8, 2));
+        Tagger tagger = StartWithBand().taggers[0];
+        Scene.RunUntil(() => HeadbandsAdder.instance.allHeadBands.Count(b => b.taggers.Count > 0) == 2);
+        HostConsole.Execute("rclick OptionsSwitcher");
+        string row = "GridComplectSpawner/container/gridComplectPrefab(Clone)["
+            + HeadbandsAdder.instance.allHeadBands.FindIndex(b => b.uid == 0xA1000002) + "]/tagsComplects0/";
+        HostConsole.Execute("click " + row + "button");
+        Scene.RunUntil(() => HostConsole.Find("VersionGridMenu/showAllVersionButton").activeSelf);
+
+        HostConsole.Execute("call VersionGridMenu DownloadLastVersion");
+        Scene.RunUntil(() => HostConsole.Find("VersionGridMenu/UpdateFirmwareGridMenuManager/startUpdateButton").activeSelf);
+        HostConsole.Execute("click VersionGridMenu/UpdateFirmwareGridMenuManager/startUpdateButton");
+        Scene.RunUntil(() => HostConsole.Find(row + "loadBar").GetComponent<ProgressBar>().image.fillAmount > 0.5f);
+        Scene.RunUntil(() => !UpdateFirmwareGridMenuManager.isUpdating, 60);
+        Assert.Equal(new[] { 4, 8 }, new uint[] { 0xC1000001, 0xC1000002 }.Select(uid => (int)RadioBase.FindTagger(uid).VERSION));
+        Assert.False(HostConsole.Find("VersionGridMenu/UpdateFirmwareGridMenuManager/startUpdateButton").activeSelf);
+    }
 }
