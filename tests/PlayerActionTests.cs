@@ -1,3 +1,5 @@
+using UnityEngine.UI;
+using System.IO;
 using System.IO.Ports;
 using System.Linq;
 using UnityEngine;
@@ -94,6 +96,11 @@ public class PlayerActionTests
 
         HostConsole.Execute("type TeamAdminHidder/teams1/nameField Sharks");
         Assert.Equal("Sharks", Gameplay.teams[1].name);
+        string png = Path.Combine(Directory.CreateTempSubdirectory("avatar").FullName, "sharks.png");
+        File.WriteAllBytes(png, new Texture2D(8, 4).EncodeToPNG());
+        HostConsole.Execute("click TeamAdminHidder/teams1/imageWindowsPicker");
+        HostConsole.Execute("file " + png);
+        Scene.RunUntil(() => HostConsole.Find("TeamAdminHidder/teams1/teamAvatar").GetComponent<RawImage>().texture?.width == 8);
         // The team game shows the two teams with players; the empty ones are hidden and "+ team" shows the first of them.
         Assert.Equal(new[] { false, false, true, true }, Hidden());
         HostConsole.Execute("click TeamAdminHidder/showTeamAdminButton");

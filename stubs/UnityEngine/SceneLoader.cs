@@ -45,21 +45,32 @@ namespace UnityEngine
         /// placeholder sounds; values for a reference that is filled set the fields of the component it refers to;
         /// {"component": type name} gives a field of an abstract type, or a template object or transform, an object
         /// with that component; {"path": object path} points a reference at that scene object; under an object path,
-        /// "with": {type name: field values} adds those components to the object first, and "children": [{"name", "with":
+        /// "with": {type name: field values} adds those components to the object first (an object that other values make,
+        /// when its entry comes), and "children": [{"name", "with":
         /// {type name: field values}}] adds child objects with those components.
         /// </summary>
         internal static void ApplyValues(string path)
         {
             List<JProperty> entries = JObject.Parse(File.ReadAllText(path)).Properties().Where(p => p.Name != "roots").ToList();
+            List<JProperty> later = new List<JProperty>();
             foreach (JProperty entry in entries)
             {
-                foreach (JProperty added in ((JObject)entry.Value["with"] ?? new JObject()).Properties())
+                // An object that a list of these values makes gets its components when its entry comes.
+                if (entry.Value["with"] != null && HostConsole.Find(entry.Name) == null)
                 {
-                    ApplyValues(HostConsole.Find(entry.Name).AddComponent(ComponentType(added.Name), 0), (JObject)added.Value);
+                    later.Add(entry);
+                }
+                else
+                {
+                    AddComponents(entry);
                 }
             }
             foreach (JProperty entry in entries)
             {
+                if (later.Contains(entry))
+                {
+                    AddComponents(entry);
+                }
                 IEnumerable<Component> targets = entry.Name.Contains("/")
                     ? HostConsole.Find(entry.Name)?.components ?? new List<Component>()
                     : EngineLoop.AllComponents().Concat(assets.SelectMany(a => a.GetComponentsInChildren<Component>(true)))
@@ -77,6 +88,14 @@ namespace UnityEngine
                         ApplyValues(made.AddComponent(ComponentType(component.Name), 0), (JObject)component.Value);
                     }
                 }
+            }
+        }
+
+        private static void AddComponents(JProperty entry)
+        {
+            foreach (JProperty added in ((JObject)entry.Value["with"] ?? new JObject()).Properties())
+            {
+                ApplyValues(HostConsole.Find(entry.Name).AddComponent(ComponentType(added.Name), 0), (JObject)added.Value);
             }
         }
 
