@@ -359,10 +359,12 @@ namespace UnityEngine
                 {
                     DestroyNow(child.gameObject);
                 }
+                // Every OnDestroy runs before any component of the object is gone, so it still finds its siblings.
                 foreach (Component component in go.components.ToList())
                 {
                     DestroyComponent(component);
                 }
+                go.components.ForEach(c => c.destroyed = true);
                 go.destroyed = true;
                 if (go.transform.parent != null)
                 {
@@ -376,6 +378,7 @@ namespace UnityEngine
             else if (obj is Component component && !(obj is Transform))
             {
                 DestroyComponent(component);
+                component.destroyed = true;
                 component.gameObject.RemoveComponent(component);
             }
             else
@@ -401,7 +404,6 @@ namespace UnityEngine
                 pendingStart.Remove(b);
                 invokes.RemoveAll(i => i.owner == b);
             }
-            component.destroyed = true;
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

@@ -44,9 +44,12 @@ namespace UnityEngine
         /// type its "component" names if any, with its values; a number for an array of sounds makes that many
         /// placeholder sounds; values for a reference that is filled set the fields of the component it refers to;
         /// {"component": type name} gives a field of an abstract type, or a template object or transform, an object
-        /// with that component; {"path": object path} points a reference at that scene object; under an object path,
+        /// with that component; {"prefab": true} takes the object a filled reference refers to out of the scene as a
+        /// template (a prefab), as a reference whose name holds "prefab" is made; {"path": object path} points a
+        /// reference at that scene object; under an object path,
         /// "with": {type name: field values} adds those components to the object first, and "children": [{"name", "with":
-        /// {type name: field values}}] adds child objects with those components.
+        /// {type name: field values}}] adds child objects with those components (under a type name, to the object of
+        /// every such component, templates too).
         /// </summary>
         internal static void ApplyValues(string path)
         {
@@ -68,13 +71,17 @@ namespace UnityEngine
                 {
                     ApplyValues(component, (JObject)entry.Value);
                 }
-                foreach (JToken child in entry.Value["children"] ?? new JArray())
+                IEnumerable<GameObject> parents = entry.Name.Contains("/") ? new[] { HostConsole.Find(entry.Name) } : targets.Select(c => c.gameObject);
+                foreach (GameObject parent in entry.Value["children"] != null ? parents.Distinct().ToList() : new List<GameObject>())
                 {
-                    GameObject made = new GameObject((string)child["name"]);
-                    made.transform.SetParent(HostConsole.Find(entry.Name).transform, false);
-                    foreach (JProperty component in ((JObject)child["with"]).Properties())
+                    foreach (JToken child in entry.Value["children"])
                     {
-                        ApplyValues(made.AddComponent(ComponentType(component.Name), 0), (JObject)component.Value);
+                        GameObject made = new GameObject((string)child["name"]);
+                        made.transform.SetParent(parent.transform, false);
+                        foreach (JProperty component in ((JObject)child["with"]).Properties())
+                        {
+                            ApplyValues(made.AddComponent(ComponentType(component.Name), 0), (JObject)component.Value);
+                        }
                     }
                 }
             }
@@ -127,6 +134,12 @@ namespace UnityEngine
                     Component made = (Component)Resolve(ComponentType((string)value["component"]), field.Name, component.gameObject, 0);
                     field.SetValue(component, field.FieldType == typeof(GameObject) ? made.gameObject
                         : typeof(Transform).IsAssignableFrom(field.FieldType) ? made.transform : (object)made);
+                }
+                else if (IsSceneReference(field.FieldType) && (bool?)value["prefab"] == true && field.GetValue(component) is Component template)
+                {
+                    template.gameObject.isAsset = true;
+                    template.transform.SetParent(null, false);
+                    assets.Add(template.gameObject);
                 }
                 else if (IsSceneReference(field.FieldType) && value.Type == JTokenType.Object && field.GetValue(component) is Component referenced)
                 {
