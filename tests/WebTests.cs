@@ -75,7 +75,7 @@ public class WebTests : IDisposable
             grey[(texture.height - 1 - i / texture.width) * texture.width + i % texture.width] = pixels[i].r;
         }
         LuminanceSource source = new RGBLuminanceSource(grey, texture.width, texture.height, RGBLuminanceSource.BitmapFormat.Gray8);
-        return new QRCodeReader().decode(new BinaryBitmap(new HybridBinarizer(source))).Text;
+        return new QRCodeReader().decode(new BinaryBitmap(new HybridBinarizer(source)))?.Text;
     }
 
     private static void Login(string login, string password)
@@ -240,6 +240,8 @@ public class WebTests : IDisposable
         Scene.RunUntil(() => QRAuthorization.IsAuthorisationActive);
         RawImage code = HostConsole.Find("QRSwitcher/imageQRcode").GetComponent<RawImage>();
         Player first = Gameplay.playersList[0];
+        // The code is drawn when the session's answer comes.
+        Scene.RunUntil(() => code.texture is Texture2D drawn && ReadQR(drawn) != null);
         string link = ReadQR((Texture2D)code.texture);
         Assert.Contains("&idplayer=" + first.id + "&idclub=" + server.Clubs[0].idclub + "&", link);
         Assert.EndsWith("&lang=en", link);
