@@ -125,6 +125,28 @@ public class DeviceTests
     }
 
     [Fact]
+    public void TheHeadbandMenuStartsStopsAndMovesTheSelectedBandToAnotherChannel()
+    {
+        Start();
+        const string Card = "HeadbandsAdder/headbandsContainer/bandPrefab(Clone)[1]";
+        const string Menu = "ContextMenuManager/contextMenuMain/contextMenuHeadband";
+        HostConsole.Execute("click " + Card);
+        RadioBase.Headband selected = RadioBase.FindHeadband(HeadBandConfiguration.instance.selectedHeadbands.Single().uid);
+        HostConsole.Execute("rclick " + Card);
+        HostConsole.Execute("call " + Menu + " StartBands");
+        Scene.RunUntil(() => selected.status == 1);
+        HostConsole.Execute("rclick " + Card);
+        HostConsole.Execute("call " + Menu + " StopBands");
+        Scene.RunUntil(() => selected.status == 4);
+
+        HostConsole.Execute("rclick " + Card);
+        HostConsole.Execute("type " + Menu + "/inputFrequency/inputField 3");
+        HostConsole.Execute("call " + Menu + " ChangeFrequency");
+        Scene.RunUntil(() => selected.frequency == 3 && Band(selected.uid) == null);
+        Assert.Equal(2, HeadbandsAdder.instance.allHeadBands.Count);
+    }
+
+    [Fact]
     public void TheControlPointMenuIndicatesAndMovesItToAnotherChannel()
     {
         Start();
