@@ -26,20 +26,6 @@ public class DeviceTests
         return (ControlPoint)AdditionalAdder.instance.allAdditinalDevices[0];
     }
 
-    /// <summary>The host-console path of a scene object.</summary>
-    private static string PathOf(GameObject go)
-    {
-        string path = "";
-        Transform t = go.transform;
-        for (; t.parent != null; t = t.parent)
-        {
-            Transform parent = t.parent;
-            int index = Enumerable.Range(0, t.GetSiblingIndex()).Count(i => parent.GetChild(i).name == t.name);
-            path = "/" + t.name + "[" + index + "]" + path;
-        }
-        return t.name + path;
-    }
-
     [Fact]
     public void PollingRaisesTheConnectionDropsASilentHeadbandAndFindsNewDevices()
     {
@@ -168,7 +154,7 @@ public class DeviceTests
         GameObject card = EngineLoop.AllComponents().OfType<AdditionalUIAdmin>().Select(c => c.gameObject).First(g => g.name.EndsWith("(Clone)"));
         void Menu(string action)
         {
-            HostConsole.Execute("rclick " + PathOf(card));
+            HostConsole.Execute("rclick " + Scene.PathOf(card));
             HostConsole.Execute("call ContextMenuContainer/additionalContextMenu " + action);
         }
 

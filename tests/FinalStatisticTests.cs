@@ -14,15 +14,7 @@ public class FinalStatisticTests
         // The PDF folder is next to the data folder.
         string folder = Path.Combine(Directory.CreateTempSubdirectory("console-test").FullName, "Games_PDF");
         Scene.StartConsole(Path.Combine(Directory.GetParent(folder).FullName, "Data"));
-        Scene.NewTeamGame();
-        HostConsole.Execute("type AdminMenuManager/roundTimeUI/minuteField 10");
-        HostConsole.Execute("type AdminMenuManager/startDelayUI/secondField 1");
-        HostConsole.Execute("call AdminMenuManager/statisticChecker StartGame");
-        Scene.RunUntil(() => Gameplay.playersList.Any(p => p.statistic.kills > 0));
-        HostConsole.Execute("call GameCycle StopGame");
-        Scene.RunUntil(() => GameCycle.gameState == GameState.AfterRound);
-        HostConsole.Execute("call GameCycle EndGame");
-        Scene.RunUntil(() => RadioBase.Headbands.All(h => h.status == 5));
+        Scene.PlayTeamGame();
 
         HostConsole.Execute("call Gameplay ShowFinalStatistic");
         Assert.Equal(WindowOpen.FinalStatistic, MenuPanelSwitcher.window);

@@ -29,23 +29,9 @@ public class PlayerActionTests
         return Gameplay.playersList.First(p => p.UID == uid);
     }
 
-    /// <summary>The host console path of a scene object.</summary>
-    private static string PathOf(GameObject go)
-    {
-        string path = "";
-        Transform t = go.transform;
-        for (; t.parent != null; t = t.parent)
-        {
-            Transform parent = t.parent;
-            int index = Enumerable.Range(0, t.GetSiblingIndex()).Count(i => parent.GetChild(i).name == t.name);
-            path = "/" + t.name + "[" + index + "]" + path;
-        }
-        return t.name + path;
-    }
-
     private static void Menu(Player player, string action)
     {
-        HostConsole.Execute("rclick " + PathOf(player.playerUIAdmin.gameObject));
+        HostConsole.Execute("rclick " + Scene.PathOf(player.playerUIAdmin.gameObject));
         HostConsole.Execute("call ContextMenuContainer/playerContextMenu " + action);
     }
 

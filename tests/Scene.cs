@@ -69,6 +69,33 @@ internal static class Scene
         HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 1");
     }
 
+    /// <summary>The host console path of a scene object.</summary>
+    public static string PathOf(GameObject go)
+    {
+        string path = "";
+        Transform t = go.transform;
+        for (; t.parent != null; t = t.parent)
+        {
+            Transform parent = t.parent;
+            int index = Enumerable.Range(0, t.GetSiblingIndex()).Count(i => parent.GetChild(i).name == t.name);
+            path = "/" + t.name + "[" + index + "]" + path;
+        }
+        return t.name + path;
+    }
+
+    /// <summary>The team game started from the admin menu, played until a kill, stopped and ended.</summary>
+    public static void PlayTeamGame()
+    {
+        NewTeamGame();
+        HostConsole.Execute("type AdminMenuManager/startDelayUI/secondField 1");
+        HostConsole.Execute("call AdminMenuManager/statisticChecker StartGame");
+        RunUntil(() => Gameplay.playersList.Any(p => p.statistic.kills > 0));
+        HostConsole.Execute("call GameCycle StopGame");
+        RunUntil(() => GameCycle.gameState == GameState.AfterRound);
+        HostConsole.Execute("call GameCycle EndGame");
+        RunUntil(() => RadioBase.Headbands.All(h => h.status == 5));
+    }
+
     public static void RunUntil(Func<bool> condition, float seconds = 40f)
     {
         Assert.True(EngineLoop.RunUntil(condition, seconds));

@@ -260,14 +260,7 @@ public class WebTests : IDisposable
     public void AFinishedGameIsExportedToTheServer()
     {
         Register("arena", "secret");
-        Scene.NewTeamGame();
-        HostConsole.Execute("type AdminMenuManager/startDelayUI/secondField 1");
-        HostConsole.Execute("call AdminMenuManager/statisticChecker StartGame");
-        Scene.RunUntil(() => Gameplay.playersList.Any(p => p.statistic.kills > 0));
-        HostConsole.Execute("call GameCycle StopGame");
-        Scene.RunUntil(() => GameCycle.gameState == GameState.AfterRound);
-        HostConsole.Execute("call GameCycle EndGame");
-        Scene.RunUntil(() => GameCycle.CurrentGame.info.gameOver);
+        Scene.PlayTeamGame();
 
         HostConsole.Execute("call ExportGameOnWelteVel ShowContainer");
         HostConsole.Execute("type ExportGameOnWelteVel/gameNameField Final");
