@@ -183,7 +183,6 @@ public class MonitorSettingsHandler : MonoBehaviour
     {
         Resolution current = Screen.currentResolution;
         Display[] displays = Display.displays;
-        Display second = displays.Length > 1 ? displays[1] : displays[0];
 
         UserDisplaysSettings settings = new UserDisplaysSettings();
         settings.activeSecondScreen = false;
@@ -192,14 +191,14 @@ public class MonitorSettingsHandler : MonoBehaviour
         settings.mainDisplay.fullScreen = 1;
         settings.mainDisplay.number = 1;
 
-        settings.additionalDisplay.resolution = new[] { second.systemWidth, second.systemHeight };
-        settings.additionalDisplay.fullScreen = 1;
-        settings.additionalDisplay.number = 2;
-
         if (displays.Length < 2)
         {
             settings.additionalDisplay = null;
+            return settings;
         }
+        settings.additionalDisplay.resolution = new[] { displays[1].systemWidth, displays[1].systemHeight };
+        settings.additionalDisplay.fullScreen = 1;
+        settings.additionalDisplay.number = 2;
         return settings;
     }
 
