@@ -55,7 +55,14 @@ namespace UnityEngine
             {
                 case "click":
                 case "rclick":
+                    if (rest == "ctrl")
+                    {
+                        Input.PressKey(KeyCode.LeftControl);
+                    }
                     Click(path, command == "click" ? PointerEventData.InputButton.Left : PointerEventData.InputButton.Right);
+                    break;
+                case "drag":
+                    Drag(path, rest);
                     break;
                 case "type":
                     With<InputField>(path, field =>
@@ -169,6 +176,50 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// Drags FROM onto TO: begin-drag on FROM, drop on TO or the nearest parent that takes a drop, with FROM as
+        /// the dragged object, then end-drag on FROM.
+        /// </summary>
+        private static void Drag(string from, string to)
+        {
+            GameObject dragged = Find(from);
+            Transform target = Find(to)?.transform;
+            while (target != null && target.GetComponents<IDropHandler>().Length == 0)
+            {
+                target = target.parent;
+            }
+            if (dragged == null || !dragged.activeInHierarchy || target == null)
+            {
+                Console.WriteLine("nothing to drag from " + from + " to " + to);
+                return;
+            }
+            PointerEventData data = new PointerEventData { button = PointerEventData.InputButton.Left, pointerDrag = dragged };
+            foreach (IBeginDragHandler handler in dragged.GetComponents<IBeginDragHandler>())
+            {
+                EngineLoop.Call(() =>
+                {
+                    handler.OnBeginDrag(data);
+                    return null;
+                });
+            }
+            foreach (IDropHandler handler in target.GetComponents<IDropHandler>())
+            {
+                EngineLoop.Call(() =>
+                {
+                    handler.OnDrop(data);
+                    return null;
+                });
+            }
+            foreach (IEndDragHandler handler in dragged.GetComponents<IEndDragHandler>())
+            {
+                EngineLoop.Call(() =>
+                {
+                    handler.OnEndDrag(data);
+                    return null;
+                });
+            }
+        }
+
         private static void Show(string path)
         {
             StringBuilder text = new StringBuilder();
@@ -217,6 +268,9 @@ namespace UnityEngine
                         {
                             text.Append(" \"").Append(dropdown.options[dropdown.value].text).Append('"');
                         }
+                        break;
+                    case AudioSource source:
+                        text.Append(" sound=\"").Append(source.shownClip?.name).Append(source.isPlaying ? "\" playing" : "\" stopped");
                         break;
                     case Button button:
                         text.Append(button.interactable ? " [button]" : " [button off]");

@@ -461,6 +461,7 @@ namespace UnityEngine
         private float playStartOffset;
         private float pausedTime;
         private float oneShotEndsAt = float.NegativeInfinity;
+        private AudioClip oneShotClip;
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
@@ -502,6 +503,12 @@ namespace UnityEngine
                     pausedTime = at;
                 }
             }
+        }
+
+        /// <summary>The clip the host console shows: the one-shot clip while only it plays, else the clip.</summary>
+        internal AudioClip shownClip
+        {
+            get { return !MainPlaying() && Time.time < oneShotEndsAt ? oneShotClip : clip; }
         }
 
         private bool MainPlaying()
@@ -565,6 +572,7 @@ namespace UnityEngine
                 return;
             }
             oneShotEndsAt = Math.Max(oneShotEndsAt, Time.time + clip.length);
+            oneShotClip = clip;
         }
     }
 
