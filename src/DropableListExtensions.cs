@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// The list of player cards in one team's column of the admin menu; cards leave it and join
-/// another team's list when their player changes team.
+/// another team's list when their player changes team. A card dropped on the list asks for that
+/// change.
 /// </summary>
-public class DropableListExtensions : MonoBehaviour
+public class DropableListExtensions : MonoBehaviour, IDropHandler
 {
     public List<PlayerUIAdmin> players = new List<PlayerUIAdmin>();
 
@@ -46,6 +48,18 @@ public class DropableListExtensions : MonoBehaviour
                 players[i].ShowInfo(true);
                 return;
             }
+        }
+    }
+
+    /// <summary>
+    /// A player card dropped here moves its player to this column's team on the headband; the card
+    /// joins this list when the headband takes the team and stays in its own list otherwise.
+    /// </summary>
+    public void OnDrop(PointerEventData eventData)
+    {
+        if (eventData.pointerDrag.TryGetComponent(out PlayerUIAdmin card))
+        {
+            Team.ChangeTeam(card.Player, GetComponentInParent<TeamAdminUI>().teamID);
         }
     }
 }

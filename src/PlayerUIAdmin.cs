@@ -16,11 +16,18 @@ public class PlayerUIAdmin : MonoBehaviour, IPointerClickHandler
 
     private Player player;
 
+    /// <summary>
+    /// The player the card shows; a team's list moves this player when the card is dropped on it.
+    /// </summary>
+    public Player Player => player;
+
     public void Initialize(Color32 color, ref Player player)
     {
         teamColor = color;
         this.player = player;
         player.OnPlayerInfoUpdate += () => ShowInfo(info.activeSelf);
+        player.profile.updateProfile += () => ShowInfo(info.activeSelf);
+        player.onTeamUpdate += () => teamColor = SpawnerSettings.TEAM_COLORS_STATIC[this.player.team];
     }
 
     public void ShowInfo(bool show)

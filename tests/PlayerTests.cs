@@ -28,6 +28,11 @@ public class PlayerTests
             player.playerUIAdmin.GetComponentsInChildren<Text>().First(t => t.name == "nameText").text);
     }
 
+    private static void Drag(Player player, int team)
+    {
+        HostConsole.Execute("drag " + Scene.PathOf(player.playerUIAdmin.gameObject) + " TeamAdminHidder/teams" + team + "/dropableList");
+    }
+
     [Fact]
     public void HeadbandsBecomePlayersInTheirTeamsAndChangeTeam()
     {
@@ -41,12 +46,16 @@ public class PlayerTests
         Assert.Equal(3, Gameplay.playersList.Select(p => p.profile.name).Where(n => n != "").Distinct().Count());
         Assert.All(Gameplay.playersList, p => Assert.NotNull(p.profile.avatar));
 
-        Team.ChangeTeam(Player(0xA1000003), 1);
+        // A card dragged to another team's column moves its player there on the headband and in both views.
+        Drag(Player(0xA1000003), 1);
         Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000003).team == 1 && Card(Player(0xA1000003)).team == 1);
         Assert.Equal(new[] { 0xA1000002u, 0xA1000003u }, Gameplay.teams[1].players.Select(p => p.UID).OrderBy(u => u));
+        Assert.Equal((Color)SpawnerSettings.TEAM_COLORS_STATIC[1],
+            Player(0xA1000003).playerUIAdmin.transform.Find("background").GetComponent<Image>().color);
+        Assert.Same(HostConsole.Find("GameMenuSpawner/teams1/playerContainer").transform, Player(0xA1000003).playerUI.transform.parent);
 
         // From one team, random teams for two teams deal the three players two and one.
-        Team.ChangeTeam(Player(0xA1000001), 1);
+        Drag(Player(0xA1000001), 1);
         Scene.RunUntil(() => Gameplay.teams[1].players.Count == 3);
         HostConsole.Find("AdminMenuManager").GetComponent<AdminMenuManager>().RandomTeamPlayers();
         Scene.RunUntil(() => Gameplay.teams[0].players.Count == 2 && Gameplay.teams[1].players.Count == 1
