@@ -161,10 +161,20 @@ public class HeadBand : Device
         updateTaggers?.Invoke();
     }
 
-    /// <summary>Switches the headband off: the base forgets it (with its taggers when asked), then it is deleted.</summary>
+    /// <summary>
+    /// Switches the headband off: the base forgets it (with its taggers when asked), then its player
+    /// leaves the game and it is deleted.
+    /// </summary>
     public void Off(Action<bool> callback, bool withTaggers)
     {
-        HeadbandHandler.instance.DeleteHeadband(this, withTaggers, callback);
+        HeadbandHandler.instance.DeleteHeadband(this, withTaggers, (off) =>
+        {
+            if (off)
+            {
+                Gameplay.instance.DeletePlayerFromGame(this);
+            }
+            callback?.Invoke(off);
+        });
     }
 
     /// <summary>The headband leaves the console: its taggers, its list entry and card go.</summary>

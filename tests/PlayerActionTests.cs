@@ -61,9 +61,13 @@ public class PlayerActionTests
         Assert.True(player.profile.VIP);
         Assert.False(HostConsole.Find("ContextMenuContainer/playerContextMenu").activeSelf);
 
-        // A connected headband is switched off on the base; a player whose headband has no connection leaves the game at once.
+        // A connected headband is switched off on the base, then its player leaves the game and both views; a player whose
+        // headband has no connection leaves the game at once.
         Menu(player, "DeletePlayer");
-        Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000002) == null);
+        Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000002) == null && !Gameplay.playersList.Contains(player));
+        EngineLoop.Frame();
+        Assert.Equal(0, HostConsole.Find("TeamAdminHidder/teams1/playerContainer").transform.childCount);
+        Assert.Equal(0, HostConsole.Find("GameMenuSpawner/teams1/playerContainer").transform.childCount);
         Player unconnected = Player(0xA1000003);
         unconnected.headband.connection = 0;
         Menu(unconnected, "DeletePlayer");
