@@ -76,4 +76,18 @@ public class ScenarioTests
 
         Assert.Equal(new[] { "Red", "Wolves" }, ScenarioSpawner.instance.allScenarios.Skip(1).Select(s => s.generalSettings.teamNames[0]));
     }
+
+    [Fact]
+    public void AScenarioWithAPlayerPresetSendsItToEveryHeadbandWhenPicked()
+    {
+        Start(Directory.CreateTempSubdirectory("console-test").FullName);
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+        Scene.RunUntil(() => Gameplay.playersList.Count == 3);
+
+        // The built-in headband preset lights the back light at 5; the headbands start with it off.
+        HostConsole.Execute("click ScenarioSpawner/newScenarioButton");
+        HostConsole.Execute("pick " + Configuration + "playersPreset/dropdownParameter/dropdown 1");
+        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 2");
+        Scene.RunUntil(() => RadioBase.Headbands.All(h => h.backLight == 5));
+    }
 }
