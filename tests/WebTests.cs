@@ -250,9 +250,11 @@ public class WebTests : IDisposable
             phone.GetAsync("http://127.0.0.1:" + server.Port + new Uri(link).PathAndQuery + "&global=50").Wait();
         }
 
+        // The admin card follows the name at once.
+        Scene.RunUntil(() => first.profile.name == "Bob");
+        Assert.Equal("Bob", first.playerUIAdmin.transform.Find("nameText").GetComponent<Text>().text);
         Scene.RunUntil(() => code.texture.width == 40);
         Assert.Equal(50, first.profile.welteVelID);
-        Assert.Equal("Bob", first.profile.name);
         Assert.Equal("Bob", HostConsole.Find("QRSwitcher/successText").GetComponent<Text>().text);
     }
 
