@@ -125,8 +125,8 @@ public class GameViewTests
         Assert.Equal(1f, HostConsole.Find("MenuPanelSwitcher/gameMenuShower/gameMenu").GetComponent<CanvasGroup>().alpha);
         // A panel for each team with a card for each of its players.
         Assert.Equal(Gameplay.teams[0].name, HostConsole.Find("GameMenuSpawner/teams0/nameText").GetComponent<Text>().text);
-        Assert.Equal(2, HostConsole.Find("GameMenuSpawner/teams0/playerContainer").transform.childCount);
-        Assert.Equal(1, HostConsole.Find("GameMenuSpawner/teams1/playerContainer").transform.childCount);
+        Assert.Equal(2, HostConsole.Find("GameMenuSpawner/teams0/playerContainer").GetComponentsInChildren<PlayerUI>().Length);
+        Assert.Single(HostConsole.Find("GameMenuSpawner/teams1/playerContainer").GetComponentsInChildren<PlayerUI>());
         // A scenario with an ending or a control point has the timer take turns with the scenario name.
         Assert.False(HostConsole.Find("AdminMenuManager/styleGameMenuManager/styleGameMenuCenter/timer_style/background_timer").activeSelf);
         // The control point, score and kill boards, the vampire teams.

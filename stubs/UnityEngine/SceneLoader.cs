@@ -241,9 +241,10 @@ namespace UnityEngine
             {
                 return empty;
             }
+            // A reference inside a plain serialized class is the code's to set, as in a scene file.
             if (IsSceneReference(type))
             {
-                return Resolve(type, fieldName, owner, depth);
+                return nesting == 0 ? Resolve(type, fieldName, owner, depth) : null;
             }
             if (type == typeof(Sprite) || typeof(Texture).IsAssignableFrom(type) || type == typeof(AudioClip))
             {
