@@ -46,10 +46,10 @@ namespace UnityEngine
         /// {"component": type name} gives a field of an abstract type, or a template object or transform, an object
         /// with that component; {"prefab": true} takes the object a filled reference refers to out of the scene as a
         /// template (a prefab), as a reference whose name holds "prefab" is made; {"path": object path} points a
-        /// reference at that scene object; under an object path, "with": {type name: field values} adds those components
-        /// to the object first (an object that other values make, when its entry comes), and "children": [{"name", "with":
-        /// {type name: field values}}] adds child objects with those components (under a type name, to the object of
-        /// every such component, templates too).
+        /// reference at that scene object; "with": {type name: field values} adds those components to the object first
+        /// (an object that other values make, when its entry comes), and "children": [{"name", "with": {type name: field
+        /// values}}] adds child objects with those components (both under a type name to the object of every such
+        /// component, templates too).
         /// </summary>
         internal static void ApplyValues(string path)
         {
@@ -75,8 +75,7 @@ namespace UnityEngine
                 }
                 IEnumerable<Component> targets = entry.Name.Contains("/")
                     ? HostConsole.Find(entry.Name)?.components ?? new List<Component>()
-                    : EngineLoop.AllComponents().Concat(assets.SelectMany(a => a.GetComponentsInChildren<Component>(true)))
-                        .Where(c => c.GetType().Name == entry.Name);
+                    : OfType(entry.Name);
                 foreach (Component component in targets.ToList())
                 {
                     ApplyValues(component, (JObject)entry.Value);
@@ -99,10 +98,22 @@ namespace UnityEngine
 
         private static void AddComponents(JProperty entry)
         {
-            foreach (JProperty added in ((JObject)entry.Value["with"] ?? new JObject()).Properties())
+            IEnumerable<GameObject> owners = entry.Name.Contains("/") ? new[] { HostConsole.Find(entry.Name) }
+                : OfType(entry.Name).Select(c => c.gameObject).Distinct().ToList();
+            foreach (GameObject owner in owners)
             {
-                ApplyValues(HostConsole.Find(entry.Name).AddComponent(ComponentType(added.Name), 0), (JObject)added.Value);
+                foreach (JProperty added in ((JObject)entry.Value["with"] ?? new JObject()).Properties())
+                {
+                    ApplyValues(owner.AddComponent(ComponentType(added.Name), 0), (JObject)added.Value);
+                }
             }
+        }
+
+        /// <summary>The components of the type of that name, in the scene and in templates.</summary>
+        private static IEnumerable<Component> OfType(string name)
+        {
+            return EngineLoop.AllComponents().Concat(assets.SelectMany(a => a.GetComponentsInChildren<Component>(true)))
+                .Where(c => c.GetType().Name == name);
         }
 
         private static Type ComponentType(string name)
