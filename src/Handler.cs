@@ -175,12 +175,12 @@ public class Handler : MonoBehaviour
         });
     }
 
-    /// <summary>Reads the headband's configuration and shows it in the configurator while it is selected.</summary>
+    /// <summary>Reads the headband's configuration and shows it in the configurator while it is the one selected band.</summary>
     public void GetAndInitHeadBandConf(HeadBand band)
     {
         GetHeadBandConf(band, (msg) =>
         {
-            if (msg == Base.OK && HeadBandConfiguration.HaveInSelected(band))
+            if (msg == Base.OK && HeadBandConfiguration.HaveInSelected(band) && HeadBandConfiguration.instance.selectedHeadbands.Count == 1)
             {
                 HeadBandConfiguration.instance.InitHeadBandConfiguration(band);
             }
