@@ -73,9 +73,12 @@ public class ConfiguratorTests
         bool indicated = false;
         band.onIndicate += () => indicated = true;
 
+        HeadBand slave = null;
+        Scene.RunUntil(() => (slave = HeadbandsAdder.instance.allHeadBands.Find(b => b.uid == 0xA1000003)) != null);
+
         HeadbandHandler.instance.Indicate(band);
         HeadbandHandler.instance.TestHeadband(band);
-        MasterSlaveHandler.instance.SetSlaveToMasterByID(3, 2);
+        HostConsole.Execute("drag " + Scene.PathOf(slave.bandUI.gameObject) + " " + Scene.PathOf(band.bandUI.gameObject));
         Scene.RunUntil(() => indicated && RadioBase.FindHeadband(0xA1000002).lastGroupCommand?.SequenceEqual(new byte[] { 3, 1 }) == true
             && RadioBase.FindHeadband(0xA1000002).slaveUid == 0xA1000003);
 

@@ -2,7 +2,6 @@ using System.IO;
 using System.IO.Ports;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 public class DeviceTests
@@ -47,28 +46,59 @@ public class DeviceTests
     }
 
     [Fact]
-    public void ArrowsAndSelectAllSelectHeadbands()
+    public void ArrowsAndCtrlClickSelectHeadbands()
     {
         Start();
+        HeadbandUI[] cards = HeadbandsAdder.instance.allHeadbandsUI.ToArray();
         HostConsole.Execute("key DownArrow");
         EngineLoop.Frame();
-        Assert.Equal(new[] { HeadbandsAdder.instance.allHeadbandsUI[0].band }, HeadBandConfiguration.instance.selectedHeadbands);
+        Assert.Equal(new[] { cards[0].band }, HeadBandConfiguration.instance.selectedHeadbands);
         HostConsole.Execute("key DownArrow");
         EngineLoop.Frame();
-        Assert.Equal(new[] { HeadbandsAdder.instance.allHeadbandsUI[1].band }, HeadBandConfiguration.instance.selectedHeadbands);
+        Assert.Equal(new[] { cards[1].band }, HeadBandConfiguration.instance.selectedHeadbands);
 
-        HostConsole.Execute("call HeadBandConfiguration SelectAllHeadbands");
+        // A card shows an error until its band's configuration is read: the first ctrl-click only reads it.
+        bool read = false;
+        cards[0].band.setError += error => read = true;
+        HostConsole.Execute("click " + Scene.PathOf(cards[0].gameObject) + " ctrl");
+        Scene.RunUntil(() => read);
+        HostConsole.Execute("click " + Scene.PathOf(cards[0].gameObject) + " ctrl");
+        Assert.Equal(new[] { cards[1].band, cards[0].band }, HeadBandConfiguration.instance.selectedHeadbands);
+    }
+
+    [Fact]
+    public void SelectAllKeepsItsBlankHeaderWhenTheFirstBandsConfigurationComes()
+    {
+        Start();
+        bool read = false;
+        HeadbandsAdder.instance.allHeadBands.ForEach(band => band.setError += error => read = true);
+
+        HostConsole.Execute("click HeadBandButtons/SelectAllButton");
+        Scene.RunUntil(() => read);
+
         Assert.Equal(3, HeadBandConfiguration.instance.selectedHeadbands.Count);
+        Assert.Equal("•••", HostConsole.Find("HeaderHeadbandInfo/idText").GetComponent<UnityEngine.UI.Text>().text);
+    }
+
+    [Fact]
+    public void TheFindDevicesButtonFindsTheDevicesWithTheAutomaticSearchOff()
+    {
+        Scene.StartConsole();
+        HostConsole.Execute("toggle AutomaticDeviceConfiguration/toggleBand off");
+        HostConsole.Execute("call AutomaticDeviceConfiguration ToggleBand");
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+
+        HostConsole.Execute("click HeadBandButtons/findDevicesButton");
+
+        Scene.RunUntil(() => HeadbandsAdder.instance.allHeadBands.Count == 3 && AdditionalAdder.instance.allAdditinalDevices.Count == 1);
     }
 
     [Fact]
     public void AHeadbandDroppedOnTheDeleteAreaIsForgottenByTheBase()
     {
         Start();
-        HeadBand band = Band(0xA1000002);
-        DeleteAreaHeadband area = EngineLoop.AllComponents().OfType<DeleteAreaHeadband>().Single();
 
-        area.OnDrop(new PointerEventData { pointerDrag = band.bandUI.gameObject });
+        HostConsole.Execute("drag " + Scene.PathOf(Band(0xA1000002).bandUI.gameObject) + " HeadbandsAdder/deleteAreaHeadband");
 
         Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000002) == null && Band(0xA1000002) == null);
     }
@@ -77,7 +107,7 @@ public class DeviceTests
     public void TaggersAreClickedSteppedWithArrowsSelectedAllAndTakeAPreset()
     {
         Start();
-        HeadBandConfiguration.instance.SelectAllHeadbands();
+        HostConsole.Execute("click HeadBandButtons/SelectAllButton");
         Scene.RunUntil(() => HostConsole.Find("TaggerAdder/taggersContainer/tagPrefab(Clone)[1]") != null);
 
         HostConsole.Execute("click TaggerAdder/taggersContainer/tagPrefab(Clone)[0]");
