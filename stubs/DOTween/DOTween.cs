@@ -11,9 +11,7 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
         Linear,
-        OutQuad,
         InOutQuart,
         OutElastic,
         InBack,
@@ -28,7 +26,7 @@ namespace DG.Tweening
     }
 
     /// <summary>One running change of a value. The value at the first frame after creation is the start; the
-    /// tween moves linearly to the end over its duration (the ease is kept but not applied), then sets the end
+    /// tween moves linearly to the end over its duration (the ease is not applied), then sets the end
     /// exactly and calls OnComplete. A tween whose target object is destroyed stops silently.</summary>
     public abstract class Tween
     {
@@ -37,7 +35,6 @@ namespace DG.Tweening
         internal int createdFrame;
         internal bool started;
         internal bool active = true;
-        internal Ease ease = Ease.OutQuad;
         internal TweenCallback onComplete;
 
         public object target { get; internal set; }
@@ -211,19 +208,6 @@ namespace DG.Tweening
         }
     }
 
-    public static class DOTween
-    {
-        public static int Kill(object targetOrId, bool complete = false)
-        {
-            return targetOrId == null ? 0 : TweenRunner.Kill(targetOrId, complete);
-        }
-
-        public static int KillAll(bool complete = false)
-        {
-            return TweenRunner.Kill(null, complete);
-        }
-    }
-
     public static class TweenSettingsExtensions
     {
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
@@ -237,10 +221,6 @@ namespace DG.Tweening
 
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
-            if (t != null)
-            {
-                t.ease = ease;
-            }
             return t;
         }
     }

@@ -2,14 +2,6 @@
 using System;
 using System.Collections.Generic;
 
-namespace SRF
-{
-    // Placeholder: the scripts import this namespace without using anything from it.
-    public static class SRFPlaceholder
-    {
-    }
-}
-
 namespace SRF.Service
 {
     /// <summary>One lazily created instance per service type.</summary>
@@ -39,10 +31,7 @@ namespace SRDebugger
     {
         public IncrementAttribute(double increment)
         {
-            Increment = increment;
         }
-
-        public double Increment { get; private set; }
     }
 
     [AttributeUsage(AttributeTargets.Property)]
@@ -50,12 +39,7 @@ namespace SRDebugger
     {
         public NumberRangeAttribute(double min, double max)
         {
-            Min = min;
-            Max = max;
         }
-
-        public double Min { get; private set; }
-        public double Max { get; private set; }
     }
 
     [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property)]
@@ -63,28 +47,17 @@ namespace SRDebugger
     {
         public SortAttribute(int priority)
         {
-            SortPriority = priority;
         }
-
-        public int SortPriority { get; private set; }
     }
 }
 
 namespace SRDebugger.Internal
 {
-    /// <summary>Keeps the option containers handed to the debugger.</summary>
+    /// <summary>There is no debug panel here, so the option containers handed to it are not kept.</summary>
     public class InternalOptionsRegistry
     {
-        private readonly List<object> containers = new List<object>();
-
         public void AddOptionContainer(object obj)
         {
-            containers.Add(obj);
-        }
-
-        public IList<object> GetOptionContainers()
-        {
-            return containers.AsReadOnly();
         }
     }
 }

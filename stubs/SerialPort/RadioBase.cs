@@ -36,12 +36,9 @@ namespace System.IO.Ports
         }
 
         public static string PortName { get { return "COM" + Current.port; } }
-        public static bool Answers { get { return Current.answers; } }
-        public static string Identification { get { return Current.identification; } }
         public static int Frequency { get { return Current.frequency; } }
         /// <summary>Every headband still on the base, whatever its channel.</summary>
         public static IReadOnlyList<Headband> Headbands { get { return Current.headbands; } }
-        public static IReadOnlyList<ControlPoint> ControlPoints { get { return Current.controlPoints; } }
 
         public static Headband FindHeadband(uint uid)
         {

@@ -5,19 +5,12 @@ namespace System.IO.Ports
 {
     public enum Parity
     {
-        None,
-        Odd,
-        Even,
-        Mark,
-        Space
+        None
     }
 
     public enum StopBits
     {
-        None,
-        One,
-        Two,
-        OnePointFive
+        One
     }
 
     /// <summary>

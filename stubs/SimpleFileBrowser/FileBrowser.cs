@@ -1,8 +1,6 @@
 // Stand-in for the SimpleFileBrowser file dialog asset: the host console answers the dialog in place of a window.
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 
 namespace SimpleFileBrowser
@@ -18,30 +16,13 @@ namespace SimpleFileBrowser
 
         public class Filter
         {
-            public readonly string name;
-            public readonly HashSet<string> extensions;
-
-            public Filter(string name, string extension)
-            {
-                this.name = name;
-                extensions = new HashSet<string> { (extension ?? "").ToLowerInvariant() };
-            }
-
             public Filter(string name, params string[] extensions)
             {
-                this.name = name;
-                this.extensions = new HashSet<string>((extensions ?? new string[0]).Select(e => (e ?? "").ToLowerInvariant()));
-            }
-
-            public override string ToString()
-            {
-                return name + " (" + string.Join(", ", extensions) + ")";
             }
         }
 
         private static readonly object gate = new object();
         private static PickMode openMode;
-        private static List<Filter> filters = new List<Filter>();
 
         /// <summary>True from WaitForLoadDialog until the dialog is answered or cancelled.</summary>
         public static bool IsOpen { get; private set; }
@@ -52,17 +33,9 @@ namespace SimpleFileBrowser
         /// <summary>The picked path (full), or null when the last dialog did not succeed.</summary>
         public static string[] Result { get; private set; }
 
-        public static bool ShowAllFilesFilter { get; private set; } = true;
-
-        public static IList<Filter> Filters
-        {
-            get { return filters.AsReadOnly(); }
-        }
-
+        /// <summary>The host console's answer is not checked against the filters, so they are not kept.</summary>
         public static void SetFilters(bool showAllFilesFilter, params Filter[] filters)
         {
-            ShowAllFilesFilter = showAllFilesFilter;
-            FileBrowser.filters = (filters ?? new Filter[0]).Where(f => f != null).ToList();
         }
 
         /// <summary>Opens the dialog at once (logged as "File dialog open: TITLE") and yields until it is answered.</summary>

@@ -1,6 +1,4 @@
 // Stand-in for the line graphic of the UI extensions package (UnityEngine.UI.Extensions).
-using UnityEngine;
-
 namespace UnityEngine.UI.Extensions
 {
     /// <summary>A line through points in the object's local space; the points are held, nothing is drawn.</summary>

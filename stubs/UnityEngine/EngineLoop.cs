@@ -269,14 +269,7 @@ namespace UnityEngine
                 {
                     if (Time.time >= invoke.at && invokes.Contains(invoke))
                     {
-                        if (invoke.repeat >= 0f)
-                        {
-                            invoke.at += Math.Max(invoke.repeat, FrameSeconds);
-                        }
-                        else
-                        {
-                            invokes.Remove(invoke);
-                        }
+                        invokes.Remove(invoke);
                         if (invoke.owner && invoke.owner.enabledState)
                         {
                             MethodInfo method = invoke.owner.GetType().GetMethod(invoke.method, AnyInstance, null, Type.EmptyTypes, null);
@@ -419,7 +412,6 @@ namespace UnityEngine
             }
             CoroutineState state = new CoroutineState { owner = owner, handle = new Coroutine() };
             state.stack.Push(routine);
-            state.routine = routine;
             coroutines.Add(state);
             Step(state);
             return state.handle;
@@ -429,14 +421,6 @@ namespace UnityEngine
         {
             CoroutineState state = coroutines.FirstOrDefault(c => c.handle == handle);
             if (state != null)
-            {
-                Finish(state);
-            }
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (CoroutineState state in coroutines.Where(c => c.owner == owner && c.routine == routine).ToList())
             {
                 Finish(state);
             }
@@ -523,9 +507,6 @@ namespace UnityEngine
                 case WaitForSeconds seconds:
                     float until = now + seconds.seconds;
                     return () => Time.time < until;
-                case WaitForSecondsRealtime realtime:
-                    float realUntil = Time.realtimeSinceStartup + realtime.waitTime;
-                    return () => Time.realtimeSinceStartup < realUntil;
                 case Coroutine other:
                     return () => !other.done;
                 case CustomYieldInstruction custom:
@@ -537,21 +518,15 @@ namespace UnityEngine
             }
         }
 
-        internal static void Invoke(MonoBehaviour owner, string method, float delay, float repeat)
+        internal static void Invoke(MonoBehaviour owner, string method, float delay)
         {
-            invokes.Add(new InvokeState { owner = owner, method = method, at = Time.time + delay, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
+            invokes.Add(new InvokeState { owner = owner, method = method, at = Time.time + delay });
         }
 
         private class CoroutineState
         {
             public MonoBehaviour owner;
             public Coroutine handle;
-            public IEnumerator routine;
             public readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
             public Func<bool> wait;
             public bool endOfFrame;
@@ -562,7 +537,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public float at;
-            public float repeat;
         }
     }
 
@@ -613,54 +587,6 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-            until = Time.realtimeSinceStartup + time;
-        }
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get { return Time.realtimeSinceStartup < until; }
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
-    }
-
     public static class Time
     {
         private static float lastFrame = -1f;
@@ -668,15 +594,8 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float unscaledTime { get { return time; } }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
-
-        public static float realtimeSinceStartup
-        {
-            get { return EngineLoop.Now; }
-        }
 
         internal static void BeginFrame(float now)
         {

@@ -8,11 +8,8 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        ARGB32 = 5,
         RGB24 = 3,
-        RGBA32 = 4,
-        BGRA32 = 14
+        RGBA32 = 4
     }
 
     public class Texture : Object
@@ -88,31 +85,8 @@ namespace UnityEngine
             return true;
         }
 
-        public bool Reinitialize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            this.format = format;
-            Allocate(width, height);
-            return true;
-        }
-
-        public bool Resize(int width, int height)
-        {
-            return Reinitialize(width, height);
-        }
-
         public void Apply()
         {
-        }
-
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false)
-        {
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            x = Math.Clamp(x, 0, Math.Max(0, pixelWidth - 1));
-            y = Math.Clamp(y, 0, Math.Max(0, pixelHeight - 1));
-            return pixels.Length == 0 ? new Color(0f, 0f, 0f, 0f) : (Color)pixels[y * pixelWidth + x];
         }
 
         public void SetPixel(int x, int y, Color color)
@@ -121,11 +95,6 @@ namespace UnityEngine
             {
                 pixels[y * pixelWidth + x] = Stored(color);
             }
-        }
-
-        public Color[] GetPixels()
-        {
-            return pixels.Select(p => (Color)p).ToArray();
         }
 
         // Pixels of the block that lie outside the texture come back clear.
@@ -188,12 +157,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot };
+            return new Sprite { texture = texture };
         }
     }
 
@@ -549,15 +516,6 @@ namespace UnityEngine
             playing = false;
             pausedTime = 0f;
             oneShotEndsAt = float.NegativeInfinity;
-        }
-
-        public void Pause()
-        {
-            if (MainPlaying())
-            {
-                pausedTime = time;
-                playing = false;
-            }
         }
 
         public void PlayOneShot(AudioClip clip)

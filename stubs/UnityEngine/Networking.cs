@@ -1,11 +1,7 @@
-// Stand-in for the Unity engine's web requests: WWW, WWWForm and UnityEngine.Networking (UnityWebRequest and its handlers).
+// Stand-in for the Unity engine's web requests: WWW and UnityEngine.Networking (UnityWebRequest and its handlers).
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -33,7 +29,6 @@ namespace UnityEngine
             public long code;
             public byte[] body = new byte[0];
             public string error;
-            public Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         }
 
         /// <summary>With WEB_SERVER set, an http/https URL gets its scheme, host and port; path and query are kept.</summary>
@@ -96,7 +91,7 @@ namespace UnityEngine
             return reply;
         }
 
-        internal static async Task<Reply> Send(string url, string method, Dictionary<string, string> headers, byte[] body, string contentType, int timeoutSeconds, CancellationToken abort)
+        internal static async Task<Reply> Send(string url, string method, byte[] body, string contentType, int timeoutSeconds, CancellationToken abort)
         {
             string path = LocalPath(url);
             if (path != null)
@@ -117,38 +112,15 @@ namespace UnityEngine
                         if (body != null)
                         {
                             request.Content = new ByteArrayContent(body);
-                            string type = contentType;
-                            if (headers != null && headers.TryGetValue("Content-Type", out string headerType))
+                            if (!string.IsNullOrEmpty(contentType))
                             {
-                                type = headerType;
-                            }
-                            if (!string.IsNullOrEmpty(type))
-                            {
-                                request.Content.Headers.TryAddWithoutValidation("Content-Type", type);
-                            }
-                        }
-                        if (headers != null)
-                        {
-                            foreach (KeyValuePair<string, string> header in headers)
-                            {
-                                if (string.Equals(header.Key, "Content-Type", StringComparison.OrdinalIgnoreCase))
-                                {
-                                    continue;
-                                }
-                                if (!request.Headers.TryAddWithoutValidation(header.Key, header.Value) && request.Content != null)
-                                {
-                                    request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
-                                }
+                                request.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
                             }
                         }
                         using (HttpResponseMessage response = await client.SendAsync(request, cancel.Token).ConfigureAwait(false))
                         {
                             reply.code = (long)response.StatusCode;
                             reply.body = await response.Content.ReadAsByteArrayAsync(cancel.Token).ConfigureAwait(false);
-                            foreach (KeyValuePair<string, IEnumerable<string>> header in response.Headers.Concat(response.Content.Headers))
-                            {
-                                reply.headers[header.Key] = string.Join(", ", header.Value);
-                            }
                             if (reply.code >= 400)
                             {
                                 reply.outcome = Outcome.ProtocolError;
@@ -193,7 +165,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             string path = WebTransport.LocalPath(url);
             if (path != null)
             {
@@ -203,27 +174,14 @@ namespace UnityEngine
             }
             Task.Run(async () =>
             {
-                reply = await WebTransport.Send(url, "GET", null, null, null, 0, abort.Token).ConfigureAwait(false);
+                reply = await WebTransport.Send(url, "GET", null, null, 0, abort.Token).ConfigureAwait(false);
                 done = true;
             });
-        }
-
-        public string url { get; private set; }
-
-        public bool isDone
-        {
-            get { return done; }
         }
 
         public override bool keepWaiting
         {
             get { return !done; }
-        }
-
-        /// <summary>Null when the download went well.</summary>
-        public string error
-        {
-            get { return done ? reply.error : null; }
         }
 
         /// <summary>Empty, with an error logged, while the download has not finished.</summary>
@@ -240,100 +198,11 @@ namespace UnityEngine
             }
         }
 
-        public string text
-        {
-            get { return Encoding.UTF8.GetString(bytes); }
-        }
-
-        public Dictionary<string, string> responseHeaders
-        {
-            get { return done ? reply.headers : new Dictionary<string, string>(); }
-        }
-
         public void Dispose()
         {
             if (!done)
             {
                 abort.Cancel();
-            }
-        }
-    }
-
-    /// <summary>Form fields for a POST: multipart/form-data when it holds binary data, else application/x-www-form-urlencoded.</summary>
-    public class WWWForm
-    {
-        private readonly List<(string name, byte[] value, string fileName, string mimeType, bool binary)> fields =
-            new List<(string, byte[], string, string, bool)>();
-        private readonly string boundary = "stub" + Guid.NewGuid().ToString("N").Substring(0, 24);
-
-        public void AddField(string fieldName, string value)
-        {
-            fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null, false));
-        }
-
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        }
-
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
-        {
-            fields.Add((fieldName, contents ?? new byte[0], fileName ?? "file.dat", mimeType ?? "application/octet-stream", true));
-        }
-
-        private bool Multipart
-        {
-            get { return fields.Any(f => f.binary); }
-        }
-
-        public Dictionary<string, string> headers
-        {
-            get
-            {
-                Dictionary<string, string> result = new Dictionary<string, string>();
-                result["Content-Type"] = Multipart
-                    ? "multipart/form-data; boundary=" + boundary
-                    : "application/x-www-form-urlencoded";
-                return result;
-            }
-        }
-
-        public byte[] data
-        {
-            get
-            {
-                if (!Multipart)
-                {
-                    string body = string.Join("&", fields.Select(f =>
-                        WebUtility.UrlEncode(f.name) + "=" + WebUtility.UrlEncode(Encoding.UTF8.GetString(f.value))));
-                    return Encoding.UTF8.GetBytes(body);
-                }
-                using (MemoryStream stream = new MemoryStream())
-                {
-                    foreach (var field in fields)
-                    {
-                        StringBuilder head = new StringBuilder();
-                        head.Append("--").Append(boundary).Append("\r\n");
-                        if (field.binary)
-                        {
-                            head.Append("Content-Disposition: form-data; name=\"").Append(field.name)
-                                .Append("\"; filename=\"").Append(field.fileName).Append("\"\r\n");
-                            head.Append("Content-Type: ").Append(field.mimeType).Append("\r\n\r\n");
-                        }
-                        else
-                        {
-                            head.Append("Content-Type: text/plain; charset=\"utf-8\"\r\n");
-                            head.Append("Content-Disposition: form-data; name=\"").Append(field.name).Append("\"\r\n\r\n");
-                        }
-                        byte[] headBytes = Encoding.UTF8.GetBytes(head.ToString());
-                        stream.Write(headBytes, 0, headBytes.Length);
-                        stream.Write(field.value, 0, field.value.Length);
-                        stream.Write(new byte[] { (byte)'\r', (byte)'\n' }, 0, 2);
-                    }
-                    byte[] tail = Encoding.UTF8.GetBytes("--" + boundary + "--\r\n");
-                    stream.Write(tail, 0, tail.Length);
-                    return stream.ToArray();
-                }
             }
         }
     }
@@ -344,8 +213,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler : IDisposable
     {
         private byte[] received;
-
-        public bool isDone { get; private set; }
 
         public byte[] data
         {
@@ -360,7 +227,6 @@ namespace UnityEngine.Networking
         internal void Receive(byte[] bytes)
         {
             received = bytes;
-            isDone = true;
         }
 
         public virtual void Dispose()
@@ -410,34 +276,19 @@ namespace UnityEngine.Networking
     {
         public const string kHttpVerbGET = "GET";
         public const string kHttpVerbPOST = "POST";
-        public const string kHttpVerbPUT = "PUT";
 
         public enum Result
         {
             InProgress,
             Success,
             ConnectionError,
-            ProtocolError,
-            DataProcessingError
+            ProtocolError
         }
 
-        private readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly CancellationTokenSource abort = new CancellationTokenSource();
         private volatile bool done;
         private bool sent;
         private WebTransport.Reply reply;
-
-        public UnityWebRequest() : this(null, kHttpVerbGET)
-        {
-        }
-
-        public UnityWebRequest(string url) : this(url, kHttpVerbGET)
-        {
-        }
-
-        public UnityWebRequest(string url, string method) : this(url, method, null, null)
-        {
-        }
 
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
@@ -493,36 +344,9 @@ namespace UnityEngine.Networking
             get { return done ? reply.code : 0; }
         }
 
-        [Obsolete("UnityWebRequest.isNetworkError is deprecated. Use (UnityWebRequest.result == UnityWebRequest.Result.ConnectionError) instead.")]
-        public bool isNetworkError
-        {
-            get { return result == Result.ConnectionError; }
-        }
-
-        [Obsolete("UnityWebRequest.isHttpError is deprecated. Use (UnityWebRequest.result == UnityWebRequest.Result.ProtocolError) instead.")]
-        public bool isHttpError
-        {
-            get { return result == Result.ProtocolError; }
-        }
-
         public static UnityWebRequest Get(string uri)
         {
             return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        }
-
-        public static UnityWebRequest Post(string uri, WWWForm formData)
-        {
-            UploadHandlerRaw upload = new UploadHandlerRaw(formData.data) { contentType = formData.headers["Content-Type"] };
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
-        }
-
-        /// <summary>As the engine documents it, postData is escaped as a whole before it is sent as
-        /// application/x-www-form-urlencoded; to send a ready body use the contentType overload, WWWForm or UploadHandlerRaw.</summary>
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            byte[] body = Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? ""));
-            UploadHandlerRaw upload = new UploadHandlerRaw(body) { contentType = "application/x-www-form-urlencoded" };
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
         }
 
         /// <summary>Sends postData as it is, in UTF-8, with the given content type.</summary>
@@ -530,30 +354,6 @@ namespace UnityEngine.Networking
         {
             UploadHandlerRaw upload = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = contentType };
             return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
-        }
-
-        public void SetRequestHeader(string name, string value)
-        {
-            if (sent)
-            {
-                throw new InvalidOperationException("UnityWebRequest has already been sent; cannot modify headers");
-            }
-            requestHeaders[name] = value;
-        }
-
-        public string GetRequestHeader(string name)
-        {
-            return requestHeaders.TryGetValue(name, out string value) ? value : null;
-        }
-
-        public string GetResponseHeader(string name)
-        {
-            return done && reply.headers.TryGetValue(name, out string value) ? value : null;
-        }
-
-        public Dictionary<string, string> GetResponseHeaders()
-        {
-            return done ? new Dictionary<string, string>(reply.headers) : null;
         }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -565,13 +365,12 @@ namespace UnityEngine.Networking
             sent = true;
             string target = url;
             string verb = method ?? kHttpVerbGET;
-            Dictionary<string, string> headers = new Dictionary<string, string>(requestHeaders, StringComparer.OrdinalIgnoreCase);
             byte[] body = uploadHandler != null ? uploadHandler.data ?? new byte[0] : null;
             string contentType = uploadHandler != null ? uploadHandler.contentType ?? "application/octet-stream" : null;
             int seconds = timeout;
             Task.Run(async () =>
             {
-                WebTransport.Reply answer = await WebTransport.Send(target, verb, headers, body, contentType, seconds, abort.Token).ConfigureAwait(false);
+                WebTransport.Reply answer = await WebTransport.Send(target, verb, body, contentType, seconds, abort.Token).ConfigureAwait(false);
                 if (downloadHandler != null && answer.outcome != WebTransport.Outcome.ConnectionError)
                 {
                     downloadHandler.Receive(answer.body);

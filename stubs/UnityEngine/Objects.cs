@@ -20,11 +20,6 @@ namespace UnityEngine
             set { objectName = value ?? ""; }
         }
 
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         public static implicit operator bool(Object o)
         {
             return !ReferenceEquals(o, null) && !o.destroyed;
@@ -70,11 +65,6 @@ namespace UnityEngine
             EngineLoop.Destroy(obj, t);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Instantiate(original, null);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return Instantiate(original, parent, false);
@@ -88,10 +78,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject, new()
-        {
-            return new T();
-        }
     }
 
     public sealed class GameObject : Object
@@ -99,9 +85,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool isAsset;
         private bool activeSelfField = true;
-
-        public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object")
         {
@@ -113,14 +96,6 @@ namespace UnityEngine
             transform = new RectTransform();
             Attach(transform);
             EngineLoop.Register(this);
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
         }
 
         public Transform transform { get; private set; }
@@ -191,7 +166,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                foreach (Type needed in new[] { require.m_Type0, require.m_Type1 })
                 {
                     if (needed != null && !needed.IsAbstract && GetComponent(needed) == null)
                     {
@@ -299,11 +274,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public static GameObject Find(string name)
-        {
-            return EngineLoop.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        }
     }
 
     public class Component : Object
@@ -315,21 +285,10 @@ namespace UnityEngine
             get { return gameObject.transform; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-            set { gameObject.tag = value; }
-        }
-
         public override string name
         {
             get { return gameObject != null ? gameObject.name : base.name; }
             set { base.name = value; }
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
         }
 
         public T GetComponent<T>()
@@ -352,19 +311,9 @@ namespace UnityEngine
             return gameObject.GetComponentInChildren<T>();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return gameObject.GetComponentInChildren<T>(includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return gameObject.GetComponentsInChildren<T>();
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return gameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
         public T GetComponentInParent<T>()
@@ -416,11 +365,6 @@ namespace UnityEngine
             EngineLoop.StopCoroutine(routine);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            EngineLoop.StopCoroutine(this, routine);
-        }
-
         public void StopAllCoroutines()
         {
             EngineLoop.StopAllCoroutines(this);
@@ -428,22 +372,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            EngineLoop.Invoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            EngineLoop.Invoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            EngineLoop.CancelInvoke(this, null);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
+            EngineLoop.Invoke(this, methodName, time);
         }
     }
 
@@ -566,12 +495,6 @@ namespace UnityEngine
         {
             get { return localRotation.eulerAngles; }
             set { localRotation = Quaternion.Euler(value.x, value.y, value.z); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return eulerAngles; }
-            set { eulerAngles = value; }
         }
 
         public Vector3 TransformPoint(Vector3 point)

@@ -389,7 +389,6 @@ namespace UnityEngine
             map[source] = copy;
             map[source.transform] = copy.transform;
             copy.SetActive(source.activeSelf);
-            copy.tag = source.tag;
             Transform from = source.transform;
             Transform to = copy.transform;
             to.localPosition = from.localPosition;

@@ -26,27 +26,12 @@ namespace UnityEngine
             Write(LogType.Log, Text(message), "");
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write(LogType.Log, Text(message), "");
-        }
-
         public static void LogWarning(object message)
         {
             Write(LogType.Warning, Text(message), "");
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            Write(LogType.Warning, Text(message), "");
-        }
-
         public static void LogError(object message)
-        {
-            Write(LogType.Error, Text(message), new StackTrace(1, true).ToString());
-        }
-
-        public static void LogError(object message, Object context)
         {
             Write(LogType.Error, Text(message), new StackTrace(1, true).ToString());
         }
@@ -62,11 +47,6 @@ namespace UnityEngine
             string[] frames = stackTrace.Split('\n');
             string where = (frames.FirstOrDefault(f => f.Contains(" in ")) ?? frames[0]).Trim();
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + (where.Length > 0 ? " (" + where + ")" : ""), stackTrace);
-        }
-
-        public static void LogException(Exception exception, Object context)
-        {
-            LogException(exception);
         }
 
         private static string Text(object message)
@@ -150,11 +130,6 @@ namespace UnityEngine
             }
         }
 
-        public static string persistentDataPath { get { return dataPath; } }
-        public static string streamingAssetsPath { get { return dataPath; } }
-        public static bool isPlaying { get { return true; } }
-        public static string version { get { return "1.0"; } }
-
         [Obsolete("Use SceneManager.GetActiveScene().buildIndex")]
         public static int loadedLevel { get { return 0; } }
 
@@ -236,27 +211,12 @@ namespace UnityEngine
             return Get(key, defaultValue);
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            return Get(key, defaultValue);
-        }
-
         public static void SetString(string key, string value)
         {
             Set(key, value ?? "");
         }
 
         public static void SetInt(string key, int value)
-        {
-            Set(key, value);
-        }
-
-        public static void SetFloat(string key, float value)
         {
             Set(key, value);
         }
@@ -269,24 +229,6 @@ namespace UnityEngine
                 {
                     WriteFile();
                 }
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (sync)
-            {
-                Values().Clear();
-                WriteFile();
-            }
-        }
-
-        public static void Save()
-        {
-            lock (sync)
-            {
-                Values();
-                WriteFile();
             }
         }
 
@@ -664,12 +606,6 @@ namespace UnityEngine
             isActive = true;
         }
 
-        public void Activate(int width, int height, int refreshRate)
-        {
-            isActive = true;
-            SetRenderingResolution(width, height);
-        }
-
         public void SetRenderingResolution(int w, int h)
         {
             renderWidth = w;
@@ -741,7 +677,7 @@ namespace UnityEngine.Profiling
 
 namespace UnityEngine.SceneManagement
 {
-    // Stand-in for the scene manager: scenes are not files here.
+    // Placeholder: the scripts import this namespace without using anything from it.
     public static class SceneManager
     {
     }
@@ -749,35 +685,24 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Video
 {
-    // Stand-in for the video player's source choice.
+    // Placeholder: the scripts import this namespace without using anything from it.
     public enum VideoSource
     {
-        VideoClip = 0,
-        Url = 1
     }
 }
 
 namespace UnityEngine.Assertions
 {
-    // Stand-in for the assertion failure.
+    // Placeholder: the scripts import this namespace without using anything from it.
     public class AssertionException : Exception
     {
-        public AssertionException(string message, string userMessage)
-            : base(string.IsNullOrEmpty(userMessage) ? message : userMessage + "\n" + message)
-        {
-        }
     }
 }
 
 namespace Unity.Collections
 {
-    // Stand-in for the native memory allocator choice.
+    // Placeholder: the scripts import this namespace without using anything from it.
     public enum Allocator
     {
-        Invalid = 0,
-        None = 1,
-        Temp = 2,
-        TempJob = 3,
-        Persistent = 4
     }
 }

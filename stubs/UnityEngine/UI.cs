@@ -175,23 +175,13 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get { return m_IsOn; }
-            set { Set(value, true); }
-        }
-
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            Set(value, false);
-        }
-
-        private void Set(bool value, bool sendCallback)
-        {
-            if (m_IsOn == value)
+            set
             {
-                return;
-            }
-            m_IsOn = value;
-            if (sendCallback)
-            {
+                if (m_IsOn == value)
+                {
+                    return;
+                }
+                m_IsOn = value;
                 onValueChanged.Invoke(m_IsOn);
             }
         }
@@ -230,100 +220,17 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set
-            {
-                if (m_MinValue != value)
-                {
-                    m_MinValue = value;
-                    Set(m_Value, true);
-                }
-            }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set
-            {
-                if (m_MaxValue != value)
-                {
-                    m_MaxValue = value;
-                    Set(m_Value, true);
-                }
-            }
-        }
-
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set
-            {
-                if (m_WholeNumbers != value)
-                {
-                    m_WholeNumbers = value;
-                    Set(m_Value, true);
-                }
-            }
-        }
-
         /// <summary>Clamped to minValue..maxValue (rounded with wholeNumbers); a change invokes onValueChanged.</summary>
         public float value
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
-            set { Set(value, true); }
-        }
-
-        public void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
-        private void Set(float input, bool sendCallback)
-        {
-            float newValue = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
-            if (m_WholeNumbers)
-            {
-                newValue = Mathf.Round(newValue);
-            }
-            if (m_Value == newValue)
-            {
-                return;
-            }
-            m_Value = newValue;
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(newValue);
-            }
-        }
-    }
-
-    public class Scrollbar : Selectable
-    {
-        [Serializable]
-        public class ScrollEvent : UnityEvent<float>
-        {
-        }
-
-        [SerializeField] private float m_Value;
-        [SerializeField] private float m_Size = 0.2f;
-        [SerializeField] private ScrollEvent m_OnValueChanged = new ScrollEvent();
-
-        public ScrollEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        /// <summary>The scroll position, 0 to 1; a change invokes onValueChanged.</summary>
-        public float value
-        {
-            get { return m_Value; }
             set
             {
-                float newValue = Mathf.Clamp01(value);
+                float newValue = Mathf.Clamp(value, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
+                if (m_WholeNumbers)
+                {
+                    newValue = Mathf.Round(newValue);
+                }
                 if (m_Value == newValue)
                 {
                     return;
@@ -331,6 +238,19 @@ namespace UnityEngine.UI
                 m_Value = newValue;
                 m_OnValueChanged.Invoke(newValue);
             }
+        }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        [SerializeField] private float m_Value;
+        [SerializeField] private float m_Size = 0.2f;
+
+        /// <summary>The scroll position, 0 to 1.</summary>
+        public float value
+        {
+            get { return m_Value; }
+            set { m_Value = Mathf.Clamp01(value); }
         }
 
         /// <summary>The handle's share of the track, 0 to 1.</summary>
@@ -346,15 +266,13 @@ namespace UnityEngine.UI
         public enum ContentType
         {
             Standard,
-            Autocorrected,
             IntegerNumber,
             DecimalNumber,
             Alphanumeric,
             Name,
             EmailAddress,
             Password,
-            Pin,
-            Custom
+            Pin
         }
 
         [Serializable]
@@ -513,11 +431,6 @@ namespace UnityEngine.UI
         public class OptionData
         {
             [SerializeField] private string m_Text;
-            [SerializeField] private Sprite m_Image;
-
-            public OptionData()
-            {
-            }
 
             public OptionData(string text)
             {
@@ -527,19 +440,12 @@ namespace UnityEngine.UI
             public OptionData(string text, Sprite image)
             {
                 m_Text = text;
-                m_Image = image;
             }
 
             public string text
             {
                 get { return m_Text; }
                 set { m_Text = value; }
-            }
-
-            public Sprite image
-            {
-                get { return m_Image; }
-                set { m_Image = value; }
             }
         }
 
@@ -697,23 +603,17 @@ namespace UnityEngine.UI
     {
         public enum Corner
         {
-            UpperLeft = 0,
-            UpperRight = 1,
-            LowerLeft = 2,
-            LowerRight = 3
+            UpperLeft = 0
         }
 
         public enum Axis
         {
-            Horizontal = 0,
-            Vertical = 1
+            Horizontal = 0
         }
 
         public enum Constraint
         {
-            Flexible = 0,
-            FixedColumnCount = 1,
-            FixedRowCount = 2
+            Flexible = 0
         }
 
         [SerializeField] private Corner m_StartCorner = Corner.UpperLeft;
