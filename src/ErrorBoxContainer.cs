@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -8,27 +7,7 @@ using UnityEngine;
 /// </summary>
 public class ErrorBoxContainer : MonoBehaviour
 {
-    [SerializeField] private ErrorBox errorBoxPrefab;
-
     [SerializeField] private GameObject background;
-
-    private readonly List<ErrorBox> errorBoxes = new List<ErrorBox>();
-
-    private void Start()
-    {
-        background.SetActive(errorBoxes.Count > 0);
-    }
-
-    /// <summary>
-    /// Opens a new error window with the message.
-    /// </summary>
-    public void ShowError(string message)
-    {
-        ErrorBox errorBox = Instantiate(errorBoxPrefab, transform);
-        errorBox.InitError(message);
-        errorBoxes.Add(errorBox);
-        background.SetActive(true);
-    }
 
     /// <summary>
     /// Checks whether any error window is still open and hides the backdrop when none is. A window
@@ -43,7 +22,6 @@ public class ErrorBoxContainer : MonoBehaviour
     private IEnumerator CheckErrorWindows()
     {
         yield return null;
-        errorBoxes.RemoveAll(errorBox => errorBox == null);
-        background.SetActive(errorBoxes.Count > 0);
+        background.SetActive(GetComponentsInChildren<ErrorBox>().Length > 0);
     }
 }
