@@ -65,15 +65,15 @@ public class ControlPointConfiguration : MonoBehaviour
 
     [SerializeField] private UpdateMenuAdditional updateMenuAdditional;
 
-    /// <summary>
-    /// The scenario table must be built before any InitConfiguration call, since
-    /// CheckActiveParameters indexes into it.
-    /// </summary>
     void Awake()
     {
         instance = this;
     }
 
+    /// <summary>
+    /// The scenario table must be built before any InitConfiguration call, since
+    /// CheckActiveParameters indexes into it.
+    /// </summary>
     void Start()
     {
         showForScenario.Add(showForScenario_1);

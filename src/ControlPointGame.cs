@@ -74,8 +74,8 @@ public class ControlPointGame {
         CheckValues(value_1, value_2, (scenarioType)scenario, team, isActive);
     }
     private void CheckValues(int value_1, int value_2, ControlPointGame.scenarioType scenario, int team, byte isActive = 0) {
-        // Teams 5 and above are ignored, and team 4 too where it would index the four team slots.
-        if (team >= 5 || team == 4 && (scenario == scenarioType.Holding || scenario == scenarioType.Base)) {
+        // Teams 5 and above are ignored.
+        if (team >= 5) {
             return;
         }
         if (scenario == scenarioType.Holding) {

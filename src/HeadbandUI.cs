@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 
-[RequireComponent(typeof(CanvasGroup), typeof(LayoutElement))]
 public class HeadbandUI : DeviceUI, IPointerClickHandler
 {
     [SerializeField] private Text idText;

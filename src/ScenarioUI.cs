@@ -6,7 +6,6 @@ using UpdaterUI.ScenarioBundle;
 /// <summary>
 /// One list row. Its number and stripe colour come from its position among its siblings.
 /// </summary>
-[RequireComponent(typeof(Button))]
 public class ScenarioUI : MonoBehaviour
 {
 	public Scenario currentScenario;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-[RequireComponent(typeof(InputField))]
 public class StringInputField : MonoBehaviour
 {
     public delegate void OnValueChanged(string value);

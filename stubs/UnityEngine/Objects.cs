@@ -166,12 +166,9 @@ namespace UnityEngine
         {
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { require.m_Type0, require.m_Type1 })
+                if (!require.m_Type0.IsAbstract && GetComponent(require.m_Type0) == null)
                 {
-                    if (needed != null && !needed.IsAbstract && GetComponent(needed) == null)
-                    {
-                        AddComponent(needed, fillDepth);
-                    }
+                    AddComponent(require.m_Type0, fillDepth);
                 }
             }
             if (typeof(Transform).IsAssignableFrom(type))

@@ -48,8 +48,8 @@ namespace UnityEngine
         /// template (a prefab), as a reference whose name holds "prefab" is made; {"path": object path} points a
         /// reference at that scene object; under an object path, "with": {type name: field values} adds those components
         /// to the object first (an object that other values make, when its entry comes), and "children": [{"name", "with":
-        /// {type name: field values}}] adds child objects with those components (under a type name, to the object of
-        /// every such component, templates too).
+        /// {type name: field values}}] adds child objects with those components (under a type name, both go to the object
+        /// of every such component, templates too, when its entry comes).
         /// </summary>
         internal static void ApplyValues(string path)
         {
@@ -101,7 +101,13 @@ namespace UnityEngine
         {
             foreach (JProperty added in ((JObject)entry.Value["with"] ?? new JObject()).Properties())
             {
-                ApplyValues(HostConsole.Find(entry.Name).AddComponent(ComponentType(added.Name), 0), (JObject)added.Value);
+                IEnumerable<GameObject> objects = HostConsole.Find(entry.Name) is GameObject found ? new[] { found }
+                    : EngineLoop.AllComponents().Concat(assets.SelectMany(a => a.GetComponentsInChildren<Component>(true)))
+                        .Where(c => c.GetType().Name == entry.Name).Select(c => c.gameObject).Distinct().ToList();
+                foreach (GameObject target in objects)
+                {
+                    ApplyValues(target.AddComponent(ComponentType(added.Name), 0), (JObject)added.Value);
+                }
             }
         }
 

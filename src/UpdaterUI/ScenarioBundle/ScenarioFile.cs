@@ -24,7 +24,6 @@ namespace UpdaterUI.ScenarioBundle
         /// </summary>
         public int specialScenarioID => (int) specialScenarioOptions.scenarioType;
         public Action onUpdate;
-
         /// <summary>
         /// Copies each settings block, so the new scenario can be edited without touching the
         /// source. isAdminScenario and onUpdate are not copied.
