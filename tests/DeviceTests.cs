@@ -138,6 +138,7 @@ public class DeviceTests
         Start();
         HostConsole.Execute("rclick AdditionalAdder/container/prefab(Clone)");
         HostConsole.Execute("call ContextMenuManager/contextMenuAdditional/contextMenuControlPoint Indicate");
+        Scene.RunUntil(() => RadioBase.FindControlPoint(0xD1000001).indicated);
         HostConsole.Execute("rclick AdditionalAdder/container/prefab(Clone)");
         HostConsole.Execute("type ContextMenuManager/contextMenuAdditional/contextMenuControlPoint/inputFrequency/inputField 3");
         HostConsole.Execute("call ContextMenuManager/contextMenuAdditional/contextMenuControlPoint ChangeFrequency");
@@ -169,6 +170,7 @@ public class DeviceTests
         Menu("EndPlayer");
         Scene.RunUntil(() => base_.status == 5 && Point().status == Status.End);
         Menu("Indicate");
+        Scene.RunUntil(() => base_.indicated);
         Menu("FaultTeamYellow");
         Scene.RunUntil(() => base_.team == 2);
         Menu("DeleteAdditional");

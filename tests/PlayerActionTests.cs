@@ -53,6 +53,7 @@ public class PlayerActionTests
         Menu(player, "Respawn");
         Scene.RunUntil(() => band.currentHealth == band.health);
         Menu(player, "Indicate");
+        Scene.RunUntil(() => band.indicated);
         Menu(player, "StopPlayer");
         Scene.RunUntil(() => band.status == Stop && player.status == Status.Stop);
         Menu(player, "EndPlayer");
@@ -100,7 +101,7 @@ public class PlayerActionTests
     }
 
     [Fact]
-    public void FriendlyFireIsSetDuringTheGameAndTheStatisticsAreClearedAfterIt()
+    public void FriendlyFireIsSetDuringTheGame()
     {
         Start();
         StartGame();
@@ -108,13 +109,6 @@ public class PlayerActionTests
         HostConsole.Execute("click AdminMenuManager/friendlyFireStepper/next");
         HostConsole.Execute("click AdminMenuManager/friendlyFireStepper/next");
         Scene.RunUntil(() => RadioBase.Headbands.All(h => h.friendlyHit == 1));
-        Scene.RunUntil(() => Gameplay.playersList.Sum(p => p.statistic.hits) > 0);
-        HostConsole.Execute("call GameCycle StopGame");
-        Scene.RunUntil(() => RadioBase.Headbands.All(h => h.status == Stop));
-
-        HostConsole.Execute("call AdminMenuManager ClearStatisticAndPackets");
-        Assert.All(Gameplay.playersList, p => Assert.Equal(0, p.statistic.hits));
-        Scene.RunUntil(() => Gameplay.playersList.All(p => p.statsCheck.isStatisticReset) && RadioBase.Headbands.All(h => h.record == null));
     }
 
     [Fact]

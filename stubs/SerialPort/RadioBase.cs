@@ -184,7 +184,7 @@ namespace System.IO.Ports
                     device.record = null;
                     device.parity = false;
                     return Bytes(0x80);
-                case 0x2B: return Bytes(0x80);
+                case 0x2B: device.indicated = true; return Bytes(0x80);
                 case 0x2C:
                     s.headbands.Remove(device as Headband);
                     s.controlPoints.Remove(device as ControlPoint);
@@ -573,7 +573,7 @@ namespace System.IO.Ports
         {
             [JsonConverter(typeof(HexUid))] public uint uid;
             public int id, VERSION = 5, REVISION = 3, frequency = -1, status, team, charge = 8;
-            [JsonIgnore] public bool parity;
+            [JsonIgnore] public bool parity, indicated;
             [JsonIgnore] public byte[] record;
             [JsonIgnore] public DateTime roundStart = DateTime.UtcNow;
 
