@@ -36,12 +36,9 @@ namespace System.IO.Ports
         }
 
         public static string PortName { get { return "COM" + Current.port; } }
-        public static bool Answers { get { return Current.answers; } }
-        public static string Identification { get { return Current.identification; } }
         public static int Frequency { get { return Current.frequency; } }
         /// <summary>Every headband still on the base, whatever its channel.</summary>
         public static IReadOnlyList<Headband> Headbands { get { return Current.headbands; } }
-        public static IReadOnlyList<ControlPoint> ControlPoints { get { return Current.controlPoints; } }
 
         public static Headband FindHeadband(uint uid)
         {
@@ -187,7 +184,7 @@ namespace System.IO.Ports
                     device.record = null;
                     device.parity = false;
                     return Bytes(0x80);
-                case 0x2B: return Bytes(0x80);
+                case 0x2B: device.indicated = true; return Bytes(0x80);
                 case 0x2C:
                     s.headbands.Remove(device as Headband);
                     s.controlPoints.Remove(device as ControlPoint);
@@ -576,7 +573,7 @@ namespace System.IO.Ports
         {
             [JsonConverter(typeof(HexUid))] public uint uid;
             public int id, VERSION = 5, REVISION = 3, frequency = -1, status, team, charge = 8;
-            [JsonIgnore] public bool parity;
+            [JsonIgnore] public bool parity, indicated;
             [JsonIgnore] public byte[] record;
             [JsonIgnore] public DateTime roundStart = DateTime.UtcNow;
 
