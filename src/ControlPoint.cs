@@ -28,7 +28,8 @@ public class ControlPoint : AdditionalDevice
     /// <summary>
     /// 26 bytes: [0] 0x96, [1] id, [2] VERSION, [3] REVISION, [4] team, [5] scenario, [6..9] hits, [10..13] hold minutes,
     /// [14..17] hold seconds, [18..20] radiation minutes, seconds and damage, [21] friendly fire, [22] immunity,
-    /// [23] bright LED, [24] power shot, [25] hit mode. Older firmware sends the first 22 bytes.
+    /// [23] bright LED, [24] power shot, [25] hit mode (low 4 bits) and charge (high 4 bits). Older firmware
+    /// sends the first 22 bytes, without charge.
     /// </summary>
     public override byte[] config
     {
@@ -55,7 +56,8 @@ public class ControlPoint : AdditionalDevice
                 immunity = value[22];
                 bright_led = value[23];
                 powershot = value[24];
-                hitMode = value[25];
+                hitMode = (byte)(value[25] & 0x0F);
+                charge = value[25] >> 4;
             }
         }
     }

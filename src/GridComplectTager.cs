@@ -25,8 +25,7 @@ public class GridComplectTager : MonoBehaviour, IPointerEnterHandler
 	public void Init(Tagger tag)
 	{
 		currentTag = tag;
-		revisionText.text = tag.REVISION.ToString();
-        versionText.text = tag.VERSION.ToString();
+		ReadVersion();
 		taggerImage.sprite = WeaponSprites.GetSprite(tag.weaponType);
         currentType = tag.weaponType;
         button.onClick.AddListener(Select);
@@ -35,6 +34,23 @@ public class GridComplectTager : MonoBehaviour, IPointerEnterHandler
             SetActive(false);
         }
 	}
+
+    /// <summary>
+    /// Shows the tagger's revision and version, then reads them from the tagger through its headband, as
+    /// the configurator does when the tagger is selected, and shows what it read.
+    /// </summary>
+    public void ReadVersion()
+    {
+        Tagger tag = currentTag;
+        revisionText.text = tag.REVISION.ToString();
+        versionText.text = tag.VERSION.ToString();
+        Handler.instance.commander.FindTaggerConf(tag.currentBand, tag, (msg) =>
+        {
+            revisionText.text = tag.REVISION.ToString();
+            versionText.text = tag.VERSION.ToString();
+        });
+    }
+
     public void UpdateType()
     {
         if (currentTag.weaponType != currentType)

@@ -164,6 +164,7 @@ public class UpdateFirmwareGridMenuManager : MonoBehaviour
                 return;
             }
             tagComplect.StopFirmwareUpdate(status);
+            tagComplect.ReadVersion();
             UpdateTaggers(tags, index + 1, file);
         });
     }

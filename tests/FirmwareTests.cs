@@ -88,7 +88,7 @@ public class FirmwareTests : IDisposable
     [Fact]
     public void AFileWithAWrongSumIsRefusedAndTheServerUpdateSaysSo()
     {
-        Serve(FirmwareFile(9, 4, 1));
+        Serve(FirmwareFile(9, 3, 1));
         HeadBand band = StartWithBand();
 
         ContextMenuManager.instance.Show(band);
@@ -136,15 +136,24 @@ public class FirmwareTests : IDisposable
     }
 
     [Fact]
-    public void AControlPointIsUpdatedToTheServersLastVersion()
+    public void AControlPointIsUpdatedToTheServersLastVersionThenToAPickedOne()
     {
-        Serve(FirmwareFile(6, 1));
+        const string menu = "ControlPointConfiguration/updateMenuAdditional/";
+        Serve(FirmwareFile(6, 1), FirmwareFile(7, 1));
         Scene.StartConsole();
         HostConsole.Execute("click MenuPanelSwitcher/mainConf");
         Scene.RunUntil(() => AdditionalAdder.instance.allAdditinalDevices.Count == 1);
-        ControlPointConfiguration.instance.InitConfiguration((ControlPoint)AdditionalAdder.instance.allAdditinalDevices[0]);
+        HostConsole.Execute("click AdditionalAdder/container/prefab(Clone)");
+        Assert.Equal("3", HostConsole.Find(menu + "version/valueText").GetComponent<Text>().text);
+        Assert.False(HostConsole.Find(menu + "messageLowBattery").activeSelf);
 
-        HostConsole.Execute("click ControlPointConfiguration/updateMenuAdditional/updateLastButton");
+        HostConsole.Execute("click " + menu + "updateLastButton");
+        Scene.RunUntil(() => AdditionalAdder.instance.allAdditinalDevices.Any(p => p.VERSION == 7));
+        HostConsole.Execute("click AdditionalAdder/container/prefab(Clone)");
+        Assert.Equal("7", HostConsole.Find(menu + "version/valueText").GetComponent<Text>().text);
+        HostConsole.Execute("click " + menu + "pickVersionButton");
+        Scene.RunUntil(() => HostConsole.Find(menu + "versionContainer").transform.childCount == 2);
+        HostConsole.Execute("click " + menu + "versionContainer/firmwareVersionUIPrefab(Clone)[0]/DownloadButton");
         Scene.RunUntil(() => AdditionalAdder.instance.allAdditinalDevices.Any(p => p.VERSION == 6));
     }
 
@@ -174,23 +183,26 @@ public class FirmwareTests : IDisposable
     }
 
     [Fact]
-    public void SelectedTaggersAreUpdatedFromTheGrid()
+    public void SelectedTaggersAreUpdatedFromTheGridToTheLastVersionOfTheirRevision()
     {
-        Serve(FirmwareFile(8, 2));
-        Tagger tagger = StartWithBand().taggers[0];
+        Serve(FirmwareFile(8, 2), FirmwareFile(9, 3));
+        StartWithBand();
         Scene.RunUntil(() => HeadbandsAdder.instance.allHeadBands.Count(b => b.taggers.Count > 0) == 2);
         HostConsole.Execute("rclick OptionsSwitcher");
-        string row = "GridComplectSpawner/container/gridComplectPrefab(Clone)["
-            + HeadbandsAdder.instance.allHeadBands.FindIndex(b => b.uid == 0xA1000002) + "]/tagsComplects0/";
-        HostConsole.Execute("click " + row + "button");
+        string[] rows = new uint[] { 0xA1000001, 0xA1000002 }.Select(uid => "GridComplectSpawner/container/gridComplectPrefab(Clone)["
+            + HeadbandsAdder.instance.allHeadBands.FindIndex(b => b.uid == uid) + "]/tagsComplects0/").ToArray();
+        Scene.RunUntil(() => rows.All(row => HostConsole.Find(row + "revisionText").GetComponent<Text>().text == "2"));
+        HostConsole.Execute("click " + rows[0] + "button");
+        HostConsole.Execute("click " + rows[1] + "button");
         Scene.RunUntil(() => HostConsole.Find("VersionGridMenu/showAllVersionButton").activeSelf);
 
         HostConsole.Execute("call VersionGridMenu DownloadLastVersion");
         Scene.RunUntil(() => HostConsole.Find("VersionGridMenu/UpdateFirmwareGridMenuManager/startUpdateButton").activeSelf);
         HostConsole.Execute("click VersionGridMenu/UpdateFirmwareGridMenuManager/startUpdateButton");
-        Scene.RunUntil(() => HostConsole.Find(row + "loadBar").GetComponent<ProgressBar>().image.fillAmount > 0.5f);
+        Scene.RunUntil(() => HostConsole.Find(rows[0] + "loadBar").GetComponent<ProgressBar>().image.fillAmount > 0.5f);
         Scene.RunUntil(() => !UpdateFirmwareGridMenuManager.isUpdating, 60);
-        Assert.Equal(new[] { 4, 8 }, new uint[] { 0xC1000001, 0xC1000002 }.Select(uid => (int)RadioBase.FindTagger(uid).VERSION));
+        Assert.Equal(new[] { 8, 8 }, new uint[] { 0xC1000001, 0xC1000002 }.Select(uid => (int)RadioBase.FindTagger(uid).VERSION));
         Assert.False(HostConsole.Find("VersionGridMenu/UpdateFirmwareGridMenuManager/startUpdateButton").activeSelf);
+        Scene.RunUntil(() => rows.All(row => HostConsole.Find(row + "versionText").GetComponent<Text>().text == "8"));
     }
 }

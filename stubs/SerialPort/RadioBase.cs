@@ -834,7 +834,10 @@ namespace System.IO.Ports
                 REVISION = 1;
             }
 
-            /// <summary>26 bytes: 0x96, id, VERSION, REVISION, then config bytes 4..25; 22 bytes below VERSION 3.</summary>
+            /// <summary>
+            /// 26 bytes: 0x96, id, VERSION, REVISION, then config bytes 4..25, the charge in the high 4 bits of byte 25;
+            /// 22 bytes below VERSION 3.
+            /// </summary>
             public override byte[] Config()
             {
                 var c = new List<int> { 0x96, id, VERSION, REVISION };
@@ -842,6 +845,7 @@ namespace System.IO.Ports
                 {
                     c.Add(Field(i));
                 }
+                c[25] |= charge << 4;
                 return Bytes(c.Take(VERSION < 3 ? 22 : 26).ToArray());
             }
 

@@ -152,10 +152,6 @@ public class WebStatsServer
         {
             return Firmware(f);
         }
-        if (act == "21" || act == "22" || act == "25" || act == "26" || act == "27")
-        {
-            return Text(new { status = "ok" });
-        }
         Club club = Clubs.FirstOrDefault(c => c.login == f.GetValueOrDefault("login") && c.hash == f.GetValueOrDefault("hash"));
         if (club == null)
             return Error(act, "Неверный логин или пароль", "Wrong login or password");
@@ -231,10 +227,14 @@ public class WebStatsServer
         return Json(new { status = "ok" });
     }
 
-    /// <summary>Every file of the firmware folder is a version for every revision, newest last by name.</summary>
+    /// <summary>
+    /// The versions of the revision asked for: the files of the firmware folder whose header (version, revision) names
+    /// that revision in its second byte, newest last by name.
+    /// </summary>
     private string Firmware(Dictionary<string, string> f)
     {
         string[] files = Directory.Exists(firmwareFolder) ? Directory.GetFiles(firmwareFolder).OrderBy(n => n, StringComparer.Ordinal).ToArray() : new string[0];
+        files = files.Where(file => File.ReadAllBytes(file) is byte[] head && head.Length > 1 && head[1].ToString() == f.GetValueOrDefault("revision")).ToArray();
         if (f.GetValueOrDefault("lastversions") == "1")
             files = files.Skip(Math.Max(0, files.Length - 1)).ToArray();
         var versions = files.Select(file => new
