@@ -200,11 +200,12 @@ public class ForumRegistration : MonoBehaviour
     }
 
     /// <summary>
-    /// No reply at all: no internet, or the server does not answer.
+    /// No reply at all: a new connection check tells no internet from a server that does not answer.
     /// </summary>
     static void NotifyNoAnswer()
     {
-        Notify(WebManager.haveInternetConnection ? 15 : 14);
+        WebManager.UpdateInternetConnection((WebSender.ConnectionResult result) =>
+            Notify(result == WebSender.ConnectionResult.noInternet ? 14 : 15));
     }
 
     static void Notify(int id)

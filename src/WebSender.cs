@@ -14,7 +14,7 @@ public class WebSender : MonoBehaviour
         success,
         noInternet,
         dradelorServerCrushed,
-        LostInternet
+        LostInternet = noInternet
     }
 
     [SerializeField] private int requestTimeout = 30;

@@ -86,10 +86,17 @@ public class WebTests : IDisposable
     }
 
     [Fact]
-    public void TheConnectionShowsOnline()
+    public void TheConnectionShowsOnlineAndWithoutNetworkTheUpdateMenuSaysSo()
     {
         Scene.RunUntil(() => WebManager.haveInternetConnection);
         Assert.Equal(WebSender.ConnectionResult.success, WebManager.Connection);
+
+        Environment.SetEnvironmentVariable("WEB_SERVER", "offline");
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+        Scene.RunUntil(() => HeadbandsAdder.instance.allHeadBands.Count == 3);
+        HostConsole.Execute("click HeadbandsAdder/headbandsContainer/bandPrefab(Clone)");
+        Scene.RunUntil(() => HostConsole.Find("HeadBandConfiguration/updateMenuHeadband/messageNoInternet").activeSelf);
+        Assert.False(HostConsole.Find("HeadBandConfiguration/updateMenuHeadband/messageDRADELORServersCrashed").activeSelf);
     }
 
     [Fact]
@@ -121,7 +128,7 @@ public class WebTests : IDisposable
     }
 
     [Fact]
-    public void AClubLoggedInAtQuitIsLoggedInAgainAtStartAndALoggedOutOneIsNot()
+    public void AClubLoggedInAtQuitIsLoggedInAgainAtStartOrToldTheServerIsDownAndALoggedOutOneIsNot()
     {
         Register("arena", "secret");
         lock (server)
@@ -131,6 +138,11 @@ public class WebTests : IDisposable
 
         Scene.StartConsole(data);
         Scene.RunUntil(() => Card("Bob"));
+        server.Stop();
+        // A new process starts before its first connection check has answered.
+        WebManager.haveInternetConnection = false;
+        Scene.StartConsole(data);
+        Scene.RunUntil(() => Notified(15));
 
         HostConsole.Execute("call ForumClub Exit");
         Assert.False(ForumClub.isLogin);

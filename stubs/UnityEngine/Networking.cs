@@ -18,6 +18,9 @@ namespace UnityEngine
         /// <summary>Environment variable naming the stand-in web server, e.g. http://127.0.0.1:5080.</summary>
         internal const string ServerVariable = "WEB_SERVER";
 
+        /// <summary>The WEB_SERVER value of a machine without network: nothing is sent, no host name resolves.</summary>
+        internal const string NoNetwork = "offline";
+
         private static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 
         internal enum Outcome
@@ -104,6 +107,12 @@ namespace UnityEngine
                 return ReadFile(path);
             }
             Reply reply = new Reply();
+            if (Environment.GetEnvironmentVariable(ServerVariable) == NoNetwork)
+            {
+                reply.outcome = Outcome.ConnectionError;
+                reply.error = "Cannot resolve destination host";
+                return reply;
+            }
             using (CancellationTokenSource cancel = CancellationTokenSource.CreateLinkedTokenSource(abort))
             {
                 if (timeoutSeconds > 0)
