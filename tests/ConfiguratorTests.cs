@@ -40,18 +40,33 @@ public class ConfiguratorTests
         Assert.Equal(0xD1000001u, AdditionalAdder.instance.allAdditinalDevices[0].uid);
     }
 
+    private static string Input(string parameter)
+    {
+        return HostConsole.Find(parameter + "/inputField").GetComponent<UnityEngine.UI.InputField>().text;
+    }
+
     [Fact]
     public void ASelectedHeadbandShowsItsSettingsAndItsChangesReachTheBase()
     {
         HeadBand band = SelectedBand();
-        Scene.RunUntil(() => HostConsole.Find("HeadBandConfiguration/life/inputField").GetComponent<UnityEngine.UI.InputField>().text == "5");
+        Scene.RunUntil(() => Input("HeadBandConfiguration/life") == "5");
 
         HostConsole.Execute("type HeadBandConfiguration/life/inputField 7");
-        Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000002).life == 7);
+        HostConsole.Execute("pick HeadBandConfiguration/team/dropdown 2");
+        HostConsole.Execute("pick HeadBandConfiguration/imageType/dropdown 1");
+        HostConsole.Execute("type HeadBandConfiguration/immunity/inputField 5");
+        RadioBase.Headband headband = RadioBase.FindHeadband(0xA1000002);
+        Scene.RunUntil(() => (headband.life, headband.team, headband.imageType, headband.invulnerability) == (7, 2, 1, 50));
+        HostConsole.Execute("click " + Scene.PathOf(band.bandUI.gameObject));
+        Scene.RunUntil(() => Input("HeadBandConfiguration/immunity") == "5");
 
-        TaggerConfiguration.instance.SelectTager(band.taggers[0]);
+        HostConsole.Execute("click TaggerAdder/taggersContainer/tagPrefab(Clone)");
         HostConsole.Execute("type TaggerConfiguration/fireRate/inputField 900");
-        Scene.RunUntil(() => RadioBase.FindTagger(0xC1000002).fireRate == 900);
+        HostConsole.Execute("pick TaggerConfiguration/damage/dropdown 9");
+        HostConsole.Execute("pick TaggerConfiguration/weaponType/dropdown 2");
+        RadioBase.Tagger tagger = RadioBase.FindTagger(0xC1000002);
+        Scene.RunUntil(() => (tagger.fireRate, tagger.damage, tagger.weaponType) == (900, 9, 2)
+            && HostConsole.Find("TaggerAdder/taggersContainer/tagPrefab(Clone)/battaryBar/percentText")?.GetComponent<UnityEngine.UI.Text>().text == "80");
     }
 
     [Fact]

@@ -95,19 +95,31 @@ public class DeviceTests
         Scene.RunUntil(() => RadioBase.FindTagger(0xC1000001).fireRate == 700 && RadioBase.FindTagger(0xC1000002).fireRate == 700);
     }
 
+    private static string Input(string parameter)
+    {
+        return HostConsole.Find("ControlPointConfiguration/" + parameter + "/inputField").GetComponent<UnityEngine.UI.InputField>().text;
+    }
+
     [Fact]
     public void AClickedControlPointIsConfiguredAndTakesAPreset()
     {
         Start();
+        RadioBase.ControlPoint point = RadioBase.FindControlPoint(0xD1000001);
+        HostConsole.Execute("click OptionsSwitcher/controlPointTab");
         HostConsole.Execute("click AdditionalAdder/container/prefab(Clone)");
         HostConsole.Execute("type ControlPointConfiguration/hits0/inputField 7");
-        Scene.RunUntil(() => RadioBase.FindControlPoint(0xD1000001).hits[0] == 7);
+        HostConsole.Execute("pick ControlPointConfiguration/team/dropdown 2");
+        HostConsole.Execute("type ControlPointConfiguration/immunity/inputField 5");
+        // The control point tab's polling reads the point back; the panel shows it when the point is clicked again.
+        Scene.RunUntil(() => (Point().hits[0], Point().team, Point().immunity) == (7, 2, 50));
+        HostConsole.Execute("click AdditionalAdder/container/prefab(Clone)");
+        Assert.Equal(("7", "5"), (Input("hits0"), Input("immunity")));
 
         PresetConfiguration preset = new PresetConfiguration { name = "test" };
         preset.configAdditionalCP[2] = 9;
         HostConsole.Find("ControlPointConfiguration/presetDropdown").GetComponent<PresetDropdown>().onPeek(preset);
 
-        Scene.RunUntil(() => RadioBase.FindControlPoint(0xD1000001).hits[0] == 9);
+        Scene.RunUntil(() => point.hits[0] == 9 && Input("hits0") == "9");
     }
 
     [Fact]

@@ -110,16 +110,16 @@ public class GameViewTests
     public void TheGameViewShowsTheTeamsTimerStyleControlPointAndBoards()
     {
         NewGame(600, 1);
-        // The team game with a time ending, a kill goal and the vampire mode, edited and picked again.
+        // A copy of the team game with a time ending, a kill goal and the vampire mode, picked.
         HostConsole.Execute("click ScenarioSpawner/spawnContainer/defaultScenario[1]");
+        HostConsole.Execute("click ScenarioSpawner/copyScenarioButton");
         HostConsole.Execute("toggle " + Configuration + "time/toggle on");
         HostConsole.Execute("type " + Configuration + "kills/inputField 5");
         for (int i = 0; i < 3; i++)
         {
             HostConsole.Execute("click " + Configuration + "specialScenarioStepper/next");
         }
-        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 0");
-        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 1");
+        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 2");
 
         HostConsole.Execute("call MenuPanelSwitcher/gameMenuShower Toggle");
         Assert.Equal(1f, HostConsole.Find("MenuPanelSwitcher/gameMenuShower/gameMenu").GetComponent<CanvasGroup>().alpha);
@@ -162,7 +162,9 @@ public class GameViewTests
     {
         NewGame(600, 1);
         HostConsole.Execute("click ScenarioSpawner/spawnContainer/defaultScenario[1]");
+        HostConsole.Execute("click ScenarioSpawner/copyScenarioButton");
         HostConsole.Execute("type " + Configuration + "kills/inputField 2");
+        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 2");
         HostConsole.Execute("call AdminMenuManager/statisticChecker StartGame");
         Scene.RunUntil(() => GameCycle.gameState == GameState.Play);
         Scene.RunUntil(() => GameCycle.gameState == GameState.AfterRound);

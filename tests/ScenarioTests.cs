@@ -32,6 +32,9 @@ public class ScenarioTests
         string data = Directory.CreateTempSubdirectory("console-test").FullName;
         string folder = Path.Combine(data, Scenario.LOAD_FOLDER);
         Start(data);
+        // The built-in scenario selected at the start takes no edit.
+        HostConsole.Execute("type " + Configuration + "ValueName Night game");
+        Assert.Equal("Free for all", ScenarioSpawner.instance.allScenarios[0].generalSettings.scenarioName);
 
         HostConsole.Execute("click ScenarioSpawner/newScenarioButton");
         HostConsole.Execute("type " + Configuration + "ValueName Night game");

@@ -48,6 +48,7 @@ internal static class Scene
         AdditionalSpawner.gameCP.Clear();
         SpawnerSettings.instance = null;
         FinalStatisticSettings.onSync = null;
+        AutomaticDeviceConfiguration.currentWindow = ConfigurationWindowOpen.Configurator_Headband;
         data = data ?? Directory.CreateTempSubdirectory("console-test").FullName;
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", data);
         Launcher.LoadMainScene();

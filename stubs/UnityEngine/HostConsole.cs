@@ -136,6 +136,12 @@ namespace UnityEngine
                 Console.WriteLine("no " + typeof(T).Name + " at " + path);
                 return;
             }
+            // The mouse and keyboard cannot reach a control that is not interactable, or sits under a group that is not.
+            if (component is Selectable selectable && !selectable.IsInteractable())
+            {
+                Console.WriteLine(typeof(T).Name + " not interactable at " + path);
+                return;
+            }
             EngineLoop.Call(() =>
             {
                 action(component);

@@ -41,12 +41,13 @@ namespace UnityEngine
         /// object paths (names from a root joined by '/'), and whose values set serialized fields of those components;
         /// a number for a list or array of scene references makes that many child objects, and {"count": n, "with":
         /// [type names]} gives each of them those components too, and an array of objects makes one child each, of the
-        /// type its "component" names if any, with its values; a number for an array of sounds makes that many
-        /// placeholder sounds; values for a reference that is filled set the fields of the component it refers to;
-        /// {"component": type name} gives a field of an abstract type, or a template object or transform, an object
-        /// with that component; {"prefab": true} takes the object a filled reference refers to out of the scene as a
-        /// template (a prefab), as a reference whose name holds "prefab" is made; {"path": object path} points a
-        /// reference at that scene object; under an object path, "with": {type name: field values} adds those components
+        /// type its "component" names if any, with its values; a number for an array of sounds or sprites makes that
+        /// many placeholders; values for a reference that is filled set the fields of the component it refers to, and
+        /// its "children" add child objects to that object; {"component": type name} gives a field of an abstract type,
+        /// or a template object or transform, an object with that component; {"prefab": true} takes the object a
+        /// filled reference refers to out of the scene as a template (a prefab), as a reference whose name holds
+        /// "prefab" is made; {"path": object path} points a reference, or a list's entry, at that scene object; under
+        /// an object path, "with": {type name: field values} adds those components
         /// to the object first (an object that other values make, when its entry comes), and "children": [{"name", "with":
         /// {type name: field values}}] adds child objects with those components (under a type name, to the object of
         /// every such component, templates too).
@@ -84,17 +85,30 @@ namespace UnityEngine
                 IEnumerable<GameObject> parents = entry.Name.Contains("/") ? new[] { HostConsole.Find(entry.Name) } : targets.Select(c => c.gameObject);
                 foreach (GameObject parent in entry.Value["children"] != null ? parents.Distinct().ToList() : new List<GameObject>())
                 {
-                    foreach (JToken child in entry.Value["children"])
-                    {
-                        GameObject made = new GameObject((string)child["name"]);
-                        made.transform.SetParent(parent.transform, false);
-                        foreach (JProperty component in ((JObject)child["with"]).Properties())
-                        {
-                            ApplyValues(made.AddComponent(ComponentType(component.Name), 0), (JObject)component.Value);
-                        }
-                    }
+                    AddChildren(parent, entry.Value["children"]);
                 }
             }
+        }
+
+        /// <summary>Child objects of the values' "children", each with the components and values of its "with".</summary>
+        private static void AddChildren(GameObject parent, JToken children)
+        {
+            foreach (JToken child in children ?? new JArray())
+            {
+                GameObject made = new GameObject((string)child["name"]);
+                made.transform.SetParent(parent.transform, false);
+                foreach (JProperty component in ((JObject)child["with"]).Properties())
+                {
+                    ApplyValues(made.AddComponent(ComponentType(component.Name), 0), (JObject)component.Value);
+                }
+            }
+        }
+
+        /// <summary>The scene object at the path, or its component of the type.</summary>
+        private static object Found(Type type, string path)
+        {
+            GameObject found = HostConsole.Find(path);
+            return type == typeof(GameObject) ? found : (object)found.GetComponent(type);
         }
 
         private static void AddComponents(JProperty entry)
@@ -121,7 +135,7 @@ namespace UnityEngine
                 }
                 Type element = field.FieldType.IsArray ? field.FieldType.GetElementType()
                     : field.FieldType.IsGenericType ? field.FieldType.GetGenericArguments()[0] : null;
-                if (element != null && (IsSceneReference(element) || element == typeof(AudioClip) && value.Type == JTokenType.Integer))
+                if (element != null && (IsSceneReference(element) || (element == typeof(AudioClip) || element == typeof(Sprite)) && value.Type == JTokenType.Integer))
                 {
                     IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
                     int count = value.Type == JTokenType.Integer ? (int)value : value.Type == JTokenType.Array ? ((JArray)value).Count : (int)value["count"];
@@ -129,6 +143,7 @@ namespace UnityEngine
                     {
                         JObject each = value.Type == JTokenType.Array ? (JObject)value[i] : null;
                         object made = !IsSceneReference(element) ? Placeholder(element)
+                            : each?["path"] != null ? Found(element, (string)each["path"])
                             : Resolve(each?["component"] != null ? ComponentType((string)each["component"]) : element, field.Name + i, component.gameObject, 0);
                         foreach (JToken with in value.Type == JTokenType.Object ? (JArray)value["with"] : new JArray())
                         {
@@ -144,8 +159,7 @@ namespace UnityEngine
                 }
                 else if (IsSceneReference(field.FieldType) && value["path"] != null)
                 {
-                    GameObject found = HostConsole.Find((string)value["path"]);
-                    field.SetValue(component, field.FieldType == typeof(GameObject) ? found : (object)found.GetComponent(field.FieldType));
+                    field.SetValue(component, Found(field.FieldType, (string)value["path"]));
                 }
                 else if (IsSceneReference(field.FieldType) && value["component"] != null)
                 {
@@ -162,6 +176,7 @@ namespace UnityEngine
                 else if (IsSceneReference(field.FieldType) && value.Type == JTokenType.Object && field.GetValue(component) is Component referenced)
                 {
                     ApplyValues(referenced, (JObject)value);
+                    AddChildren(referenced.gameObject, value["children"]);
                 }
                 else
                 {
