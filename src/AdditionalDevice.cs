@@ -23,10 +23,13 @@ public class AdditionalDevice : Device
         onNameChanged?.Invoke();
     }
 
-    /// <summary>The device leaves the console: its list entry and card go.</summary>
+    /// <summary>
+    /// The device leaves the console: its list entry and card, its admin card and game widget go.
+    /// </summary>
     public void Delete()
     {
         AdditionalAdder.instance.DeleteDevice(this);
+        Gameplay.instance.DeleteAdditionalFromGame(this);
         onDelete?.Invoke();
     }
 

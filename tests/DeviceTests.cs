@@ -172,6 +172,7 @@ public class DeviceTests
         Menu("FaultTeamYellow");
         Scene.RunUntil(() => base_.team == 2);
         Menu("DeleteAdditional");
-        Scene.RunUntil(() => RadioBase.FindControlPoint(0xD1000001) == null && AdditionalAdder.instance.allAdditinalDevices.Count == 0);
+        Scene.RunUntil(() => RadioBase.FindControlPoint(0xD1000001) == null && AdditionalAdder.instance.allAdditinalDevices.Count == 0
+            && card == null && AdditionalSpawner.gameCP.Count == 0);
     }
 }
