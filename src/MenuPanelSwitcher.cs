@@ -102,6 +102,7 @@ public class MenuPanelSwitcher : MonoBehaviour
 
         // By default mainMenu
         mainMenu.AlphaAndRaycastAndInteractiveToggle(true);
+        window = WindowOpen.MainMenu;
 
         ButtonsListeners();
     }
@@ -111,6 +112,7 @@ public class MenuPanelSwitcher : MonoBehaviour
         mainMenuButton.onClick.AddListener(() => {
             HideAllCanvasGroups();
             mainMenu.AlphaAndRaycastAndInteractiveToggle(true);
+            window = WindowOpen.MainMenu;
         });
 
         mainConf.onClick.AddListener(() => {

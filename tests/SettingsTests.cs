@@ -35,8 +35,12 @@ public class SettingsTests : IDisposable
     }
 
     [Fact]
-    public void EscapeGoesBackToTheMainMenuAndExitQuitsFromIt()
+    public void EscapeGoesBackToTheMainMenuAndExitQuitsFromItAtOnce()
     {
+        Scene.StartConsole();
+        HostConsole.Execute("click MenuPanelSwitcher/exitButton");
+        Assert.True(Application.quitRequested);
+
         Scene.StartConsole();
         HostConsole.Execute("click MenuPanelSwitcher/mainConf");
 
@@ -46,6 +50,8 @@ public class SettingsTests : IDisposable
         Assert.Equal(1f, HostConsole.Find("MenuPanelSwitcher/mainMenu").GetComponent<CanvasGroup>().alpha);
         Assert.False(Application.quitRequested);
 
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+        HostConsole.Execute("click MenuPanelSwitcher/mainMenuButton");
         HostConsole.Execute("click MenuPanelSwitcher/exitButton");
         Assert.True(Application.quitRequested);
     }
