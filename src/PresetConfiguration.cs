@@ -7,10 +7,14 @@ using LowLevel;
 [Serializable]
 public class PresetConfiguration
 {
+    /// <summary>
+    /// The device a preset is for, in the order of the preset screen's type dropdown; the headband
+    /// goes by two names.
+    /// </summary>
     public enum presetType
     {
         main,
-        band,
+        band = main,
         tag,
         additional
     }

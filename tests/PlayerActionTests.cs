@@ -200,7 +200,7 @@ public class PlayerActionTests
         Start();
         HostConsole.Execute("click PresetConfigurationSpawner/newPresetButton");
         HostConsole.Execute("click PresetConfigurationSpawner/spawnContainer/prefabPreset(Clone)");
-        HostConsole.Execute("pick PresetConfigurationManager/typeDropdown 2");
+        HostConsole.Execute("pick PresetConfigurationManager/typeDropdown 1");
         HostConsole.Execute("type PresetConfigurationManager/tagConfiguration/fireRate/inputField 900");
         NewSpecialScenario(1);
         HostConsole.Execute("click " + Special + "weaponRace/presetsContainer/presetPrefab(Clone)[1]");

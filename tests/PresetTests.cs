@@ -40,13 +40,12 @@ public class PresetTests
         HostConsole.Execute("click PresetConfigurationSpawner/spawnContainer/prefabPreset(Clone)");
         HostConsole.Execute("type " + MANAGER + "nameFieldPreset mine");
         HostConsole.Execute("type " + MANAGER + "commentFieldPreset for the test");
-        HostConsole.Execute("pick " + MANAGER + "typeDropdown 1");
         HostConsole.Execute("type " + MANAGER + "bandConfiguration/health/inputField 150");
         Scene.RunUntil(() => Lists("HeadBandConfiguration", "mine"));
-        HostConsole.Execute("pick " + MANAGER + "typeDropdown 2");
+        HostConsole.Execute("pick " + MANAGER + "typeDropdown 1");
         HostConsole.Execute("type " + MANAGER + "tagConfiguration/fireRate/inputField 900");
         Scene.RunUntil(() => Lists("TaggerConfiguration", "mine") && !Lists("HeadBandConfiguration", "mine"));
-        HostConsole.Execute("pick " + MANAGER + "typeDropdown 3");
+        HostConsole.Execute("pick " + MANAGER + "typeDropdown 2");
         HostConsole.Execute("type " + MANAGER + "additionalConfiguration/hits0/inputField 7");
         Scene.RunUntil(() => Lists("ControlPointConfiguration", "mine") && !Lists("TaggerConfiguration", "mine"));
 
@@ -56,6 +55,11 @@ public class PresetTests
 
         HostConsole.Execute("toggle PresetConfigurationSpawner/filterToggles/toggles1/toggle on");
         Assert.False(HostConsole.Find("PresetConfigurationSpawner/spawnContainer/prefabPreset(Clone)").activeSelf);
+        HostConsole.Execute("toggle PresetConfigurationSpawner/filterToggles/toggles2/toggle on");
+        Assert.Equal((true, true, false, false), (HostConsole.Find("PresetConfigurationSpawner/spawnContainer/defaultPresetBand").activeSelf,
+            HostConsole.Find("PresetConfigurationSpawner/spawnContainer/defaultPresetBand/typeObjects0").activeSelf,
+            HostConsole.Find("PresetConfigurationSpawner/spawnContainer/defaultPresetBand/typeObjects1").activeSelf,
+            HostConsole.Find("PresetConfigurationSpawner/spawnContainer/defaultPresetTag").activeSelf));
         HostConsole.Execute("toggle PresetConfigurationSpawner/filterToggles/toggles3/toggle on");
         Assert.True(HostConsole.Find("PresetConfigurationSpawner/spawnContainer/prefabPreset(Clone)").activeSelf);
         Assert.False(HostConsole.Find("PresetConfigurationSpawner/spawnContainer/defaultPresetTag").activeSelf);
