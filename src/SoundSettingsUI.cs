@@ -34,11 +34,16 @@ public class SoundSettingsUI : MonoBehaviour
 
     private void Start()
     {
-        // Init must run before AddEvents, otherwise setting the initial values would fire the
-        // listeners and write them back into the settings.
-        Init();
+        // The sound manager loads the saved values a frame after the start, when the steppers have
+        // started too, so the screen is filled then; a slider set then writes back the same value.
+        SoundContainer.onUpdate += Init;
 
         AddEvents();
+    }
+
+    private void OnDestroy()
+    {
+        SoundContainer.onUpdate -= Init;
     }
 
     private void Init()

@@ -98,7 +98,7 @@ public class SettingsFileTests
     }
 
     [Fact]
-    public void TheSoundSettingsAreKeptAcrossARestart()
+    public void TheSoundSettingsAreKeptAcrossARestartAndShown()
     {
         string data = NewData();
         Start(data);
@@ -107,10 +107,19 @@ public class SettingsFileTests
 
         HostConsole.Find("SoundSettingsUI/menuVolume").GetComponent<Slider>().value = 0.3f;
         HostConsole.Find("SoundSettingsUI/effectVolume").GetComponent<Slider>().value = 0.6f;
+        HostConsole.Execute("click SoundSettingsUI/menuOrderMusic/next");
+        string log = "";
+        Application.LogCallback logged = (condition, stackTrace, type) => log += condition + "\n";
+        Application.logMessageReceived += logged;
         Start(data);
 
         SoundSettings settings = HostConsole.Find("SoundSettings").GetComponent<SoundSettings>();
         Scene.RunUntil(() => settings.backgroundSoundSettings.settings_volume_background_menu == 0.3f);
+        Application.logMessageReceived -= logged;
+        Assert.DoesNotContain("StringStepper Exception", log);
+        Assert.Equal((0.3f, "1", "1"), (HostConsole.Find("SoundSettingsUI/menuVolume").GetComponent<Slider>().value,
+            HostConsole.Find("SoundSettingsUI/menuOrderMusic/text").GetComponent<Text>().text,
+            HostConsole.Find("SoundSettingsUI/menuMusicEnable/text").GetComponent<Text>().text));
         Assert.Equal(0.6f, settings.effectSoundSettings.settings_volume_effects);
         Assert.Equal(0.3f, HostConsole.Find("SoundSettings/audioSource_volumeMenu").GetComponent<AudioSource>().volume);
         Assert.True(File.Exists(Path.Combine(data, "customize", "music", "default", "customMusicSettings.json")));
