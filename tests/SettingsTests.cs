@@ -74,13 +74,16 @@ public class SettingsTests : IDisposable
     }
 
     [Fact]
-    public void TheDeveloperOverlaysShowTheWebRequestsSentAndTheEventsReadInAGame()
+    public void TheDeveloperOverlaysShowTheRadioFramesTheWebRequestsSentAndTheEventsReadInAGame()
     {
         Scene.StartConsole();
         HostConsole.Execute("key BackQuote");
         EngineLoop.Run(0.1f);
         Assert.True(Active("DevLog/Container"));
         Scene.RunUntil(() => Text("FPScounter/fpsText").StartsWith("fps: ") && Text("FPScounter/fpsText") != "fps: 0");
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+        Scene.RunUntil(() => int.TryParse(Text("DevLog/requestCounterText"), out int sent) && sent > 0
+            && int.TryParse(Text("DevLog/answerCounterText"), out int received) && received > 0);
 
         HostConsole.Execute("type ForumClub/forumRegistration/loginField arena");
         HostConsole.Execute("type ForumClub/forumRegistration/passwordField secret");

@@ -341,6 +341,7 @@ namespace LowLevel
                 // this frame.
                 ComPort.DiscardInBuffer();
                 this.ComPort.Write(buffer, 0, buffer.Length);
+                DevLog.requestCounter++;
             }
             catch (Exception)
             {
@@ -412,6 +413,7 @@ namespace LowLevel
             {
                 ComPort.DiscardInBuffer();
                 this.ComPort.Write(buffer, 0, buffer.Length);
+                DevLog.requestCounter++;
             }
             catch (Exception)
             {
@@ -476,6 +478,7 @@ namespace LowLevel
             {
                 ComPort.DiscardInBuffer();
                 this.ComPort.Write(buffer, 0, buffer.Length);
+                DevLog.requestCounter++;
             }
             catch (Exception)
             {
@@ -957,6 +960,7 @@ namespace LowLevel
             {
                 ComPort.DiscardInBuffer();
                 this.ComPort.Write(buffer, 0, buffer.Length);
+                DevLog.requestCounter++;
             }
             catch (Exception)
             {
@@ -1000,6 +1004,7 @@ namespace LowLevel
             {
                 ComPort.DiscardInBuffer();
                 this.ComPort.Write(buffer, 0, buffer.Length);
+                DevLog.requestCounter++;
             }
             catch (Exception)
             {
@@ -1055,6 +1060,7 @@ namespace LowLevel
             {
                 ComPort.DiscardInBuffer();
                 this.ComPort.Write(buffer, 0, buffer.Length);
+                DevLog.requestCounter++;
             }
             catch (Exception)
             {
@@ -1122,6 +1128,7 @@ namespace LowLevel
                 // several pieces is cut at the first piece, and the rest stays in the port buffer
                 // until the next DiscardInBuffer.
                 len = this.ComPort.Read(buffer2, 0, len2);
+                DevLog.answerCounter++;
             }
             catch (Exception)
             {
@@ -1224,6 +1231,7 @@ namespace LowLevel
                     len2 = 2048;
                 }
                 len = this.ComPort.Read(buffer2, 0, len2);
+                DevLog.answerCounter++;
             }
             catch (Exception)
             {
@@ -1314,6 +1322,7 @@ namespace LowLevel
                     len2 = 2048;
                 }
                 len = this.ComPort.Read(buffer2, 0, len2);
+                DevLog.answerCounter++;
             }
             catch (Exception)
             {
@@ -1629,6 +1638,7 @@ namespace LowLevel
                 // The read length is the buffered count, but the buffer holds only 1024 bytes.
                 // Larger pending data makes Read throw, and the method then returns null.
                 len = this.ComPort.Read(buffer2, 0, ComPort.BytesToRead);
+                DevLog.answerCounter++;
             }
             catch (Exception)
             {
