@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Fits the canvas to the screen; once the first screen is laid out it tells the panels that place themselves from it.
+/// Fits the canvas to the screen; once the first screen is laid out it tells the panels that place
+/// themselves from it.
 /// </summary>
 public class AdaptiveCanvasScaler : MonoBehaviour
 {

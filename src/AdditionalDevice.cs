@@ -15,7 +15,9 @@ public class AdditionalDevice : Device
     public Action onConfigUpdate;
     public Action onDelete;
 
-    /// <summary>Renames the device and keeps the name for its next connection.</summary>
+    /// <summary>
+    /// Renames the device and keeps the name for its next connection.
+    /// </summary>
     public void SaveName(string name)
     {
         Name = name;

@@ -3,7 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A club list: keeps the records and one card per record under the container; clicking a card picks the record.
+/// A club list: keeps the records and one card per record under the container; clicking a card
+/// picks the record.
 /// </summary>
 public abstract class ClubCardSpawner<T> : MonoBehaviour where T : class
 {

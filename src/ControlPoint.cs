@@ -1,7 +1,8 @@
 using System;
 
 /// <summary>
-/// The radio model of a control point; the four-slot arrays hold one value per team colour (red, blue, yellow, green).
+/// The radio model of a control point; the four-slot arrays hold one value per team colour (red,
+/// blue, yellow, green).
 /// </summary>
 public class ControlPoint : AdditionalDevice
 {
@@ -26,10 +27,11 @@ public class ControlPoint : AdditionalDevice
     public bool HaveHitMode => m_config != null && m_config.Length == 26;
 
     /// <summary>
-    /// 26 bytes: [0] 0x96, [1] id, [2] VERSION, [3] REVISION, [4] team, [5] scenario, [6..9] hits, [10..13] hold minutes,
-    /// [14..17] hold seconds, [18..20] radiation minutes, seconds and damage, [21] friendly fire, [22] immunity,
-    /// [23] bright LED, [24] power shot, [25] hit mode (low 4 bits) and charge (high 4 bits). Older firmware
-    /// sends the first 22 bytes, without charge.
+    /// 26 bytes: [0] 0x96, [1] id, [2] VERSION, [3] REVISION, [4] team, [5] scenario, [6..9] hits,
+    /// [10..13] hold minutes, [14..17] hold seconds, [18..20] radiation minutes, seconds and
+    /// damage, [21] friendly fire, [22] immunity, [23] bright LED, [24] power shot, [25] hit mode
+    /// (low 4 bits) and charge (high 4 bits). Older firmware sends the first 22 bytes, without
+    /// charge.
     /// </summary>
     public override byte[] config
     {

@@ -1,12 +1,15 @@
 using System;
 
 /// <summary>
-/// One device the radio base reports: built bare from the device list (uid only), filled by its configuration reply.
+/// One device the radio base reports: built bare from the device list (uid only), filled by its
+/// configuration reply.
 /// </summary>
 public class Device
 {
     public uint uid;
-    /// <summary>Player id: the playerID of the device's event packets.</summary>
+    /// <summary>
+    /// Player id: the playerID of the device's event packets.
+    /// </summary>
     public byte id;
     public byte VERSION;
     public int REVISION;
@@ -15,13 +18,17 @@ public class Device
 
     protected byte[] m_config;
 
-    /// <summary>Firmware that asks for statistics with the CA prefix and keeps its parity over empty packets.</summary>
+    /// <summary>
+    /// Firmware that asks for statistics with the CA prefix and keeps its parity over empty
+    /// packets.
+    /// </summary>
     public bool isNewStatisticReader => VERSION >= 5 || (REVISION >= 200 && VERSION >= 3);
 
     public string UID8X => uid.ToString("X8");
 
     /// <summary>
-    /// The configuration reply; its first byte tells the kind: 1 player or 30 slave headband, 0x96 control point.
+    /// The configuration reply; its first byte tells the kind: 1 player or 30 slave headband, 0x96
+    /// control point.
     /// </summary>
     public virtual byte[] config
     {

@@ -200,7 +200,8 @@ public class ForumRegistration : MonoBehaviour
     }
 
     /// <summary>
-    /// No reply at all: a new connection check tells no internet from a server that does not answer.
+    /// No reply at all: a new connection check tells no internet from a server that does not
+    /// answer.
     /// </summary>
     static void NotifyNoAnswer()
     {

@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// The players of a saved game: one Player_Game snapshot per live player, each written to its own file.
+/// The players of a saved game: one Player_Game snapshot per live player, each written to its own
+/// file.
 /// </summary>
 [Serializable]
 public class GamePlayers
@@ -10,7 +11,8 @@ public class GamePlayers
     public List<Player_Game> players = new List<Player_Game>();
 
     /// <summary>
-    /// Replaces the snapshots with fresh ones taken from the live players; null entries are skipped.
+    /// Replaces the snapshots with fresh ones taken from the live players; null entries are
+    /// skipped.
     /// </summary>
     public void Sync(List<Player> livePlayers)
     {

@@ -36,8 +36,8 @@ public class GridComplectTager : MonoBehaviour, IPointerEnterHandler
 	}
 
     /// <summary>
-    /// Shows the tagger's revision and version, then reads them from the tagger through its headband, as
-    /// the configurator does when the tagger is selected, and shows what it read.
+    /// Shows the tagger's revision and version, then reads them from the tagger through its
+    /// headband, as the configurator does when the tagger is selected, and shows what it read.
     /// </summary>
     public void ReadVersion()
     {

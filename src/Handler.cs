@@ -4,7 +4,8 @@ using UnityEngine;
 using static LowLevel.Translator;
 
 /// <summary>
-/// The bridge between the console and the radio link: it makes the commander and runs every device call through it.
+/// The bridge between the console and the radio link: it makes the commander and runs every device
+/// call through it.
 /// </summary>
 public class Handler : MonoBehaviour
 {
@@ -33,7 +34,9 @@ public class Handler : MonoBehaviour
     }
 
     #region Radio base and devices
-    /// <summary>Finds the base on the serial ports and shows its info, or the radio-base-not-found message.</summary>
+    /// <summary>
+    /// Finds the base on the serial ports and shows its info, or the radio-base-not-found message.
+    /// </summary>
     public void FindRadiobase()
     {
         commander.FindTranslator((msg, id) =>
@@ -60,7 +63,9 @@ public class Handler : MonoBehaviour
         });
     }
 
-    /// <summary>Lists the devices the base hears and puts each one whose configuration answers in its list.</summary>
+    /// <summary>
+    /// Lists the devices the base hears and puts each one whose configuration answers in its list.
+    /// </summary>
     public void FindAllHeadbands()
     {
         GetAllDevices((devices, msg) =>
@@ -97,7 +102,10 @@ public class Handler : MonoBehaviour
         commander.FindDeviceConf(device, callback, priority);
     }
 
-    /// <summary>A device whose configuration is known goes to the headband or the control-point list; a control point joins the game, and the listed headband as a player.</summary>
+    /// <summary>
+    /// A device whose configuration is known goes to the headband or the control-point list; a
+    /// control point joins the game, and the listed headband as a player.
+    /// </summary>
     public void PutDeviceInContent(Device device)
     {
         if (device.IsControlPoint)
@@ -114,7 +122,10 @@ public class Handler : MonoBehaviour
         }
     }
 
-    /// <summary>A headband stays itself and a tagger is none; a device found undefined becomes a headband with its configuration.</summary>
+    /// <summary>
+    /// A headband stays itself and a tagger is none; a device found undefined becomes a headband
+    /// with its configuration.
+    /// </summary>
     public static HeadBand FromDeviceToHeadband(Device device)
     {
         if (device is HeadBand || device is Tagger)
@@ -129,7 +140,10 @@ public class Handler : MonoBehaviour
         return band;
     }
 
-    /// <summary>A tagger stays itself and a headband is none; another device becomes a tagger with its configuration.</summary>
+    /// <summary>
+    /// A tagger stays itself and a headband is none; another device becomes a tagger with its
+    /// configuration.
+    /// </summary>
     public static Tagger FromDeviceToTagger(Device device)
     {
         if (device is Tagger || device is HeadBand)
@@ -160,7 +174,9 @@ public class Handler : MonoBehaviour
         }, priority);
     }
 
-    /// <summary>Reads the headband's configuration; on success its views update.</summary>
+    /// <summary>
+    /// Reads the headband's configuration; on success its views update.
+    /// </summary>
     public void GetHeadBandConf(HeadBand band, Action<Base> callback = null)
     {
         commander.FindDeviceConf(band, (msg) =>
@@ -175,7 +191,10 @@ public class Handler : MonoBehaviour
         });
     }
 
-    /// <summary>Reads the headband's configuration and shows it in the configurator while it is the one selected band.</summary>
+    /// <summary>
+    /// Reads the headband's configuration and shows it in the configurator while it is the one
+    /// selected band.
+    /// </summary>
     public void GetAndInitHeadBandConf(HeadBand band)
     {
         GetHeadBandConf(band, (msg) =>
@@ -187,7 +206,9 @@ public class Handler : MonoBehaviour
         });
     }
 
-    /// <summary>Reads the tagger's configuration through its headband and shows it in the configurator.</summary>
+    /// <summary>
+    /// Reads the tagger's configuration through its headband and shows it in the configurator.
+    /// </summary>
     public void GetAndInitTaggerConf(HeadBand band, Tagger tag)
     {
         commander.FindTaggerConf(band, tag, (msg) =>
@@ -202,7 +223,10 @@ public class Handler : MonoBehaviour
     #endregion
 
     #region Settings
-    /// <summary>Writes one setting to every headband; Health takes two bytes. The callback gets the last band's answer.</summary>
+    /// <summary>
+    /// Writes one setting to every headband; Health takes two bytes. The callback gets the last
+    /// band's answer.
+    /// </summary>
     public void SetValueListHeadbands(List<HeadBand> bands, CommandInfo command, int value, Action<Base> callback = null)
     {
         List<int> values = command == CommandInfo.SET_Health ? new List<int> { value >> 8, value } : new List<int> { value };
@@ -319,7 +343,10 @@ public class Handler : MonoBehaviour
         commander.GetMultiEvent(devices, callback);
     }
 
-    /// <summary>Sends a player's headband a command, trying up to the given number of times until it is acknowledged.</summary>
+    /// <summary>
+    /// Sends a player's headband a command, trying up to the given number of times until it is
+    /// acknowledged.
+    /// </summary>
     public void SendSome(Player player, CommandToHeadband command, List<int> values, int tries, Action<Base> callback)
     {
         Send(player, (CommandInfo)command, values, tries, callback, Priority.Default);
@@ -356,7 +383,8 @@ public class Handler : MonoBehaviour
 
     #region Firmware
     /// <summary>
-    /// A firmware file is the 2-byte revision header and the image, followed by the big-endian sum of those bytes.
+    /// A firmware file is the 2-byte revision header and the image, followed by the big-endian sum
+    /// of those bytes.
     /// </summary>
     public static bool IsValidFirmware(byte[] file)
     {
@@ -372,7 +400,9 @@ public class Handler : MonoBehaviour
         return (sum & 0xFFFF) == (file[file.Length - 2] << 8 | file[file.Length - 1]);
     }
 
-    /// <summary>The header and image the radio link sends: the file without its checksum.</summary>
+    /// <summary>
+    /// The header and image the radio link sends: the file without its checksum.
+    /// </summary>
     public static byte[] FromValidFirmware(byte[] file)
     {
         byte[] firmware = new byte[file.Length - 2];

@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// The radio model of one headband: its settings as the configuration reply and the acknowledged commands leave them.
+/// The radio model of one headband: its settings as the configuration reply and the acknowledged
+/// commands leave them.
 /// </summary>
 public class HeadBand : Device
 {
@@ -65,15 +66,18 @@ public class HeadBand : Device
     public Action<bool> selectConfig;
     public Action<bool> setError;
 
-    /// <summary>Firmware before version 5 numbers the preset types the first way.</summary>
+    /// <summary>
+    /// Firmware before version 5 numbers the preset types the first way.
+    /// </summary>
     public bool OldRevision => VERSION < 5;
     public bool HaveSlaveOptions => VERSION >= 5;
     public bool CanRestoreClips => VERSION >= 5;
 
     /// <summary>
-    /// 32 bytes: [0] type; [1..20] the full-config packing of SET_HeadbandConfig; [21] team, [22] imageType,
-    /// [23] vibroZonality, [24] maxCountTaggers, [25] id, [26] admin_id, [27] VERSION, [28] REVISION, [29] feedback,
-    /// [30] charge. Older firmware sends 25 bytes: [21] team, [22] id, [23] VERSION, [24] REVISION.
+    /// 32 bytes: [0] type; [1..20] the full-config packing of SET_HeadbandConfig; [21] team, [22]
+    /// imageType, [23] vibroZonality, [24] maxCountTaggers, [25] id, [26] admin_id, [27] VERSION,
+    /// [28] REVISION, [29] feedback, [30] charge. Older firmware sends 25 bytes: [21] team, [22]
+    /// id, [23] VERSION, [24] REVISION.
     /// </summary>
     public override byte[] config
     {
@@ -126,7 +130,8 @@ public class HeadBand : Device
     }
 
     /// <summary>
-    /// Takes the taggers the headband reports: new ones join it, missing ones are deleted. A null list (no answer) changes nothing.
+    /// Takes the taggers the headband reports: new ones join it, missing ones are deleted. A null
+    /// list (no answer) changes nothing.
     /// </summary>
     public void SeeTaggers(List<Tagger> found, int connection)
     {
@@ -162,8 +167,8 @@ public class HeadBand : Device
     }
 
     /// <summary>
-    /// Switches the headband off: the base forgets it (with its taggers when asked), then its player
-    /// leaves the game and it is deleted.
+    /// Switches the headband off: the base forgets it (with its taggers when asked), then its
+    /// player leaves the game and it is deleted.
     /// </summary>
     public void Off(Action<bool> callback, bool withTaggers)
     {
@@ -177,7 +182,9 @@ public class HeadBand : Device
         });
     }
 
-    /// <summary>The headband leaves the console: its taggers, its list entry and card go.</summary>
+    /// <summary>
+    /// The headband leaves the console: its taggers, its list entry and card go.
+    /// </summary>
     public void Delete()
     {
         DeleteAllTagers();

@@ -3,7 +3,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// The admin menu's card of one player in a team list: name, id and team colour, with the player's context menu on a right click.
+/// The admin menu's card of one player in a team list: name, id and team colour, with the player's
+/// context menu on a right click.
 /// </summary>
 public class PlayerUIAdmin : MonoBehaviour, IPointerClickHandler
 {

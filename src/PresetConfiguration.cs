@@ -2,7 +2,8 @@ using System;
 using LowLevel;
 
 /// <summary>
-/// A settings preset for headbands, taggers and control points, and the radio packets built from it.
+/// A settings preset for headbands, taggers and control points, and the radio packets built from
+/// it.
 /// </summary>
 [Serializable]
 public class PresetConfiguration
@@ -19,7 +20,9 @@ public class PresetConfiguration
         additional
     }
 
-    /// <summary>The preset types as firmware from version 5 numbers them.</summary>
+    /// <summary>
+    /// The preset types as firmware from version 5 numbers them.
+    /// </summary>
     public enum HeadbandConfigType_version_2
     {
         fullConfig = 33,
@@ -30,22 +33,25 @@ public class PresetConfiguration
     public static readonly string LOAD_FOLDER = "SaveConfigs";
 
     /// <summary>
-    /// Headband slots: 0 health, 1 life, 2 armor, 3 armor chance, 4–5 auto respawn sec/min, 6–8 regeneration sec/min/value,
-    /// 9–11 bleeding sec/min/value, 12 LED brightness, 13 start delay, 14 backlight, 15 unlink after death,
-    /// 16 indication inversion, 17 friendly fire, 18 vibro, 19 pause delay, 20 max taggers, 21 invulnerability, 22 shock,
-    /// 23 death signal time, 25 restore clips.
+    /// Headband slots: 0 health, 1 life, 2 armor, 3 armor chance, 4–5 auto respawn sec/min, 6–8
+    /// regeneration sec/min/value, 9–11 bleeding sec/min/value, 12 LED brightness, 13 start delay,
+    /// 14 backlight, 15 unlink after death, 16 indication inversion, 17 friendly fire, 18 vibro, 19
+    /// pause delay, 20 max taggers, 21 invulnerability, 22 shock, 23 death signal time, 25 restore
+    /// clips.
     /// </summary>
     public static int[] defaultConfigBand = { 100, 5, 0, 0, 10, 0, 0, 0, 0, 0, 0, 0, 5, 5, 5, 0, 0, 0, 1, 3, 2, 3, 2, 5, 0, 0, 0, 0, 0, 0, 0, 0 };
     /// <summary>
-    /// Tagger slots: 0 damage, 1 shot power, 2 shot colour, 3 smart LED, 4 overheat, 5–6 max/min temperature, 7 LED brightness,
-    /// 8 breakdown time, 9 disconnect time, 10 fire rate, 11 weapon type, 12 volume, 13 clips, 14 bullets, 15 vibro,
-    /// 16 friendly fire, 17 second hand, 18 realistic semi-auto, 19 semi-auto mode (2 and more: shots a burst),
-    /// 21 start reload, 22 auto reload, 23 realistic reload, 24 reload time, 25 hit sensor.
+    /// Tagger slots: 0 damage, 1 shot power, 2 shot colour, 3 smart LED, 4 overheat, 5–6 max/min
+    /// temperature, 7 LED brightness, 8 breakdown time, 9 disconnect time, 10 fire rate, 11 weapon
+    /// type, 12 volume, 13 clips, 14 bullets, 15 vibro, 16 friendly fire, 17 second hand, 18
+    /// realistic semi-auto, 19 semi-auto mode (2 and more: shots a burst), 21 start reload, 22 auto
+    /// reload, 23 realistic reload, 24 reload time, 25 hit sensor.
     /// </summary>
     public static int[] defaultConfigTag = { 3, 2, 0, 1, 0, 80, 20, 5, 0, 0, 600, 1, 5, 10, 30, 1, 0, 0, 0, 0, 0, 0, 1, 0, 3, 1 };
     /// <summary>
-    /// Control-point slots: 0 team, 1 scenario, 2–5 hits, 6–9 hold minutes, 10–13 hold seconds (per team colour),
-    /// 14–16 radiation minutes, seconds and damage, 17 friendly fire, 18 immunity, 19 LED brightness, 20 power shot, 21 hit mode.
+    /// Control-point slots: 0 team, 1 scenario, 2–5 hits, 6–9 hold minutes, 10–13 hold seconds (per
+    /// team colour), 14–16 radiation minutes, seconds and damage, 17 friendly fire, 18 immunity, 19
+    /// LED brightness, 20 power shot, 21 hit mode.
     /// </summary>
     public static int[] defaultConfigCP = { 0, 1, 10, 10, 10, 10, 1, 1, 1, 1, 0, 0, 0, 0, 0, 10, 1, 0, 0, 5, 1, 0, 0, 0, 0, 0 };
 
@@ -69,7 +75,9 @@ public class PresetConfiguration
         set => name = value;
     }
 
-    /// <summary>Saves the preset as its own JSON file, named after its UID.</summary>
+    /// <summary>
+    /// Saves the preset as its own JSON file, named after its UID.
+    /// </summary>
     public void SaveConfig()
     {
         Saver.Saver.Save_New(UID.ToString("X"), LOAD_FOLDER, this, "json");
@@ -86,8 +94,8 @@ public class PresetConfiguration
     }
 
     /// <summary>
-    /// The SET_HeadbandConfig payload: the type byte, then the full config or the zombie-mode packing (with the
-    /// first tagger's settings for a kit); null without a headband part.
+    /// The SET_HeadbandConfig payload: the type byte, then the full config or the zombie-mode
+    /// packing (with the first tagger's settings for a kit); null without a headband part.
     /// </summary>
     public byte[] GetPacketHeadband(HeadBand band, Translator.HeadbandConfigType configType)
     {
@@ -131,7 +139,10 @@ public class PresetConfiguration
         return packet;
     }
 
-    /// <summary>The SET_TaggerConfig payload: the type byte, then the weapon-race or the full-config packing.</summary>
+    /// <summary>
+    /// The SET_TaggerConfig payload: the type byte, then the weapon-race or the full-config
+    /// packing.
+    /// </summary>
     public int[] GetPacketTagger(Translator.TaggerConfigScenario scenario, Tagger tag)
     {
         int[] t = configTag;
@@ -148,7 +159,9 @@ public class PresetConfiguration
         };
     }
 
-    /// <summary>The control point's SET_Config payload: slots 0–21 as bytes.</summary>
+    /// <summary>
+    /// The control point's SET_Config payload: slots 0–21 as bytes.
+    /// </summary>
     public byte[] GetPacketControlPoint(ControlPoint point)
     {
         if (configAdditionalCP == null || configAdditionalCP.Length < 22)

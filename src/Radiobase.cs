@@ -15,7 +15,9 @@ public class Radiobase
 
     public Action onUpdate;
 
-    /// <summary>A base of version 0 cannot change its channel.</summary>
+    /// <summary>
+    /// A base of version 0 cannot change its channel.
+    /// </summary>
     public bool HaveFrequency => version != 0;
 
     /// <summary>

@@ -41,8 +41,8 @@ public class Tagger : Device
     public Action<Tagger> updateConfigurator;
 
     /// <summary>
-    /// 24 bytes: [0] 17, [1..15] the tagger full-config packing of SET_TaggerConfig, [16] VERSION, [17] REVISION,
-    /// [18] charge. Older firmware sends 17 bytes, without REVISION and charge.
+    /// 24 bytes: [0] 17, [1..15] the tagger full-config packing of SET_TaggerConfig, [16] VERSION,
+    /// [17] REVISION, [18] charge. Older firmware sends 17 bytes, without REVISION and charge.
     /// </summary>
     public override byte[] config
     {

@@ -8,7 +8,8 @@ using UnityEngine.Networking;
 public partial class TestWebScript : MonoBehaviour
 {
     /// <summary>
-    /// Sends the query as a form body and blocks until the reply; returns the reply text, or null when the request fails.
+    /// Sends the query as a form body and blocks until the reply; returns the reply text, or null
+    /// when the request fails.
     /// </summary>
     string PostQueryOnNewServer(string query)
     {

@@ -141,7 +141,8 @@ public class UpdateFirmwareGridMenuManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Taggers are flashed in sequence, as the headbands are; one that errors still moves on to the next.
+    /// Taggers are flashed in sequence, as the headbands are; one that errors still moves on to the
+    /// next.
     /// </summary>
     private void UpdateTaggers(List<Tagger> tags, int index, byte[] file)
     {

@@ -20,19 +20,25 @@ public class WebSender : MonoBehaviour
     [SerializeField] private int requestTimeout = 30;
     [SerializeField] private int checkTimeout = 10;
 
-    /// <summary>Posts the ready query as a form body; the callback gets the reply text, or null on failure.</summary>
+    /// <summary>
+    /// Posts the ready query as a form body; the callback gets the reply text, or null on failure.
+    /// </summary>
     public void PostQueryOnServer(string query, string url, Action<string> callback)
     {
         StartCoroutine(PostQuery(query, url, callback));
     }
 
-    /// <summary>Downloads url; the callback gets the bytes, or null on failure.</summary>
+    /// <summary>
+    /// Downloads url; the callback gets the bytes, or null on failure.
+    /// </summary>
     public void GetFile(string url, Action<byte[]> callback)
     {
         StartCoroutine(DownloadFile(url, callback));
     }
 
-    /// <summary>Tries to reach url and reports whether the network and the server answer.</summary>
+    /// <summary>
+    /// Tries to reach url and reports whether the network and the server answer.
+    /// </summary>
     public void CheckInternetConnection(Action<ConnectionResult> callback, string url)
     {
         StartCoroutine(CheckConnection(callback, url));
@@ -90,7 +96,8 @@ public class WebSender : MonoBehaviour
             ConnectionResult result;
             if (request.result == UnityWebRequest.Result.ConnectionError)
             {
-                // A name that resolves means the network is up and the server itself does not answer.
+                // A name that resolves means the network is up and the server itself does not
+                // answer.
                 result = request.error == "Cannot connect to destination host"
                     ? ConnectionResult.dradelorServerCrushed
                     : ConnectionResult.noInternet;

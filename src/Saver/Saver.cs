@@ -6,7 +6,8 @@ using UnityEngine;
 namespace Saver
 {
     /// <summary>
-    /// The JSON file store under the data folder: a relative folder is taken from ApplicationDataPath, a full path as it is.
+    /// The JSON file store under the data folder: a relative folder is taken from
+    /// ApplicationDataPath, a full path as it is.
     /// </summary>
     public static class Saver
     {
@@ -21,7 +22,9 @@ namespace Saver
             return path;
         }
 
-        /// <summary>The files of the folder in name order; null when there is no such folder.</summary>
+        /// <summary>
+        /// The files of the folder in name order; null when there is no such folder.
+        /// </summary>
         public static string[] LoadFolder(string folder)
         {
             string path = Path.Combine(ApplicationDataPath, folder);
@@ -34,7 +37,9 @@ namespace Saver
             return files;
         }
 
-        /// <summary>Reads a JSON file into the callback; a file that does not read is logged and skipped.</summary>
+        /// <summary>
+        /// Reads a JSON file into the callback; a file that does not read is logged and skipped.
+        /// </summary>
         public static void Load_New_ByFullPath<T>(string path, Action<T> callback)
         {
             T result;
@@ -55,14 +60,18 @@ namespace Saver
             Load_New_ByFullPath(path, callback);
         }
 
-        /// <summary>Reads a JSON file, by full path or in the data folder; default when there is none.</summary>
+        /// <summary>
+        /// Reads a JSON file, by full path or in the data folder; default when there is none.
+        /// </summary>
         public static T LoadSingle<T>(string file, bool fullPath)
         {
             string path = fullPath ? file : Path.Combine(ApplicationDataPath, file);
             return File.Exists(path) ? JsonUtility.FromJson<T>(File.ReadAllText(path)) : default(T);
         }
 
-        /// <summary>Writes the object as JSON to the file in the folder.</summary>
+        /// <summary>
+        /// Writes the object as JSON to the file in the folder.
+        /// </summary>
         public static void Save<T>(string file, string folder, T content)
         {
             File.WriteAllText(Path.Combine(Folder(folder), file), JsonUtility.ToJson(content, true));
@@ -88,7 +97,9 @@ namespace Saver
             File.Delete(Path.Combine(ApplicationDataPath, file));
         }
 
-        /// <summary>Writes name.ext in the folder: a string as it is, anything else as JSON.</summary>
+        /// <summary>
+        /// Writes name.ext in the folder: a string as it is, anything else as JSON.
+        /// </summary>
         public static void Save_New(string name, string folder, object content, string ext)
         {
             string text = content as string ?? JsonUtility.ToJson(content, true);
@@ -105,7 +116,9 @@ namespace Saver
             Save_New(name, folder, content, ext);
         }
 
-        /// <summary>Deletes name.ext in the folder; without an extension, every file of that name.</summary>
+        /// <summary>
+        /// Deletes name.ext in the folder; without an extension, every file of that name.
+        /// </summary>
         public static void Delete_New(string name, string folder, string ext)
         {
             string path = Path.Combine(ApplicationDataPath, folder);
@@ -118,7 +131,9 @@ namespace Saver
             }
         }
 
-        /// <summary>Writes the text to a new file fileName.txt, numbered when one of that name exists.</summary>
+        /// <summary>
+        /// Writes the text to a new file fileName.txt, numbered when one of that name exists.
+        /// </summary>
         public static void Save_New_only_specimen(string fileName, string folder, string text)
         {
             string directory = Folder(folder);
@@ -130,7 +145,9 @@ namespace Saver
             File.WriteAllText(path, text);
         }
 
-        /// <summary>Writes a firmware update's log to the update log folder.</summary>
+        /// <summary>
+        /// Writes a firmware update's log to the update log folder.
+        /// </summary>
         public static void SaveUpdateLog(string text, string fileName)
         {
             File.WriteAllText(Path.Combine(Folder(UPDATE_LOGS_FOLDER), fileName), text);
