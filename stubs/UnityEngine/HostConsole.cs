@@ -32,7 +32,7 @@ namespace UnityEngine
             while (!Application.quitRequested && !lines.IsCompleted)
             {
                 EngineLoop.RunUntil(() => lines.Count > 0 || lines.IsCompleted, 0.1f);
-                while (lines.TryTake(out string line))
+                while (!Application.quitRequested && lines.TryTake(out string line))
                 {
                     Execute(line);
                     EngineLoop.Frame();
