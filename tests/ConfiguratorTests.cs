@@ -24,7 +24,7 @@ public class ConfiguratorTests
         Start();
         Scene.RunUntil(() => Band(0xA1000002) != null);
         HeadBand band = Band(0xA1000002);
-        HeadBandConfiguration.instance.SelectHeadband(band);
+        HostConsole.Execute("click " + Scene.PathOf(band.bandUI.gameObject));
         return band;
     }
 
@@ -72,13 +72,13 @@ public class ConfiguratorTests
     [Fact]
     public void APresetAppliesToTheSelectedHeadband()
     {
-        HeadBand band = SelectedBand();
-        PresetConfiguration preset = new PresetConfiguration { name = "test" };
-        preset.configBand[0] = 250;
+        SelectedBand();
 
-        HeadBandConfiguration.instance.OnPresetPeek(preset);
+        // The built-in headband preset lights the back light at 5; the headbands start with it off.
+        HostConsole.Execute("pick HeadBandConfiguration/presetDropdown/dropdownParameter/dropdown 1");
 
-        Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000002).health == 250);
+        Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000002).backLight == 5);
+        Assert.Equal(0, RadioBase.FindHeadband(0xA1000001).backLight);
     }
 
     [Fact]
@@ -91,8 +91,10 @@ public class ConfiguratorTests
         HeadBand slave = null;
         Scene.RunUntil(() => (slave = HeadbandsAdder.instance.allHeadBands.Find(b => b.uid == 0xA1000003)) != null);
 
-        HeadbandHandler.instance.Indicate(band);
-        HeadbandHandler.instance.TestHeadband(band);
+        HostConsole.Execute("rclick " + Scene.PathOf(band.bandUI.gameObject));
+        HostConsole.Execute("call ContextMenuManager/contextMenuMain/contextMenuHeadband Indicate");
+        HostConsole.Execute("rclick " + Scene.PathOf(band.bandUI.gameObject));
+        HostConsole.Execute("call ContextMenuManager/contextMenuMain/contextMenuHeadband TestHeadband");
         HostConsole.Execute("drag " + Scene.PathOf(slave.bandUI.gameObject) + " " + Scene.PathOf(band.bandUI.gameObject));
         Scene.RunUntil(() => indicated && RadioBase.FindHeadband(0xA1000002).lastGroupCommand?.SequenceEqual(new byte[] { 3, 1 }) == true
             && RadioBase.FindHeadband(0xA1000002).slaveUid == 0xA1000003);

@@ -117,12 +117,11 @@ public class DeviceTests
         Assert.NotEqual(first, TaggerConfiguration.instance.selectedTaggers.Single());
         HostConsole.Execute("call TaggerConfiguration SelectAllTagers");
         Assert.Equal(2, TaggerConfiguration.instance.selectedTaggers.Count);
-        PresetConfiguration preset = new PresetConfiguration { name = "test" };
-        preset.configTag[10] = 700;
 
-        HostConsole.Find("TaggerConfiguration/presetDropdown").GetComponent<PresetDropdown>().onPeek(preset);
+        // The built-in tagger preset: shot power 2, where the taggers start at 5.
+        HostConsole.Execute("pick TaggerConfiguration/presetDropdown/dropdownParameter/dropdown 1");
 
-        Scene.RunUntil(() => RadioBase.FindTagger(0xC1000001).fireRate == 700 && RadioBase.FindTagger(0xC1000002).fireRate == 700);
+        Scene.RunUntil(() => RadioBase.FindTagger(0xC1000001).shotPower == 2 && RadioBase.FindTagger(0xC1000002).shotPower == 2);
     }
 
     private static string Input(string parameter)
@@ -145,11 +144,10 @@ public class DeviceTests
         HostConsole.Execute("click AdditionalAdder/container/prefab(Clone)");
         Assert.Equal(("7", "5"), (Input("hits0"), Input("immunity")));
 
-        PresetConfiguration preset = new PresetConfiguration { name = "test" };
-        preset.configAdditionalCP[2] = 9;
-        HostConsole.Find("ControlPointConfiguration/presetDropdown").GetComponent<PresetDropdown>().onPeek(preset);
+        // The built-in control point preset: 10 hits for each team.
+        HostConsole.Execute("pick ControlPointConfiguration/presetDropdown/dropdownParameter/dropdown 1");
 
-        Scene.RunUntil(() => point.hits[0] == 9 && Input("hits0") == "9");
+        Scene.RunUntil(() => point.hits[0] == 10 && Input("hits0") == "10");
     }
 
     [Fact]

@@ -45,6 +45,9 @@ public class FirmwareTests : IDisposable
         return path;
     }
 
+    /// <summary>The card of the selected headband's tagger.</summary>
+    private const string Tag = "TaggerAdder/taggersContainer/tagPrefab(Clone)";
+
     private static HeadBand StartWithBand()
     {
         Scene.StartConsole();
@@ -63,7 +66,7 @@ public class FirmwareTests : IDisposable
     {
         HeadBand band = StartWithBand();
 
-        ContextMenuManager.instance.Show(band);
+        HostConsole.Execute("rclick " + Scene.PathOf(band.bandUI.gameObject));
         HostConsole.Execute("call ContextMenuManager/contextMenuMain/contextMenuHeadband UpdateHeadband");
         HostConsole.Execute("file " + FirmwareFile(9, 4));
         Scene.RunUntil(() => LoadingUpdatesManager.instance.loadingPanel.image.fillAmount > 0.3f);
@@ -72,16 +75,16 @@ public class FirmwareTests : IDisposable
         Assert.True(HostConsole.Find("LoadingUpdatesManager/okButton").activeSelf);
         Assert.True(LoadingUpdatesManager.instance.loadingPanel.image.fillAmount > 0.5f);
 
-        HeadBandConfiguration.instance.SelectHeadband(band);
+        HostConsole.Execute("click " + Scene.PathOf(band.bandUI.gameObject));
         Scene.RunUntil(() => band.VERSION == 9 && band.REVISION == 4);
 
         Tagger tagger = band.taggers[0];
-        ContextMenuManager.instance.Show(tagger);
+        HostConsole.Execute("rclick " + Tag);
         HostConsole.Execute("call ContextMenuManager/contextMenuMain/contextMenuTagger UpdateTagger");
         HostConsole.Execute("file " + FirmwareFile(6, 2));
         Scene.RunUntil(() => RadioBase.FindTagger(tagger.uid).VERSION == 6);
 
-        TaggerConfiguration.instance.SelectTager(tagger);
+        HostConsole.Execute("click " + Tag);
         Scene.RunUntil(() => tagger.VERSION == 6 && tagger.REVISION == 2);
     }
 
@@ -91,13 +94,13 @@ public class FirmwareTests : IDisposable
         Serve(FirmwareFile(9, 3, 1));
         HeadBand band = StartWithBand();
 
-        ContextMenuManager.instance.Show(band);
+        HostConsole.Execute("rclick " + Scene.PathOf(band.bandUI.gameObject));
         HostConsole.Execute("call ContextMenuManager/contextMenuMain/contextMenuHeadband UpdateHeadband");
         HostConsole.Execute("file " + FirmwareFile(9, 4, 1));
         EngineLoop.RunUntil(() => false, 2f);
         Assert.False(HostConsole.Find("LoadingUpdatesManager/container").activeSelf);
 
-        HeadBandConfiguration.instance.SelectHeadband(band);
+        HostConsole.Execute("click " + Scene.PathOf(band.bandUI.gameObject));
         HostConsole.Execute("click HeadBandConfiguration/updateMenuHeadband/updateLastButton");
         Scene.RunUntil(() => HostConsole.Find("HeadBandConfiguration/updateMenuHeadband/updateLoadBar/loadMessage").GetComponent<Text>().text == "Файл прошивки не подходит");
         Assert.Equal(5, RadioBase.FindHeadband(0xA1000002).VERSION);
@@ -108,7 +111,7 @@ public class FirmwareTests : IDisposable
     {
         Serve(FirmwareFile(7, 3), FirmwareFile(9, 3));
         HeadBand band = StartWithBand();
-        HeadBandConfiguration.instance.SelectHeadband(band);
+        HostConsole.Execute("click " + Scene.PathOf(band.bandUI.gameObject));
 
         HostConsole.Execute("click HeadBandConfiguration/updateMenuHeadband/updateLastButton");
         Scene.RunUntil(() => HostConsole.Find("HeadBandConfiguration/updateMenuHeadband/updateLoadBar/loadMessage").GetComponent<Text>().text == "Обновление завершено");
@@ -123,15 +126,18 @@ public class FirmwareTests : IDisposable
     public void ATaggerIsUpdatedToAVersionPickedFromTheServersList()
     {
         Serve(FirmwareFile(7, 2), FirmwareFile(8, 2));
-        Tagger tagger = StartWithBand().taggers[0];
-        TaggerConfiguration.instance.SelectTager(tagger);
+        HeadBand band = StartWithBand();
+        Tagger tagger = band.taggers[0];
+        HostConsole.Execute("click " + Scene.PathOf(band.bandUI.gameObject));
+        Scene.RunUntil(() => HostConsole.Find(Tag) != null);
+        HostConsole.Execute("click " + Tag);
 
         HostConsole.Execute("click TaggerConfiguration/updateMenuTagger/pickVersionButton");
         Scene.RunUntil(() => HostConsole.Find("TaggerConfiguration/updateMenuTagger/versionContainer").transform.childCount == 2);
         HostConsole.Execute("click TaggerConfiguration/updateMenuTagger/versionContainer/firmwareVersionUIPrefab(Clone)[0]/DownloadButton");
         Scene.RunUntil(() => HostConsole.Find("TaggerConfiguration/updateMenuTagger/updateLoadBar/loadMessage").GetComponent<Text>().text == "Обновление завершено");
 
-        TaggerConfiguration.instance.SelectTager(tagger);
+        HostConsole.Execute("click " + Tag);
         Scene.RunUntil(() => tagger.VERSION == 7);
     }
 
@@ -178,7 +184,7 @@ public class FirmwareTests : IDisposable
 
         Scene.RunUntil(() => !UpdateFirmwareGridMenuManager.isUpdating, 60);
         Assert.Equal(new[] { 5, 8, 8 }, new uint[] { 0xA1000001, 0xA1000002, 0xA1000003 }.Select(uid => (int)RadioBase.FindHeadband(uid).VERSION));
-        HeadBandConfiguration.instance.SelectHeadband(first);
+        HostConsole.Execute("click " + Scene.PathOf(first.bandUI.gameObject));
         Scene.RunUntil(() => first.VERSION == 8);
     }
 

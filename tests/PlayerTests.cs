@@ -57,7 +57,7 @@ public class PlayerTests
         // From one team, random teams for two teams deal the three players two and one.
         Drag(Player(0xA1000001), 1);
         Scene.RunUntil(() => Gameplay.teams[1].players.Count == 3);
-        HostConsole.Find("AdminMenuManager").GetComponent<AdminMenuManager>().RandomTeamPlayers();
+        HostConsole.Execute("call AdminMenuManager RandomTeamPlayers");
         Scene.RunUntil(() => Gameplay.teams[0].players.Count == 2 && Gameplay.teams[1].players.Count == 1
             && Gameplay.playersList.All(p => RadioBase.FindHeadband(p.UID).team == p.team && Card(p).team == p.team));
     }
@@ -68,7 +68,7 @@ public class PlayerTests
         Start();
         Scene.RunUntil(() => Gameplay.playersList.Count == 3);
 
-        Handler.instance.FindAllHeadbands();
+        HostConsole.Execute("click HeadBandButtons/findDevicesButton");
         EngineLoop.Run(3f);
 
         Assert.Equal(3, Gameplay.playersList.Count);
