@@ -172,11 +172,17 @@ namespace UnityEngine
                 return;
             }
             PointerEventData data = new PointerEventData { button = button };
-            foreach (IPointerClickHandler handler in handlers)
+            Send<IPointerClickHandler>(go, handler => handler.OnPointerClick(data));
+        }
+
+        /// <summary>Hands the event to each handler of that kind on the object, as the event system does.</summary>
+        private static void Send<T>(GameObject go, Action<T> send)
+        {
+            foreach (T handler in go.GetComponents<T>())
             {
                 EngineLoop.Call(() =>
                 {
-                    handler.OnPointerClick(data);
+                    send(handler);
                     return null;
                 });
             }
@@ -200,30 +206,9 @@ namespace UnityEngine
                 return;
             }
             PointerEventData data = new PointerEventData { button = PointerEventData.InputButton.Left, pointerDrag = dragged };
-            foreach (IBeginDragHandler handler in dragged.GetComponents<IBeginDragHandler>())
-            {
-                EngineLoop.Call(() =>
-                {
-                    handler.OnBeginDrag(data);
-                    return null;
-                });
-            }
-            foreach (IDropHandler handler in target.GetComponents<IDropHandler>())
-            {
-                EngineLoop.Call(() =>
-                {
-                    handler.OnDrop(data);
-                    return null;
-                });
-            }
-            foreach (IEndDragHandler handler in dragged.GetComponents<IEndDragHandler>())
-            {
-                EngineLoop.Call(() =>
-                {
-                    handler.OnEndDrag(data);
-                    return null;
-                });
-            }
+            Send<IBeginDragHandler>(dragged, handler => handler.OnBeginDrag(data));
+            Send<IDropHandler>(target.gameObject, handler => handler.OnDrop(data));
+            Send<IEndDragHandler>(dragged, handler => handler.OnEndDrag(data));
         }
 
         private static void Show(string path)
