@@ -130,8 +130,8 @@ public class HeadBand : Device
     }
 
     /// <summary>
-    /// Takes the taggers the headband reports: new ones join it, missing ones are deleted. A null
-    /// list (no answer) changes nothing.
+    /// Takes the taggers the headband reports: new ones join it, missing ones are deleted, and the
+    /// count of all taggers follows. A null list (no answer) changes nothing.
     /// </summary>
     public void SeeTaggers(List<Tagger> found, int connection)
     {
@@ -153,6 +153,7 @@ public class HeadBand : Device
                 taggers.Add(tag);
             }
         }
+        TaggerAdder.instance.UpdateAllTaggers();
         updateTaggers?.Invoke();
     }
 
@@ -163,6 +164,7 @@ public class HeadBand : Device
             tag.Delete();
         }
         taggers.Clear();
+        TaggerAdder.instance.UpdateAllTaggers();
         updateTaggers?.Invoke();
     }
 

@@ -38,6 +38,7 @@ public class ConfiguratorTests
         Assert.Equal("B0000001", HostConsole.Find("RadiobaseConfiguration/uid/valueText").GetComponent<UnityEngine.UI.Text>().text);
         Assert.Equal(0xC1000001u, Band(0xA1000001).taggers[0].uid);
         Assert.Equal(0xD1000001u, AdditionalAdder.instance.allAdditinalDevices[0].uid);
+        Scene.RunUntil(() => HostConsole.Find("TaggerAdder/countTaggers").GetComponent<UnityEngine.UI.Text>().text == "2");
     }
 
     private static string Input(string parameter)

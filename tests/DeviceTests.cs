@@ -67,7 +67,7 @@ public class DeviceTests
     }
 
     [Fact]
-    public void SelectAllKeepsItsBlankHeaderWhenTheFirstBandsConfigurationComes()
+    public void SelectAllKeepsItsBlankHeaderWhenTheFirstBandsConfigurationComesAndOneBandThenShowsItsTeam()
     {
         Start();
         bool read = false;
@@ -78,6 +78,11 @@ public class DeviceTests
 
         Assert.Equal(3, HeadBandConfiguration.instance.selectedHeadbands.Count);
         Assert.Equal("•••", HostConsole.Find("HeaderHeadbandInfo/idText").GetComponent<UnityEngine.UI.Text>().text);
+        UnityEngine.UI.Text team = HostConsole.Find("HeadBandConfiguration/team/dropdown/m_CaptionText").GetComponent<UnityEngine.UI.Text>();
+        Assert.Equal("•••", team.text);
+
+        HostConsole.Execute("click " + Scene.PathOf(Band(0xA1000002).bandUI.gameObject));
+        Scene.RunUntil(() => team.text == "Blue");
     }
 
     [Fact]
@@ -101,6 +106,7 @@ public class DeviceTests
         HostConsole.Execute("drag " + Scene.PathOf(Band(0xA1000002).bandUI.gameObject) + " HeadbandsAdder/deleteAreaHeadband");
 
         Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000002) == null && Band(0xA1000002) == null);
+        Assert.Equal("1", HostConsole.Find("TaggerAdder/countTaggers").GetComponent<UnityEngine.UI.Text>().text);
     }
 
     [Fact]

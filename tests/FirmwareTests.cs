@@ -101,7 +101,7 @@ public class FirmwareTests : IDisposable
         Assert.False(HostConsole.Find("LoadingUpdatesManager/container").activeSelf);
 
         HostConsole.Execute("click " + Scene.PathOf(band.bandUI.gameObject));
-        HostConsole.Execute("click HeadBandConfiguration/updateMenuHeadband/updateLastButton");
+        HostConsole.Execute("click HeadBandConfiguration/updateMenuHeadband/buttonsContainerGO/updateLastButton");
         Scene.RunUntil(() => HostConsole.Find("HeadBandConfiguration/updateMenuHeadband/updateLoadBar/loadMessage").GetComponent<Text>().text == "Файл прошивки не подходит");
         Assert.Equal(5, RadioBase.FindHeadband(0xA1000002).VERSION);
     }
@@ -113,7 +113,7 @@ public class FirmwareTests : IDisposable
         HeadBand band = StartWithBand();
         HostConsole.Execute("click " + Scene.PathOf(band.bandUI.gameObject));
 
-        HostConsole.Execute("click HeadBandConfiguration/updateMenuHeadband/updateLastButton");
+        HostConsole.Execute("click HeadBandConfiguration/updateMenuHeadband/buttonsContainerGO/updateLastButton");
         Scene.RunUntil(() => HostConsole.Find("HeadBandConfiguration/updateMenuHeadband/updateLoadBar/loadMessage").GetComponent<Text>().text == "Обновление завершено");
         Assert.Equal(WindowOpen.Updating, MenuPanelSwitcher.window);
         Assert.Contains("Обновление завершено", File.ReadAllText(Directory.GetFiles(Path.Combine(Application.dataPath, "Update_Logs"), "A1000002 *.txt").Single()));
@@ -132,7 +132,7 @@ public class FirmwareTests : IDisposable
         Scene.RunUntil(() => HostConsole.Find(Tag) != null);
         HostConsole.Execute("click " + Tag);
 
-        HostConsole.Execute("click TaggerConfiguration/updateMenuTagger/pickVersionButton");
+        HostConsole.Execute("click TaggerConfiguration/updateMenuTagger/buttonsContainerGO/pickVersionButton");
         Scene.RunUntil(() => HostConsole.Find("TaggerConfiguration/updateMenuTagger/versionContainer").transform.childCount == 2);
         HostConsole.Execute("click TaggerConfiguration/updateMenuTagger/versionContainer/firmwareVersionUIPrefab(Clone)[0]/DownloadButton");
         Scene.RunUntil(() => HostConsole.Find("TaggerConfiguration/updateMenuTagger/updateLoadBar/loadMessage").GetComponent<Text>().text == "Обновление завершено");
@@ -150,17 +150,33 @@ public class FirmwareTests : IDisposable
         HostConsole.Execute("click MenuPanelSwitcher/mainConf");
         Scene.RunUntil(() => AdditionalAdder.instance.allAdditinalDevices.Count == 1);
         HostConsole.Execute("click AdditionalAdder/container/prefab(Clone)");
-        Assert.Equal("3", HostConsole.Find(menu + "version/valueText").GetComponent<Text>().text);
+        Assert.Equal("3", HostConsole.Find(menu + "infoContainerGO/version/valueText").GetComponent<Text>().text);
         Assert.False(HostConsole.Find(menu + "messageLowBattery").activeSelf);
 
-        HostConsole.Execute("click " + menu + "updateLastButton");
+        HostConsole.Execute("click " + menu + "buttonsContainerGO/updateLastButton");
         Scene.RunUntil(() => AdditionalAdder.instance.allAdditinalDevices.Any(p => p.VERSION == 7));
         HostConsole.Execute("click AdditionalAdder/container/prefab(Clone)");
-        Assert.Equal("7", HostConsole.Find(menu + "version/valueText").GetComponent<Text>().text);
-        HostConsole.Execute("click " + menu + "pickVersionButton");
+        Assert.Equal("7", HostConsole.Find(menu + "infoContainerGO/version/valueText").GetComponent<Text>().text);
+        HostConsole.Execute("click " + menu + "buttonsContainerGO/pickVersionButton");
         Scene.RunUntil(() => HostConsole.Find(menu + "versionContainer").transform.childCount == 2);
         HostConsole.Execute("click " + menu + "versionContainer/firmwareVersionUIPrefab(Clone)[0]/DownloadButton");
         Scene.RunUntil(() => AdditionalAdder.instance.allAdditinalDevices.Any(p => p.VERSION == 6));
+    }
+
+    [Fact]
+    public void AControlPointWithALowChargeShowsOnlyTheLowBatteryMessageAndNoUpdateButton()
+    {
+        const string menu = "ControlPointConfiguration/updateMenuAdditional";
+        string devices = Path.Combine(Directory.CreateTempSubdirectory("radiobase").FullName, "radiobase.json");
+        File.WriteAllText(devices, File.ReadAllText(RadioBase.DefaultSettingsPath).Replace("\"id\": 100,", "\"id\": 100, \"charge\": 2,"));
+        Scene.StartConsole(radiobase: devices);
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+        Scene.RunUntil(() => AdditionalAdder.instance.allAdditinalDevices.Count == 1);
+
+        HostConsole.Execute("click AdditionalAdder/container/prefab(Clone)");
+        Scene.RunUntil(() => HostConsole.Find(menu + "/messageLowBattery").activeSelf);
+        Assert.Empty(HostConsole.Find(menu).GetComponentsInChildren<Button>());
+        Assert.Empty(HostConsole.Find(menu).GetComponentsInChildren<ConstantValueParameter>());
     }
 
     [Fact]

@@ -43,6 +43,7 @@ public class PresetTests
         HostConsole.Execute("type " + MANAGER + "bandConfiguration/health/inputField 150");
         Scene.RunUntil(() => Lists("HeadBandConfiguration", "mine"));
         HostConsole.Execute("pick " + MANAGER + "typeDropdown 1");
+        Assert.Equal("tag", HostConsole.Find(MANAGER + "typeDropdown/m_CaptionText").GetComponent<Text>().text);
         HostConsole.Execute("type " + MANAGER + "tagConfiguration/fireRate/inputField 900");
         Scene.RunUntil(() => Lists("TaggerConfiguration", "mine") && !Lists("HeadBandConfiguration", "mine"));
         HostConsole.Execute("pick " + MANAGER + "typeDropdown 2");

@@ -117,9 +117,17 @@ public class SettingsFileTests
         Scene.RunUntil(() => settings.backgroundSoundSettings.settings_volume_background_menu == 0.3f);
         Application.logMessageReceived -= logged;
         Assert.DoesNotContain("StringStepper Exception", log);
-        Assert.Equal((0.3f, "1", "1"), (HostConsole.Find("SoundSettingsUI/menuVolume").GetComponent<Slider>().value,
+        Assert.Equal((0.3f, "in order", "on"), (HostConsole.Find("SoundSettingsUI/menuVolume").GetComponent<Slider>().value,
             HostConsole.Find("SoundSettingsUI/menuOrderMusic/text").GetComponent<Text>().text,
             HostConsole.Find("SoundSettingsUI/menuMusicEnable/text").GetComponent<Text>().text));
+        // A switch is off after one step back and on again after one step on, never past on.
+        HostConsole.Execute("click SoundSettingsUI/menuMusicEnable/prev");
+        Assert.False(settings.backgroundSoundSettings.enableMenuMusic);
+        HostConsole.Execute("click SoundSettingsUI/menuMusicEnable/next");
+        HostConsole.Execute("click SoundSettingsUI/menuMusicEnable/next");
+        Assert.Equal("on", HostConsole.Find("SoundSettingsUI/menuMusicEnable/text").GetComponent<Text>().text);
+        HostConsole.Execute("click SoundSettingsUI/menuMusicEnable/prev");
+        Assert.False(settings.backgroundSoundSettings.enableMenuMusic);
         Assert.Equal(0.6f, settings.effectSoundSettings.settings_volume_effects);
         Assert.Equal(0.3f, HostConsole.Find("SoundSettings/audioSource_volumeMenu").GetComponent<AudioSource>().volume);
         Assert.True(File.Exists(Path.Combine(data, "customize", "music", "default", "customMusicSettings.json")));

@@ -86,12 +86,16 @@ public class WebTests : IDisposable
     }
 
     [Fact]
-    public void TheConnectionShowsOnlineAndWithoutNetworkTheUpdateMenuSaysSo()
+    public void TheConnectionShowsOnlineAndWithoutNetworkTheUpdateMenusSaySo()
     {
         Scene.RunUntil(() => WebManager.haveInternetConnection);
         Assert.Equal(WebSender.ConnectionResult.success, WebManager.Connection);
 
         Environment.SetEnvironmentVariable("WEB_SERVER", "offline");
+        Scene.StartConsole();
+        HostConsole.Execute("rclick OptionsSwitcher");
+        Scene.RunUntil(() => HostConsole.Find("VersionGridMenu/internetErrorMessage").activeSelf);
+        Assert.False(HostConsole.Find("VersionGridMenu/serverErrorMessage").activeSelf);
         HostConsole.Execute("click MenuPanelSwitcher/mainConf");
         Scene.RunUntil(() => HeadbandsAdder.instance.allHeadBands.Count == 3);
         HostConsole.Execute("click HeadbandsAdder/headbandsContainer/bandPrefab(Clone)");

@@ -43,10 +43,12 @@ namespace UnityEngine
         /// [type names]} gives each of them those components too, and an array of objects makes one child each, of the
         /// type its "component" names if any, with its values; a number for an array of sounds or sprites makes that
         /// many placeholders; values for a reference that is filled set the fields of the component it refers to, and
-        /// its "children" add child objects to that object; {"component": type name} gives a field of an abstract type,
+        /// its "children" add child objects to that object, "parent" (a path) moves that object under another and
+        /// "active": false hides it; {"component": type name} gives a field of an abstract type,
         /// or a template object or transform, an object with that component; {"prefab": true} takes the object a
         /// filled reference refers to out of the scene as a template (a prefab), as a reference whose name holds
-        /// "prefab" is made; {"path": object path} points a reference, or a list's entry, at that scene object;
+        /// "prefab" is made; {"path": object path} points a reference, or a list's entry, at that scene object (a
+        /// path that starts with "./" goes from the object of the component whose field it sets);
         /// "with": {type name: field values} adds those components to the object first (an object that other values
         /// make, when its entry comes), and "children": [{"name", "with": {type name: field values}}] adds child
         /// objects with those components (both under a type name to the object of every such component, templates
@@ -103,10 +105,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The scene object at the path, or its component of the type.</summary>
-        private static object Found(Type type, string path)
+        /// <summary>The scene object at the path ("./" from the owner's object), or its component of the type.</summary>
+        private static object Found(Type type, string path, GameObject owner)
         {
-            GameObject found = HostConsole.Find(path);
+            GameObject found = path.StartsWith("./") ? owner.transform.Find(path.Substring(2))?.gameObject : HostConsole.Find(path);
             return type == typeof(GameObject) ? found : (object)found.GetComponent(type);
         }
 
@@ -154,7 +156,7 @@ namespace UnityEngine
                     {
                         JObject each = value.Type == JTokenType.Array ? (JObject)value[i] : null;
                         object made = !IsSceneReference(element) ? Placeholder(element)
-                            : each?["path"] != null ? Found(element, (string)each["path"])
+                            : each?["path"] != null ? Found(element, (string)each["path"], component.gameObject)
                             : Resolve(each?["component"] != null ? ComponentType((string)each["component"]) : element, field.Name + i, component.gameObject, 0);
                         foreach (JToken with in value.Type == JTokenType.Object ? (JArray)value["with"] : new JArray())
                         {
@@ -170,7 +172,7 @@ namespace UnityEngine
                 }
                 else if (IsSceneReference(field.FieldType) && value["path"] != null)
                 {
-                    field.SetValue(component, Found(field.FieldType, (string)value["path"]));
+                    field.SetValue(component, Found(field.FieldType, (string)value["path"], component.gameObject));
                 }
                 else if (IsSceneReference(field.FieldType) && value["component"] != null)
                 {
@@ -184,10 +186,19 @@ namespace UnityEngine
                     template.transform.SetParent(null, false);
                     assets.Add(template.gameObject);
                 }
-                else if (IsSceneReference(field.FieldType) && value.Type == JTokenType.Object && field.GetValue(component) is Component referenced)
+                else if (IsSceneReference(field.FieldType) && value.Type == JTokenType.Object && field.GetValue(component) is Object filled && filled)
                 {
-                    ApplyValues(referenced, (JObject)value);
-                    AddChildren(referenced.gameObject, value["children"]);
+                    GameObject referenced = filled as GameObject ?? ((Component)filled).gameObject;
+                    if (filled is Component filledComponent)
+                    {
+                        ApplyValues(filledComponent, (JObject)value);
+                    }
+                    AddChildren(referenced, value["children"]);
+                    if (value["parent"] != null)
+                    {
+                        referenced.transform.SetParent(((GameObject)Found(typeof(GameObject), (string)value["parent"], component.gameObject)).transform, false);
+                    }
+                    referenced.SetActive((bool?)value["active"] ?? referenced.activeSelf);
                 }
                 else
                 {
