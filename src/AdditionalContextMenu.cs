@@ -23,13 +23,14 @@ public class AdditionalContextMenu : MonoBehaviour
 
     public void StartPlayer()
     {
-        handler.StartGame(selected, 0, (msg) =>
+        AdditionalDevice device = selected;
+        handler.StartGame(device, 0, (msg) =>
         {
             // Local status changes only on an OK reply; any other reply leaves the previous status
             // in place.
             if (msg == Base.OK)
             {
-                selected.status = Status.Game;
+                device.status = Status.Game;
             }
         });
 
@@ -38,11 +39,12 @@ public class AdditionalContextMenu : MonoBehaviour
 
     public void PausePlayer()
     {
-        handler.PauseGame(selected, (msg) =>
+        AdditionalDevice device = selected;
+        handler.PauseGame(device, (msg) =>
         {
             if (msg == Base.OK)
             {
-                selected.status = Status.Pause;
+                device.status = Status.Pause;
             }
         }, Priority.Hight);
 
@@ -108,11 +110,12 @@ public class AdditionalContextMenu : MonoBehaviour
 
     public void UnPausePlayer()
     {
-        handler.UnPauseGame(selected, (msg) =>
+        AdditionalDevice device = selected;
+        handler.UnPauseGame(device, (msg) =>
         {
             if (msg == Base.OK)
             {
-                selected.status = Status.UnPause;
+                device.status = Status.UnPause;
             }
         });
         ContextMenuContainer.Hide();
@@ -120,11 +123,12 @@ public class AdditionalContextMenu : MonoBehaviour
 
     public void StopPlayer()
     {
-        handler.StopRound(selected, (msg) =>
+        AdditionalDevice device = selected;
+        handler.StopRound(device, (msg) =>
         {
             if (msg == Base.OK)
             {
-                selected.status = Status.Stop;
+                device.status = Status.Stop;
             }
         });
         ContextMenuContainer.Hide();
@@ -132,11 +136,12 @@ public class AdditionalContextMenu : MonoBehaviour
 
     public void EndPlayer()
     {
-        handler.EndGame(selected, (msg) =>
+        AdditionalDevice device = selected;
+        handler.EndGame(device, (msg) =>
         {
             if (msg == Base.OK)
             {
-                selected.status = Status.End;
+                device.status = Status.End;
             }
         });
         ContextMenuContainer.Hide();
