@@ -37,7 +37,8 @@ public class AdditionalGameMenu : MonoBehaviour
     private VampiresModeGameMenu vampiresModeGameMenuPrefab;
 
     /// <summary>
-    /// -1 means no panel is on screen. Any removal resets it to -1 because list indices shift.
+    /// -1 means no panel is on screen. Removals reset it to -1 or shift it, because list indices
+    /// shift.
     /// </summary>
     private int currentIndexElement = -1;
 
@@ -68,7 +69,7 @@ public class AdditionalGameMenu : MonoBehaviour
                 {
                     Destroy(((ControlPointGameMenu)elements[i]).gameObject);
                     elements.RemoveAt(i);
-                    AfterDeleteElement();
+                    AfterDeleteElement(i);
                     break;
                 }
             }
@@ -97,7 +98,7 @@ public class AdditionalGameMenu : MonoBehaviour
             {
                 Destroy(((LeadershipScore)elements[i]).gameObject);
                 elements.RemoveAt(i);
-                AfterDeleteElement();
+                AfterDeleteElement(i);
             }
         }
     }
@@ -115,14 +116,13 @@ public class AdditionalGameMenu : MonoBehaviour
 
     public void DeleteLeadershipKills()
     {
-        // Unlike the other delete methods, this one does not reset currentIndexElement after
-        // removing.
         for (int i = 0; i < elements.Count; i++)
         {
             if (elements[i] is LeadershipKills)
             {
                 Destroy(((LeadershipKills)elements[i]).gameObject);
                 elements.RemoveAt(i);
+                AfterDeleteElement(i);
             }
         }
     }
@@ -146,7 +146,7 @@ public class AdditionalGameMenu : MonoBehaviour
             {
                 Destroy(((LeadershipWeaponRace)elements[i]).gameObject);
                 elements.RemoveAt(i);
-                AfterDeleteElement();
+                AfterDeleteElement(i);
             }
         }
     }
@@ -169,7 +169,7 @@ public class AdditionalGameMenu : MonoBehaviour
             {
                 Destroy(((VampiresModeGameMenu)elements[i]).gameObject);
                 elements.RemoveAt(i);
-                AfterDeleteElement();
+                AfterDeleteElement(i);
             }
         }
     }
@@ -315,10 +315,8 @@ public class AdditionalGameMenu : MonoBehaviour
         }
         else if (elements[index].type == AdditionalGameMenuElement.type_of_gameMenuElement.leadershipScore)
         {
-            // Uses only the time flag, whereas CreateByScenario also creates this panel for
-            // score-limited matches. A score-only match creates the panel but never rotates back
-            // to it.
-            if (currentScenario.endingGame.time)
+            // Same condition CreateByScenario uses to create this panel.
+            if (currentScenario.endingGame.time || currentScenario.endingGame.score != 0)
             {
                 return true;
             }
@@ -357,8 +355,14 @@ public class AdditionalGameMenu : MonoBehaviour
         currentIndexElement = index;
     }
 
-    private void AfterDeleteElement()
+    /// <summary>
+    /// Keeps currentIndexElement on the panel on screen when an earlier slot is removed.
+    /// </summary>
+    private void AfterDeleteElement(int index)
     {
-        currentIndexElement = -1;
+        if (index == currentIndexElement)
+            currentIndexElement = -1;
+        else if (index < currentIndexElement)
+            currentIndexElement--;
     }
 }
