@@ -45,6 +45,12 @@ public class AdditionalUI : DeviceUI, IPointerClickHandler
         nameText.text = currentAdditional.Name;
     }
 
+    private void OnDestroy()
+    {
+        if (currentCP != null)
+            currentCP.onNameChanged -= OnNameChanged;
+    }
+
     public void OnPointerClick(PointerEventData eventData)
     {
         if(eventData.button == PointerEventData.InputButton.Right)
