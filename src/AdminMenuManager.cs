@@ -322,7 +322,7 @@ public class AdminMenuManager : MonoBehaviour
             {
                 int ran = UnityEngine.Random.RandomRange(0, players.Count);
                 players[ran].scenarioStatistic.zombie_mode_shouldBeZombie = true;
-                if (i < players.Count)
+                if (ran < players.Count)
                 {
                     players.RemoveAt(ran);
                 }
@@ -496,6 +496,10 @@ public class AdminMenuManager : MonoBehaviour
         {
             // Headbands of VERSION 5 and above get the GameStatus command with argument 62; older
             // ones get it without arguments.
+            if (item.headband == null)
+            {
+                continue;
+            }
             if (item.headband.VERSION >= 5)
             {
                 List<int> lstU = new List<int>();

@@ -4,6 +4,7 @@ using System.IO.Ports;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Newtonsoft.Json.Linq;
 
 public class PlayerActionTests
 {
@@ -208,5 +209,37 @@ public class PlayerActionTests
         Scene.RunUntil(() => Gameplay.playersList.Count(p => p.scenarioStatistic.weapon_race_weaponNum == 0) == 2);
         // One weapon: the first kill on it wins the round.
         Scene.RunUntil(() => GameCycle.gameState == GameState.AfterRound);
+    }
+
+    [Fact]
+    public void InZombieModeAllInfectedOnStartAreDifferentPlayers()
+    {
+        // Ten headbands; the added ones have no tagger.
+        JObject settings = JObject.Parse(File.ReadAllText(RadioBase.DefaultSettingsPath));
+        JArray bands = (JArray)settings["headbands"];
+        for (int i = bands.Count + 1; i <= 10; i++)
+        {
+            JObject band = (JObject)bands[1].DeepClone();
+            band["uid"] = (0xA1000000 + i).ToString("X8");
+            band["id"] = i;
+            band["admin_id"] = i;
+            band["taggers"] = new JArray();
+            bands.Add(band);
+        }
+        string radiobase = Path.Combine(Directory.CreateTempSubdirectory("radiobase").FullName, "radiobase.json");
+        File.WriteAllText(radiobase, settings.ToString());
+        Scene.StartConsole(null, radiobase);
+        HostConsole.Execute("click MenuPanelSwitcher/mainConf");
+        Scene.RunUntil(() => Gameplay.playersList.Count == 10 && Gameplay.playersList.All(p => p.statsCheck.lastEmptyPacket));
+        HostConsole.Execute("click MenuPanelSwitcher/newGame");
+        HostConsole.Execute("pick AdminMenuManager/scenarioDropDown 1");
+        NewSpecialScenario(2);
+        HostConsole.Execute("pick " + Special + "zombieMode/playerPresetDropdown/dropdownParameter/dropdown 1");
+        HostConsole.Execute("pick " + Special + "zombieMode/zombiePresetDropdown/dropdownParameter/dropdown 1");
+        HostConsole.Execute("type " + Special + "zombieMode/infectedPercent/inputField 100");
+        PlaySpecialScenario();
+
+        // 100 % of ten: each of the ten picks is a different player.
+        Assert.All(Gameplay.playersList, p => Assert.True(p.scenarioStatistic.zombie_mode_shouldBeZombie));
     }
 }
