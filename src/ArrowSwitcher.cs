@@ -44,7 +44,7 @@ public class ArrowSwitcher : MonoBehaviour
         getKeyDownTime += Time.deltaTime;
         if (wasGetKey && Sec >= WAIT_TIME && getKeyDownTime >= WAIT_TIME_AFTER_FIRST)
         {
-            Sec += Time.deltaTime;
+            Sec = 0;
             wasGetKey = false;
             if (Input.GetKey(KeyCode.UpArrow))
             {
