@@ -46,7 +46,7 @@ public class BattaryBar : MonoBehaviour
         // cells.
         float div = maxValue / objects.Length;
         double targetCell = Math.Ceiling(m_value / div);
-        percentText.text = ((Value * div) * multiplier).ToString();
+        percentText.text = (Value * 100f / maxValue).ToString();
         HideAll();
 
         for (int i = 0; i < targetCell; i++)
