@@ -45,12 +45,12 @@ public class SoundInputField : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets the toggle and forwards the flag; because toggleUI.isOn fires onValueChanged when the
-    /// value changes, a change made here also runs the listener added above.
+    /// Sets the toggle and forwards the flag; the toggle is written without notifying
+    /// onValueChanged, so the listener added above does not run again for a change made here.
     /// </summary>
-    public void ApplyToggle(bool flag, bool shouldupdateContainer = true)
+    public virtual void ApplyToggle(bool flag, bool shouldupdateContainer = true)
     {
-        toggleUI.isOn = flag;
+        toggleUI.SetIsOnWithoutNotify(flag);
         CustomSoundManager.PickToggle(flag, soundName, shouldupdateContainer);
     }
 
@@ -108,6 +108,16 @@ public class SoundInputFieldBackground : SoundInputField
     private void PickSound()
     {
         CustomSoundManager.SetMusicbackground(soundName, index, this);
+    }
+
+    /// <summary>
+    /// Sets the toggle through isOn, so the listener added in Start applies the slot as a click
+    /// does, then forwards the flag as the base row does.
+    /// </summary>
+    public override void ApplyToggle(bool flag, bool shouldupdateContainer = true)
+    {
+        toggleUI.isOn = flag;
+        base.ApplyToggle(flag, shouldupdateContainer);
     }
 
     private void PickToggle(bool flag)

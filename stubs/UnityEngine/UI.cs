@@ -186,6 +186,12 @@ namespace UnityEngine.UI
             }
         }
 
+        /// <summary>Sets the value without invoking onValueChanged.</summary>
+        public void SetIsOnWithoutNotify(bool value)
+        {
+            m_IsOn = value;
+        }
+
         /// <summary>A left click flips isOn while the toggle is active and interactable.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
