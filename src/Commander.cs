@@ -28,6 +28,7 @@ public class Commander  : ICommander
     private int COUNT_ERROR_WAIT_QUEUE = 6000;
 
     private readonly object threadLock = new object();
+    private static readonly object queueLock = new object();
     public class UpdateLog
     {
         public string Log;
@@ -985,7 +986,7 @@ public class Commander  : ICommander
 
     public void GetStatus(List<HeadBand> bands, Action<Base> callback)
     {
-        WaitQueue();
+        if (!WaitQueue()) { callback?.Invoke(Base.Busy); return; }
         try
         {
             foreach (var b in bands)
@@ -1020,7 +1021,7 @@ public class Commander  : ICommander
     } 
     public void GetStatus(List<AdditionalDevice> device, Action<Base> callback)
     {
-        WaitQueue();
+        if (!WaitQueue()) { callback?.Invoke(Base.Busy); return; }
         try
         {
             foreach (var b in device)
@@ -1053,11 +1054,11 @@ public class Commander  : ICommander
     }
     
     /// <summary>
-    /// Single-band status check. The queue result is not checked here.
+    /// Single-band status check.
     /// </summary>
     public void GetStatus(HeadBand band, Action<Base> callback)
     {
-        WaitQueue();
+        if (!WaitQueue()) { callback?.Invoke(Base.Busy); return; }
         var res = MainTranslator.SendCommand(CommandInfo.GET_HeadbandStatus, band.uid, null, 300);
         if (res.status < 0)
         {
@@ -1743,6 +1744,8 @@ public class Commander  : ICommander
     {
         Thread.Sleep(timeout);
         List<int> v = new List<int>();
+        if (band.VERSION >= 5)
+            v.Add(0xCA);
         v.Add(Convert.ToInt32(band.parityBit));
 
         Stopwatch stopWatch = new Stopwatch();
@@ -1842,7 +1845,7 @@ public class Commander  : ICommander
 
                         try
                         {
-                            if ((MainTranslator.ComPort.BytesToRead % 12 != 0 ||
+                            if ((MainTranslator.ComPort.BytesToRead % 12 != 0 &&
                                  MainTranslator.ComPort.BytesToRead % 14 != 0))
                             {
                                 byte[] array = new byte[MainTranslator.ComPort.BytesToRead];
@@ -2062,7 +2065,7 @@ public class Commander  : ICommander
 
                 try
                 {
-                    if ((MainTranslator.ComPort.BytesToRead % 12 != 0 ||
+                    if ((MainTranslator.ComPort.BytesToRead % 12 != 0 &&
                          MainTranslator.ComPort.BytesToRead % 14 != 0))
                     {
                         byte[] array = new byte[MainTranslator.ComPort.BytesToRead];
@@ -2216,9 +2219,12 @@ public class Commander  : ICommander
         {
             if (priority == Priority.Default)
             {
-                int queryNum = lastQuery;
-                
-                lastQuery++;
+                int queryNum;
+                lock (queueLock)
+                {
+                    queryNum = lastQuery;
+                    lastQuery++;
+                }
                 int count = 0;
                 // A pending high-priority request (lastQueryHightPriority not zero) holds back
                 // every default request, even one whose ticket number has come up.
@@ -2257,9 +2263,12 @@ public class Commander  : ICommander
 
             if (priority == Priority.Hight)
             {
-                int queryNum = lastQueryHightPriority;
-                
-                lastQueryHightPriority++;
+                int queryNum;
+                lock (queueLock)
+                {
+                    queryNum = lastQueryHightPriority;
+                    lastQueryHightPriority++;
+                }
                 int count = 0;
                 // A high-priority request waits for its own turn and for the busy flag to clear,
                 // so it can run only between requests.
@@ -2294,11 +2303,14 @@ public class Commander  : ICommander
     {
         if (priority == Priority.Default)
         {
-            currentQuery++;
-            if (currentQuery == lastQuery)
+            lock (queueLock)
             {
-                lastQuery = 0;
-                currentQuery = 0;
+                currentQuery++;
+                if (currentQuery == lastQuery)
+                {
+                    lastQuery = 0;
+                    currentQuery = 0;
+                }
             }
 
             // Clears the busy flag so that waiting high-priority requests can go ahead.
@@ -2308,11 +2320,14 @@ public class Commander  : ICommander
 
         if (priority == default(Priority))
         {
-            currentQuery++;
-            if (currentQuery == lastQuery)
+            lock (queueLock)
             {
-                lastQuery = 0;
-                currentQuery = 0;
+                currentQuery++;
+                if (currentQuery == lastQuery)
+                {
+                    lastQuery = 0;
+                    currentQuery = 0;
+                }
             }
             ahShitHereWeGoAgain = false;
             return;
@@ -2320,11 +2335,14 @@ public class Commander  : ICommander
 
         if (priority == Priority.Hight)
         {
-            currentQueryHightPriority++;
-            if (currentQueryHightPriority == lastQueryHightPriority)
+            lock (queueLock)
             {
-                lastQueryHightPriority = 0;
-                currentQueryHightPriority = 0;
+                currentQueryHightPriority++;
+                if (currentQueryHightPriority == lastQueryHightPriority)
+                {
+                    lastQueryHightPriority = 0;
+                    currentQueryHightPriority = 0;
+                }
             }
             ahShitHereWeGoAgain = false;
             return;
