@@ -20,7 +20,7 @@ public class Configuration_Aminations_For_video : MonoBehaviour
 
     }
     /// <summary>
-    /// There is no alreadyPlay guard, so every frame R is held calls PlayVideo again and starts
+    /// There is no alreadyPlay guard, so every press of R calls PlayVideo again and starts
     /// another randomizing coroutine.
     /// </summary>
     void Update()
@@ -29,7 +29,7 @@ public class Configuration_Aminations_For_video : MonoBehaviour
         {
             StartVideo();
         }
-        if (Input.GetKey(KeyCode.R))
+        if (Input.GetKeyDown(KeyCode.R))
         {
             PlayVideo();
         }
