@@ -89,6 +89,9 @@ public class ControlPointGame {
             // Holding reports remaining time as minutes and seconds. For example, 1 and 30 gives
             // 90. Progress is corrected only when it drifts by more than 3 seconds from valuesMax
             // minus the remaining time. When the full time remains, progress resets to 0.
+            if (team == 4) {
+                return;
+            }
             int timeValue = value_1 * 60 + value_2;
             int diff = valuesMax[team] - values[team];
             if (Math.Abs(timeValue - diff) > 3) {
@@ -108,6 +111,9 @@ public class ControlPointGame {
             values[team] = valuesMax[team] - value_1;
         } else if (scenario == scenarioType.Base) {
             
+            if (team == 4) {
+                return;
+            }
             values[team] = value_1;
         } else if (scenario == scenarioType.Seesaw) {
             // In Seesaw, team 4 clears every team. A value of 1 for a team clears all the others,
