@@ -120,13 +120,13 @@ public class FileManager : MonoBehaviour
         {
             try
             {
-                WWW www = new WWW(FileBrowser.Result[0]);
+                byte[] bytes = FileBrowserHelpers.ReadBytesFromFile(FileBrowser.Result[0]);
 
                 AudioClip ac = null;
                 // Decoding goes through NAudioPlayer, which takes the raw MP3 bytes.
-                ac = NAudioPlayer.FromMp3Data(www.bytes);
+                ac = NAudioPlayer.FromMp3Data(bytes);
 
-                callback.Invoke(ac, www.bytes);
+                callback.Invoke(ac, bytes);
             }
             catch (Exception)
             {

@@ -95,4 +95,13 @@ namespace SimpleFileBrowser
             }
         }
     }
+
+    public static class FileBrowserHelpers
+    {
+        /// <summary>The bytes of a picked file.</summary>
+        public static byte[] ReadBytesFromFile(string sourcePath)
+        {
+            return File.ReadAllBytes(sourcePath);
+        }
+    }
 }

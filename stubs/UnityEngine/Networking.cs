@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's web requests: WWW and UnityEngine.Networking (UnityWebRequest and its handlers).
+// Stand-in for the Unity engine's web requests: UnityEngine.Networking (UnityWebRequest and its handlers).
 using System;
 using System.IO;
 using System.Net.Http;
@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    /// <summary>The transport under WWW and UnityWebRequest: local files, and HTTP through one shared HttpClient.</summary>
+    /// <summary>The transport under UnityWebRequest: local files, and HTTP through one shared HttpClient.</summary>
     internal static class WebTransport
     {
         /// <summary>Environment variable naming the stand-in web server, e.g. http://127.0.0.1:5080.</summary>
@@ -161,58 +161,6 @@ namespace UnityEngine
                 }
             }
             return reply;
-        }
-    }
-
-    /// <summary>The old download object: local paths and file:// URLs are read at once; http(s) runs in the background.</summary>
-    [Obsolete("Use UnityWebRequest, a fully featured replacement which is more efficient and has additional features")]
-    public class WWW : CustomYieldInstruction, IDisposable
-    {
-        private volatile bool done;
-        private WebTransport.Reply reply;
-        private readonly CancellationTokenSource abort = new CancellationTokenSource();
-
-        public WWW(string url)
-        {
-            string path = WebTransport.LocalPath(url);
-            if (path != null)
-            {
-                reply = WebTransport.ReadFile(path);
-                done = true;
-                return;
-            }
-            Task.Run(async () =>
-            {
-                reply = await WebTransport.Send(url, "GET", null, null, 0, abort.Token).ConfigureAwait(false);
-                done = true;
-            });
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !done; }
-        }
-
-        /// <summary>Empty, with an error logged, while the download has not finished.</summary>
-        public byte[] bytes
-        {
-            get
-            {
-                if (!done)
-                {
-                    Debug.LogError("You are trying to load data from a www stream which has not completed the download yet.\nYou need to yield the download or wait until isDone returns true.");
-                    return new byte[0];
-                }
-                return reply.outcome == WebTransport.Outcome.ConnectionError ? new byte[0] : reply.body;
-            }
-        }
-
-        public void Dispose()
-        {
-            if (!done)
-            {
-                abort.Cancel();
-            }
         }
     }
 }
