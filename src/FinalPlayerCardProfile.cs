@@ -60,9 +60,10 @@ public class FinalPlayerCardProfile : MonoBehaviour
         // Zero hits would divide by zero, so "0%" is shown instead.
         if (player.statistic.hits != 0)
         {
-            // The ratio of favourite-weapon kills to hits is truncated to an int and not scaled.
-            // Example: 30 kills over 10 hits shows "3%".
-            weaponHitPercent.SetValue(((int)((float)player.weaponTypeKills[weapon] / player.statistic.hits)).ToString() + "%");
+            // The ratio of favourite-weapon kills to hits is scaled to a percent and truncated to an
+            // int.
+            // Example: 3 kills over 10 hits shows "30%".
+            weaponHitPercent.SetValue(((int)((float)player.weaponTypeKills[weapon] * 100 / player.statistic.hits)).ToString() + "%");
         }
         else
         {
