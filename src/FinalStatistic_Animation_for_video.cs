@@ -23,7 +23,7 @@ public class FinalStatistic_Animation_for_video : MonoBehaviour
         {
             StartVideo();
         }
-        if (Input.GetKey(KeyCode.R))
+        if (Input.GetKeyDown(KeyCode.R))
         {
             PlayVideo();
         }
