@@ -28,7 +28,7 @@ public class ForumTeamAdder : MonoBehaviour
         {
             // The reply holds only the new id; name and info come from the form.
             AnswerTeam answerTeam = JsonUtility.FromJson<AnswerTeam>(msg);
-            if (answerTeam != null)
+            if (answerTeam != null && answerTeam.idteam != 0)
             {
                 TeamDRADELOR team = new TeamDRADELOR();
                 team.idteam = answerTeam.idteam;
