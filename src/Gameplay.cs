@@ -180,6 +180,7 @@ public class Gameplay : MonoBehaviour
 
     private void InitializeTeams()
     {
+        teams.Clear();
         for (int i = 0; i < 4; i++)
         {
             teams.Add(new Team(i));
