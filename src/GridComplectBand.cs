@@ -144,6 +144,8 @@ public class GridComplectBand : MonoBehaviour, IPointerEnterHandler
     private void OnDestroy()
     {
         onTaggerUpdate -= OnUpdate;
+        if (currentBand != null)
+            currentBand.OnHeadbandUpdate -= OnUpdate;
     }
 
     #region animation
