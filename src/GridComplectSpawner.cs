@@ -82,7 +82,7 @@ public class GridComplectSpawner : MonoBehaviour
         {
             for (int i = 0; i < allComplects.Count; i++)
             {
-                if (allComplects[i].bandComplect.currentBand == band)
+                if (allComplects[i].bandComplect.currentBand.uid == band.uid)
                 {
                     allComplects[i].SetActive(true);
                 }
@@ -108,7 +108,7 @@ public class GridComplectSpawner : MonoBehaviour
         {
             for (int i = 0; i < allComplects.Count; i++)
             {
-                if (allComplects[i].bandComplect.currentBand == band)
+                if (allComplects[i].bandComplect.currentBand.uid == band.uid)
                 {
                     allComplects[i].SetActive(flag);
                 }
