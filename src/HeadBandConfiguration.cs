@@ -514,10 +514,10 @@ public class HeadBandConfiguration : MonoBehaviour
             {
                 life.SetInteractive(true);
                 int number = life.Value;
-                // When the limit is turned back on with 0 or 100 or more in the field, 1 is sent
+                // When the limit is turned back on with 0 or more than 100 in the field, 1 is sent
                 // instead, so 101 (off) is never sent by mistake. The field itself keeps showing
                 // the old number.
-                if (number == 0 || number >= 100)
+                if (number == 0 || number > 100)
                 {
                     number = 1;
                 }

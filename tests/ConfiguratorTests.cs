@@ -71,6 +71,23 @@ public class ConfiguratorTests
     }
 
     [Fact]
+    public void TurningTheLifeLimitBackOnSendsTheHundredInTheField()
+    {
+        SelectedBand();
+        Scene.RunUntil(() => Input("HeadBandConfiguration/life") == "5");
+        // The selection reads the headband's settings again; its answer refills the panel.
+        EngineLoop.Run(1f);
+        RadioBase.Headband headband = RadioBase.FindHeadband(0xA1000002);
+
+        HostConsole.Execute("type HeadBandConfiguration/life/inputField 100");
+        Scene.RunUntil(() => headband.life == 100);
+        HostConsole.Execute("toggle HeadBandConfiguration/lifeToggle/toggle off");
+        Scene.RunUntil(() => headband.life == 101);
+        HostConsole.Execute("toggle HeadBandConfiguration/lifeToggle/toggle on");
+        Scene.RunUntil(() => headband.life == 100);
+    }
+
+    [Fact]
     public void APresetAppliesToTheSelectedHeadband()
     {
         SelectedBand();
