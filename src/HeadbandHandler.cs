@@ -429,16 +429,32 @@ public class HeadbandHandler : MonoBehaviour
             else if (msg != Base.UndefinedCommand)
             {
                 bands[index].connection -= 15;
-                if (bands[index].connection != 0)
+                if (bands[index].connection > 0)
                 {
-                    // A failed band is resent with no callback while its connection is nonzero,
+                    // A failed band is resent with no callback while its connection is positive,
                     // and the chain also moves on to the next index, so the retries and the main
                     // chain run side by side.
-                    SendSomeRecoursive(index, bands, command, values, null);
+                    RetrySend(bands[index], command, values);
                 }
             }
             callback?.Invoke(bands[index],msg);
             SendSomeRecoursive(index + 1, bands, command, values, callback);
+        });
+    }
+
+    private void RetrySend(HeadBand band, CommandInfo command, List<int> values)
+    {
+        commander.SetIndividual(band, command, values, (msg) =>
+        {
+            if (msg == Base.OK)
+            {
+                band.connection += 15;
+            }
+            else if (msg != Base.UndefinedCommand)
+            {
+                band.connection -= 15;
+                if (band.connection > 0) RetrySend(band, command, values);
+            }
         });
     }
 #endregion
