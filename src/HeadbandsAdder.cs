@@ -47,7 +47,7 @@ public class HeadbandsAdder : MonoBehaviour
     /// </summary>
     void SelectArrowBand(bool flag, bool next)
     {
-        if (allHeadBands.Count == 0 && MenuPanelSwitcher.window != WindowOpen.Configurator)
+        if (allHeadBands.Count == 0 || MenuPanelSwitcher.window != WindowOpen.Configurator)
         {
             return;
         }
@@ -185,6 +185,7 @@ public class HeadbandsAdder : MonoBehaviour
         }
 
         allHeadBands.Add(band);
+        countHeadbands.text = m_allHeadBands.Count.ToString();
 
         HeadbandUI bandUI = Instantiate(bandPrefab, headbandsContainer);
         bandUI.Init(band);
@@ -286,6 +287,7 @@ public class HeadbandsAdder : MonoBehaviour
     public void DeleteHeadband(HeadBand band)
     {
         allHeadBands.Remove(band);
+        countHeadbands.text = m_allHeadBands.Count.ToString();
 
         // The loop stops right after Remove, so the changed list is never iterated again.
         foreach (var u in allHeadbandsUI)
