@@ -18,6 +18,7 @@ namespace I2.Loc
 			if (index<0)	index = 0; 
 			else			index = (index+1)%Languages.Count;
 			
+			LocalizationManager.CurrentLanguage = Languages[index];
 			Invoke ("test", 3);
 		}
 	}
