@@ -48,12 +48,12 @@ public class InputFieldUIntParameter : MonoBehaviour
         inputField.interactable = flag;
         if (inc)
         {
-            inc.interactable = flag;
+            inc.interactable = flag && value != maxValue;
         }
         
         if (dec)
         {
-            dec.interactable = flag;
+            dec.interactable = flag && value != minValue;
         }
     }
 
