@@ -54,8 +54,8 @@ public class MainDisplaySettings : MonoBehaviour
     {
         resolutionDropdown.onValueChanged.AddListener((index) => 
         {
-            // A resolution appended by PickDropdown has no entry in dropDownOptions, so choosing
-            // it throws out of range.
+            // A resolution appended by PickDropdown also has an entry at the end of
+            // dropDownOptions.
             userDisplaySettings.resolution = dropDownOptions[index];
             MonitorSettingsHandler.instance.SetSettingsOnDisplays();
         });
@@ -117,6 +117,8 @@ public class MainDisplaySettings : MonoBehaviour
         optionsCurr.Add(new Dropdown.OptionData(userDisplaySettings.resolution[0].ToString() 
                                                 + " X " + userDisplaySettings.resolution[1].ToString()));
         resolutionDropdown.AddOptions(optionsCurr);
+        dropDownOptions = new List<int[]>(dropDownOptions);
+        dropDownOptions.Add((int[])userDisplaySettings.resolution.Clone());
         resolutionDropdown.value = resolutionDropdown.options.Count-1;
     }
 
