@@ -49,11 +49,11 @@ namespace Parameters
                 {
                     // Each button is disabled at the bound it would push past, so a click never
                     // exceeds the range.
-                    inc.interactable = m_value != maxValue;
+                    inc.interactable = inputField.interactable && m_value != maxValue;
                 }
                 if (dec)
                 {
-                    dec.interactable = m_value != minValue;
+                    dec.interactable = inputField.interactable && m_value != minValue;
                 }
                 inputField.text = m_value.ToString();
 
