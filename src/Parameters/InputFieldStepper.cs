@@ -101,9 +101,10 @@ namespace Parameters
             }
 
             float outValue;
-            // Parsed with the invariant culture, so the decimal separator must be a dot whatever
-            // the device locale.
-            if (float.TryParse(newValue, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out outValue))
+            // Parsed with the invariant culture first, then with the device culture, so the
+            // text shown in the device locale is accepted as well.
+            if (float.TryParse(newValue, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out outValue)
+                || float.TryParse(newValue, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out outValue))
             {
                 SetValue(outValue);
             }
