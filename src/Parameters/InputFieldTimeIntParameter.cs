@@ -41,12 +41,13 @@ namespace Parameters
 
         private void SetValue(string newValue)
         {
-            // The parse writes straight into value, so the stored number changes before clamping.
-            if (!int.TryParse(newValue, out value))
+            // The parse writes into a local, so text that is not a number keeps the stored value.
+            if (!int.TryParse(newValue, out int parsed)
+                && !int.TryParse(newValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out parsed))
             {
-                value = int.Parse(newValue, CultureInfo.InvariantCulture);
+                parsed = value;
             }
-            SetClampedValue(value);
+            SetClampedValue(parsed);
         }
 
         private void SetClampedValue(int _value)
