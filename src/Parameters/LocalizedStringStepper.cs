@@ -82,9 +82,8 @@ namespace Parameters
 
             SetString(terms[currentIndex]);
 
-            // Reports the raw index even when inverse is set, so listeners get a value that
-            // differs from Value.
-            onValueChanged?.Invoke(currentIndex);
+            // Reports Value, so listeners get the index mapped through inverse.
+            onValueChanged?.Invoke(Value);
         }
 
         private void PrevValue()
@@ -99,7 +98,7 @@ namespace Parameters
 
             SetString(terms[currentIndex]);
 
-            onValueChanged?.Invoke(currentIndex);
+            onValueChanged?.Invoke(Value);
         }
 
         public bool IsInteractive { get; private set; }
@@ -166,8 +165,8 @@ namespace Parameters
             int goValue = inverse ? terms.Length - 1 - value : value;
             currentIndex = Mathf.Clamp(goValue, 0, terms.Length - 1);
             SetString(terms[currentIndex]);
-            next.interactable = true;
-            prev.interactable = true;
+            next.interactable = IsInteractive;
+            prev.interactable = IsInteractive;
 
             if (currentIndex == 0)
             {
