@@ -78,8 +78,8 @@ namespace Parameters
 
             SetString(terms[currentIndex]);
 
-            // Reports the raw index even when inverse is set, unlike the Value getter.
-            onValueChanged?.Invoke(currentIndex);
+            // Reports Value, which accounts for inverse like the Value getter.
+            onValueChanged?.Invoke(Value);
         }
 
         private void PrevValue()
@@ -94,7 +94,7 @@ namespace Parameters
 
             SetString(terms[currentIndex]);
 
-            onValueChanged?.Invoke(currentIndex);
+            onValueChanged?.Invoke(Value);
         }
 
         /// <summary>
