@@ -164,8 +164,8 @@ public class Player
         }
 
         this.band = band;
-        // band must be non-null here; a null assignment throws on this line after the old band has
-        // already been replaced.
+        // A null band only detaches; the stored fallback values keep their last known state.
+        if (band == null) return;
         this.band.OnHeadbandUpdate += UpdatePlayerHeadbandConfig;
 
         // UID now reads from the new headband, so m_uid keeps its uid for the no-headband
