@@ -45,12 +45,13 @@ public class PlayerContextMenu : MonoBehaviour
 
     public void StartPlayer()
     {
-        handler.StartGame(selectedPlayer, 0, (msg) =>
+        Player player = selectedPlayer;
+        handler.StartGame(player, 0, (msg) =>
         {
             // Status is updated only on an OK reply; errors keep the previous status.
             if (msg == Base.OK)
             {
-                selectedPlayer.status = Status.Game;
+                player.status = Status.Game;
             }
         });
         ContextMenuContainer.Hide();
@@ -58,11 +59,12 @@ public class PlayerContextMenu : MonoBehaviour
 
     public void PausePlayer()
     {
-        handler.PauseGame(selectedPlayer, (msg) =>
+        Player player = selectedPlayer;
+        handler.PauseGame(player, (msg) =>
         {
             if (msg == Base.OK)
             {
-                selectedPlayer.status = Status.Pause;
+                player.status = Status.Pause;
             }
         }, Priority.Hight);
         ContextMenuContainer.Hide();
@@ -96,11 +98,12 @@ public class PlayerContextMenu : MonoBehaviour
 
     public void StopPlayer()
     {
-        handler.StopRound(selectedPlayer, (msg) =>
+        Player player = selectedPlayer;
+        handler.StopRound(player, (msg) =>
         {
             if (msg == Base.OK)
             {
-                selectedPlayer.status = Status.Stop;
+                player.status = Status.Stop;
             }
         });
         ContextMenuContainer.Hide();
@@ -108,11 +111,12 @@ public class PlayerContextMenu : MonoBehaviour
 
     public void EndPlayer()
     {
-        handler.EndGame(selectedPlayer, (msg) =>
+        Player player = selectedPlayer;
+        handler.EndGame(player, (msg) =>
         {
             if (msg == Base.OK)
             {
-                selectedPlayer.status = Status.End;
+                player.status = Status.End;
             }
         });
         ContextMenuContainer.Hide();

@@ -76,6 +76,19 @@ public class PlayerActionTests
         Assert.DoesNotContain(unconnected, Gameplay.playersList);
     }
 
+    [Fact]
+    public void AReplyChangesOnlyThePlayerItWasSentFor()
+    {
+        Start();
+        Player first = Player(0xA1000002), second = Player(0xA1000003);
+        Menu(first, "StartPlayer");
+        // The menu is opened on another player before the reply arrives.
+        HostConsole.Execute("rclick " + Scene.PathOf(second.playerUIAdmin.gameObject));
+        Scene.RunUntil(() => RadioBase.FindHeadband(0xA1000002).status == Game && first.status == Status.Game);
+        EngineLoop.Frame();
+        Assert.NotEqual(Status.Game, second.status);
+    }
+
     private static bool[] Hidden()
     {
         return Enumerable.Range(0, 4).Select(i => HostConsole.Find("TeamAdminHidder/teams" + i).GetComponent<TeamAdminUI>().teamHide).ToArray();
