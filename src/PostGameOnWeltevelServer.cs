@@ -71,6 +71,8 @@ public static class PostGameOnWeltevelServer
 
             // Reads the server's answer.
             ResponseForm = responseReader.ReadToEnd();
+            responseReader.Close();
+            webResponse.Close();
         }
         catch (Exception)
         {
