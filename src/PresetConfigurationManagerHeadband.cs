@@ -119,9 +119,8 @@ public class PresetConfigurationManagerHeadband : MonoBehaviour {
         maxCountTaggers.Value            = preset.configBand[20];
         immunity.Value                   = preset.configBand[21];
         shock.Value                      = preset.configBand[22];
-        DelayBackLightAfterDeath.Value   = preset.configBand[23];
         // 61 in slot 23 marks the backlight delay timer as off, and the timer stepper goes to 0.
-        // Here the field has already been given 61 just above.
+        // The field then keeps its previous number instead of showing 61.
         if (preset.configBand[23] == 61) {
             DelayBackLightAfterDeath.SetInteractive(false);
             timerBackLightEnable.Value = 0;
