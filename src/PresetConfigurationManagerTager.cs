@@ -273,8 +273,8 @@ public class PresetConfigurationManagerTager : MonoBehaviour
             selectedPreset.SaveConfig();
         };
 
-        // Modes 0 and 1 are stored directly. Mode 2 leaves slot 19 as it is until a shot count is
-        // entered, and values outside 0-2 change nothing but still save.
+        // Modes 0 and 1 are stored directly. Mode 2 keeps a stored shot count in slot 19 and
+        // otherwise stores 2, and values outside 0-2 change nothing but still save.
         semi_auto.onValueChanged += (int value) =>
         {
             if (System.Convert.ToInt32(value) >= 0 && System.Convert.ToInt32(value) < 2)
@@ -285,7 +285,8 @@ public class PresetConfigurationManagerTager : MonoBehaviour
             else if (System.Convert.ToInt32(value) == 2)
             {
                 semi_shots.SetInteractive(true);
-                selectedPreset.configTag[19] = System.Convert.ToInt32(value);
+                if (selectedPreset.configTag[19] < 2)
+                    selectedPreset.configTag[19] = System.Convert.ToInt32(value);
             }
 
             selectedPreset.SaveConfig();
