@@ -166,8 +166,8 @@ public class PresetConfigurationSpawner : MonoBehaviour
             }
             if (item.configAdditionalCP == null)
             {
-                // Assigns the shared default array itself, not a copy.
-                item.configAdditionalCP = PresetConfiguration.defaultConfigCP;
+                // Assigns a copy of the shared default array.
+                item.configAdditionalCP = (int[])PresetConfiguration.defaultConfigCP.Clone();
             }
             else
             {
