@@ -208,5 +208,11 @@ public class PresetDropdown : MonoBehaviour
     private void OnDestroy()
     {
         RemoveListeners();
+
+        if (PresetConfigurationSpawner.instance != null)
+            PresetConfigurationSpawner.instance.onAddOrDelete -= UpdateDropdowns;
+        if (PresetConfigurationManager.instance != null)
+            PresetConfigurationManager.instance.onChangeType -= UpdateDropdowns;
+        LocalizationManager.OnLocalizeEvent -= UpdateDropdowns;
     }
 }
