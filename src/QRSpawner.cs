@@ -29,6 +29,8 @@ public class QRSpawner : MonoBehaviour
 
     private Coroutine cycleRequests;
 
+    private string activeSession;
+
     public void CreateNewSession(List<Player> players)
     {
         // Copied so later changes to the caller's list do not change who can be matched.
@@ -41,6 +43,7 @@ public class QRSpawner : MonoBehaviour
         }
         // 32 random bytes, Base64 then hashed, give a fresh session key each time.
         string session = WebManager.CreateMD5(Convert.ToBase64String(sessionBytes));
+        activeSession = session;
 
         string clubID = ForumClub.ID_CLUB.ToString();
         string clubName = ForumClub.CLUB_NAME;
@@ -49,6 +52,8 @@ public class QRSpawner : MonoBehaviour
         WebManager.StartNewSession(session, clubID, clubName, (msg) =>
         {
             // Polling begins only once StartNewSession answers.
+            if (activeSession != session)
+                return;
             isLockServer = false;
             cycleRequests = StartCoroutine(CycleRequests());
         });
@@ -95,6 +100,7 @@ public class QRSpawner : MonoBehaviour
             StopCoroutine(cycleRequests);
 
         cycleRequests = null;
+        activeSession = null;
 
         WebManager.StopQRSession();
     }
@@ -109,7 +115,16 @@ public class QRSpawner : MonoBehaviour
             return;
         }
 
-        QRAnswerPlayers players = JsonUtility.FromJson<QRAnswerPlayers>(req);
+        QRAnswerPlayers players;
+        try
+        {
+            players = JsonUtility.FromJson<QRAnswerPlayers>(req);
+        }
+        catch (ArgumentException)
+        {
+            callback?.Invoke();
+            return;
+        }
 
         if (players == null)
         {
