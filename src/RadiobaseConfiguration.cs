@@ -34,6 +34,9 @@ public class RadiobaseConfiguration : MonoBehaviour
 
     private void FreqChange(int value)
     {
+        if(currentBase == null)
+            return;
+
         radiobaseHandler.ChangeFrequency(currentBase, value);
     }
 
