@@ -48,7 +48,7 @@ public class RadiobaseMenuSwitcher : MonoBehaviour
 
         lowLevelSettingsContainer.DOLocalMoveX(lowLevelSettingsContainer.rect.width + 13f, timeToHide);
 
-        buttonFade.DOFade(0f, timeToHide);
+        buttonFade.DOFade(1f, timeToHide);
     }
 
     public void ConnectRadiobase()
