@@ -17,6 +17,7 @@ public static class RectTransformExtensions
         Vector3 bottomLeft = corners[0];
         destImage.SetPixels(texture.GetPixels((int)bottomLeft.x, (int)bottomLeft.y, (int)(rect.rect.width * scale.x), (int)(rect.rect.height * scale.y)));
         destImage.Apply();
+        Object.Destroy(texture);
         return destImage;
     }
 }
