@@ -26,10 +26,11 @@ public class SaverTemp
     static void Thread_SaveTempFiles()
     {
         string tempPath = Path.Combine(Path.GetTempPath(), SAVE_FOLDER);
-        if (!Directory.Exists(tempPath))
+        if (Directory.Exists(tempPath))
         {
-            Directory.CreateDirectory(tempPath);
+            Directory.Delete(tempPath, true);
         }
+        Directory.CreateDirectory(tempPath);
         
         
         CopyDirectory(Path.Combine(ApplicationPath, "SaveConfigs"), Path.Combine(tempPath, "SaveConfigs"), true);
