@@ -43,6 +43,11 @@ namespace Settings.MainSettings
             AddListeners();
         }
 
+        private void OnDestroy()
+        {
+            FinalStatisticSettings.onSync -= Sync;
+        }
+
         #endregion
 
         #region Methods
