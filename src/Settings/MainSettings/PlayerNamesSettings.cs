@@ -58,6 +58,7 @@ namespace Settings.MainSettings
         #region Cleanup
         private void OnDestroy()
         {
+            DefaultGameNames.onSync -= Sync;
             RemoveListeners();
         }
         #endregion
