@@ -97,9 +97,8 @@ public class SpecialScenariosHandler : MonoBehaviour
             {
                 Debug.Log($@" Игроку {player.profile.id} не применилось новое оружие ");
                 player.headband.connection -= 5;
-                // Retries stop only when the budget lands exactly on zero. A budget that isn't a
-                // multiple of 5 skips past zero and keeps retrying.
-                if (player.headband.connection == 0)
+                // Retries stop once the budget reaches zero or drops below it.
+                if (player.headband.connection <= 0)
                 {
                     callback?.Invoke();
                     return;
@@ -284,9 +283,8 @@ public class SpecialScenariosHandler : MonoBehaviour
             {
                 if (player.profile.VIP == true)
                 {
-                    // For a VIP this stores the current team number into the requested
-                    // infection-type field.
-                    player.scenarioStatistic.vampires_mode_infectionType_shouldBe = player.team;
+                    // For a VIP this stores the current team number as the target team.
+                    player.scenarioStatistic.vampires_mode_teamShouldBe = player.team;
                     callback?.Invoke();
                 }
                 else
