@@ -17,8 +17,8 @@ public class SystemScreenInfo : MonoBehaviour
         {
             Debug.Log("- - - - - - - - - - - - - - -");
             Debug.Log($"display num - {i++}");
-            Debug.Log($"colorBuffer - {d.colorBuffer.GetNativeRenderBufferPtr().ToInt32()}");
-            Debug.Log($"depthBuffer - {d.depthBuffer.GetNativeRenderBufferPtr().ToInt32()}");
+            Debug.Log($"colorBuffer - {d.colorBuffer.GetNativeRenderBufferPtr().ToInt64()}");
+            Debug.Log($"depthBuffer - {d.depthBuffer.GetNativeRenderBufferPtr().ToInt64()}");
             Debug.Log($"renderingHeight - {d.renderingHeight}");
             Debug.Log($"renderingWidth - {d.renderingWidth}");
             Debug.Log($"requiresSrgbBlitToBackbuffer - {d.requiresSrgbBlitToBackbuffer}");
