@@ -164,7 +164,7 @@ namespace TELLANO.Logger
                 // time format and the folder's date format follow the current culture.
                 string fileName = DateTime.Now.ToString("T").Replace(":", "-");
 
-                string path = Path.Combine(PathToSave, DateTime.Now.ToString("d") ?? "");
+                string path = Path.Combine(PathToSave, DateTime.Now.ToString("d").Replace('/', '-').Replace('\\', '-'));
 
 
                 string context = "";
@@ -310,7 +310,7 @@ namespace TELLANO.Logger
             }
 
 
-            string directory = Path.Combine(PathToSave, DateTime.Now.ToString("d") ?? "");
+            string directory = Path.Combine(PathToSave, DateTime.Now.ToString("d").Replace('/', '-').Replace('\\', '-'));
             string fullPath = Path.Combine(directory, DateTime.Now.ToString("T").Replace(":", "-") + ".txt");
 
             if (!Directory.Exists(directory))
