@@ -74,7 +74,7 @@ public class TaggerAdder : MonoBehaviour
     /// </summary>
     void SelectArrowBand(bool flag, bool next)
     {
-        if (SelectedBandsTaggersUI.Count == 0 && MenuPanelSwitcher.window != WindowOpen.Configurator)
+        if (SelectedBandsTaggersUI.Count == 0 || MenuPanelSwitcher.window != WindowOpen.Configurator)
         {
             return;
         }
@@ -264,7 +264,7 @@ public class TaggerAdder : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears the tagger list and destroys the rows, but SelectedBandsTaggersUI keeps its entries.
+    /// Clears the tagger list, destroys the rows and empties SelectedBandsTaggersUI.
     /// </summary>
     public void DeleteTaggers()
     {
@@ -274,6 +274,8 @@ public class TaggerAdder : MonoBehaviour
         {
             Destroy(taggersContainer.GetChild(i).gameObject);
         }
+
+        SelectedBandsTaggersUI.Clear();
     }
 
     /// <summary>
