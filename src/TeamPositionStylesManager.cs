@@ -57,7 +57,7 @@ public class TeamPositionStylesManager : MonoBehaviour {
             for (int i = 0; i < teams.Count; i++) {
                 if (Gameplay.teams[i].players.Count > 0) {
                     teams[i].gameObject.SetActive(true);
-                    styles[0].team1x1[index].PushToTransform(teams[i].rectTransform);
+                    (_selectedStyle ?? styles[0]).team1x1[index].PushToTransform(teams[i].rectTransform);
                     index++;
                 } else {
                     teams[i].gameObject.SetActive(false);
@@ -68,7 +68,7 @@ public class TeamPositionStylesManager : MonoBehaviour {
         } else {
             for (int i = 0; i < teams.Count; i++) {
                 teams[i].gameObject.SetActive(true);
-                styles[0].team2x2[i].PushToTransform(teams[i].rectTransform);
+                (_selectedStyle ?? styles[0]).team2x2[i].PushToTransform(teams[i].rectTransform);
             }
         }
     }
