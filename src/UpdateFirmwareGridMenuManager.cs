@@ -14,7 +14,7 @@ public class UpdateFirmwareGridMenuManager : MonoBehaviour
     [SerializeField] private HeadbandHandler headbandHandler;
     void Start()
     {
-        cancelUpdateButton.onClick.AddListener(() => UpdateBackground(false));
+        cancelUpdateButton.onClick.AddListener(() => { isUpdating = false; UpdateBackground(false); });
 
         startUpdateButton.gameObject.SetActive(false);
         cancelUpdateButton.gameObject.SetActive(false);
