@@ -38,14 +38,14 @@ public class UpdateMenuTagger : UpdateMenuConfigurator
     #endregion
     protected override void CheckConnection(WebSender.ConnectionResult result)
     {
-        if (currentTag == null) return;
+        if (currentTag == null || LowBattary()) return;
         base.CheckConnection(result);
     }
 
     protected override bool LowBattary()
     {
         base.LowBattary();
-        if (currentTag.charge <= 3)
+        if (currentTag.charge != 0 && currentTag.charge <= 3)
         {
             HideAllContainers();
             messageLowBattery.SetActive(true);

@@ -164,11 +164,12 @@ public class FirmwareTests : IDisposable
     }
 
     [Fact]
-    public void AControlPointWithALowChargeShowsOnlyTheLowBatteryMessageAndNoUpdateButton()
+    public void AControlPointOrTaggerWithALowChargeShowsOnlyTheLowBatteryMessageAndNoUpdateButton()
     {
         const string menu = "ControlPointConfiguration/updateMenuAdditional";
         string devices = Path.Combine(Directory.CreateTempSubdirectory("radiobase").FullName, "radiobase.json");
-        File.WriteAllText(devices, File.ReadAllText(RadioBase.DefaultSettingsPath).Replace("\"id\": 100,", "\"id\": 100, \"charge\": 2,"));
+        File.WriteAllText(devices, File.ReadAllText(RadioBase.DefaultSettingsPath).Replace("\"id\": 100,", "\"id\": 100, \"charge\": 2,")
+            .Replace("\"uid\": \"C1000002\",", "\"uid\": \"C1000002\", \"charge\": 2,"));
         Scene.StartConsole(radiobase: devices);
         HostConsole.Execute("click MenuPanelSwitcher/mainConf");
         Scene.RunUntil(() => AdditionalAdder.instance.allAdditinalDevices.Count == 1);
@@ -177,6 +178,17 @@ public class FirmwareTests : IDisposable
         Scene.RunUntil(() => HostConsole.Find(menu + "/messageLowBattery").activeSelf);
         Assert.Empty(HostConsole.Find(menu).GetComponentsInChildren<Button>());
         Assert.Empty(HostConsole.Find(menu).GetComponentsInChildren<ConstantValueParameter>());
+
+        const string taggerMenu = "TaggerConfiguration/updateMenuTagger";
+        Scene.RunUntil(() => HeadbandsAdder.instance.allHeadBands.Any(b => b.uid == 0xA1000002 && b.taggers.Count > 0));
+        HeadBand band = HeadbandsAdder.instance.allHeadBands.First(b => b.uid == 0xA1000002);
+        HostConsole.Execute("click " + Scene.PathOf(band.bandUI.gameObject));
+        Scene.RunUntil(() => HostConsole.Find(Tag) != null);
+        HostConsole.Execute("click " + Tag);
+        Scene.RunUntil(() => band.taggers[0].charge == 2 && HostConsole.Find(taggerMenu + "/messageLowBattery").activeSelf);
+        EngineLoop.Run(3);
+        Assert.True(HostConsole.Find(taggerMenu + "/messageLowBattery").activeSelf);
+        Assert.Empty(HostConsole.Find(taggerMenu).GetComponentsInChildren<Button>());
     }
 
     [Fact]
