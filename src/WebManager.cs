@@ -249,10 +249,10 @@ public class WebManager : MonoBehaviour
         string query = "act=" + ACT_REGISTER_CLUB + 
                         "&login=" + login +
                         "&hash=" + hash +
-                        "&name=" + name +
-                        "&email=" + email +
-                        "&contacts=" + contacts +
-                        "&city=" + city +
+                        "&name=" + Uri.EscapeDataString(name) +
+                        "&email=" + Uri.EscapeDataString(email) +
+                        "&contacts=" + Uri.EscapeDataString(contacts) +
+                        "&city=" + Uri.EscapeDataString(city) +
                         $"&v={API_VERSION}";
         instance.webSender.PostQueryOnServer(query, LINK_POST, callback);
     }
@@ -267,14 +267,14 @@ public class WebManager : MonoBehaviour
                 "&login=" + login +
                 "&hash=" + hash +
                 "&idplayer=" + idPlayer +
-                "&name=" + name +
-                "&fio=" + fio +
-                "&city=" + city +
-                "&email=" + email +
-                "&phone=" + phone +
+                "&name=" + Uri.EscapeDataString(name) +
+                "&fio=" + Uri.EscapeDataString(fio) +
+                "&city=" + Uri.EscapeDataString(city) +
+                "&email=" + Uri.EscapeDataString(email) +
+                "&phone=" + Uri.EscapeDataString(phone) +
                 "&bdate=" + bdate +
                 "&sex=" + sex +
-                "&dopinfo=" + dopinfo +
+                "&dopinfo=" + Uri.EscapeDataString(dopinfo) +
                 "&currteam=" + currteam +
                 "&status=" + status +
                 $"&v={API_VERSION}";
@@ -289,8 +289,8 @@ public class WebManager : MonoBehaviour
                 "&login=" + login +
                 "&hash=" + hash +
                 "&idteam=" + idteam +
-                "&name=" + name +
-                "&dopinfo=" + dopinfo +
+                "&name=" + Uri.EscapeDataString(name) +
+                "&dopinfo=" + Uri.EscapeDataString(dopinfo) +
                 $"&v={API_VERSION}";
         instance.webSender.PostQueryOnServer(query, LINK_POST, callback);
     }
@@ -302,8 +302,8 @@ public class WebManager : MonoBehaviour
                 "&idclub=" + idclub +
                 "&login=" + login +
                 "&hash=" + hash +
-                "&name=" + name +
-                "&dopinfo=" + dopinfo +
+                "&name=" + Uri.EscapeDataString(name) +
+                "&dopinfo=" + Uri.EscapeDataString(dopinfo) +
                 "&v=" + API_VERSION;
         instance.webSender.PostQueryOnServer(query, LINK_POST, callback);
     }
@@ -315,8 +315,8 @@ public class WebManager : MonoBehaviour
               "&idclub=" + idclub +
               "&login=" + login +
               "&hash=" + hash +
-              "&name=" + name +
-              "&dopinfo=" + dopinfo +
+              "&name=" + Uri.EscapeDataString(name) +
+              "&dopinfo=" + Uri.EscapeDataString(dopinfo) +
               $"&v={API_VERSION}";
         instance.webSender.PostQueryOnServer(query, LINK_POST, callback);
     }
@@ -514,7 +514,14 @@ public class WebManager : MonoBehaviour
         string encodedValueAnsi = WebUtility.UrlEncode(tmp);
         string query = "";
         query += "gametoserv=" + encodedValueAnsi;
-        File.WriteAllText(Application.dataPath + "/testExportGame.json", JsonUtility.ToJson(game));
+        try
+        {
+            File.WriteAllText(Application.dataPath + "/testExportGame.json", JsonUtility.ToJson(game));
+        }
+        catch (Exception e)
+        {
+            Debug.LogWarning(e.Message);
+        }
         instance.webSender.PostQueryOnServer(query, LINK_GAME_EXPORT, (string msg) =>
         {
             callback?.Invoke(msg);

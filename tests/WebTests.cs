@@ -172,6 +172,12 @@ public class WebTests : IDisposable
         HostConsole.Execute("call " + PlayerCard.TrimEnd('/') + " ApplySettings");
         Scene.RunUntil(() => Card("Robert"));
         Assert.Equal("Riga", bob.cityname);
+        HostConsole.Execute("type " + PlayerCard + "cityField New York");
+        HostConsole.Execute("type " + PlayerCard + "dopInfo a&status=1");
+        HostConsole.Execute("call " + PlayerCard.TrimEnd('/') + " ApplySettings");
+        Scene.RunUntil(() => bob.cityname == "New York");
+        Assert.Equal("a&status=1", bob.dopinfo);
+        Assert.Equal(0, bob.status);
 
         string png = Path.Combine(data, "face.png");
         File.WriteAllBytes(png, new Texture2D(40, 30).EncodeToPNG());
