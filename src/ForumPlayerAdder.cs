@@ -29,7 +29,7 @@ public class ForumPlayerAdder : MonoBehaviour
            // The reply carries the new id and temporary password, which are merged with the typed
            // fields locally.
            AnswerPlayer answerPlayer = JsonUtility.FromJson<AnswerPlayer>(msg);
-           if(answerPlayer != null)
+           if(answerPlayer != null && answerPlayer.idplayer != 0)
            {
                PlayerDRADELOR player = new PlayerDRADELOR(answerPlayer.idplayer, answerPlayer.temppas, username.text, dopInfo.text);
                playerDRADELORSpawner.AddPlayerDRADELOR(player);
