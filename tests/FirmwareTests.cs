@@ -131,6 +131,7 @@ public class FirmwareTests : IDisposable
         HostConsole.Execute("click " + Scene.PathOf(band.bandUI.gameObject));
         Scene.RunUntil(() => HostConsole.Find(Tag) != null);
         HostConsole.Execute("click " + Tag);
+        Scene.RunUntil(() => tagger.REVISION == 2);
 
         HostConsole.Execute("click TaggerConfiguration/updateMenuTagger/buttonsContainerGO/pickVersionButton");
         Scene.RunUntil(() => HostConsole.Find("TaggerConfiguration/updateMenuTagger/versionContainer").transform.childCount == 2);
