@@ -353,7 +353,7 @@ public class AutomaticHeadbandFinder : MonoBehaviour
             }
             else if (msg != Base.Busy)
             {
-                if (band.connection == 0) band.additionalParameters.configurationFails++;
+                if (band.connection <= 0) band.additionalParameters.configurationFails++;
                 else band.connection -= 25;
                 // Checked for exactly 5; the count is reset on success and grows by one per
                 // failure, so it reaches 5 before passing it.
