@@ -58,12 +58,12 @@ public class AutomaticDeviceConfiguration : MonoBehaviour
 
     public void StartAutomize()
     {
-        StartCoroutine(ug());
+        StartCoroutine(AutomizeEveryFrame());
     }
     /// <summary>
     /// Polls every frame; the finders' own lock keeps this to one request in flight at a time.
     /// </summary>
-    IEnumerator ug()
+    IEnumerator AutomizeEveryFrame()
     {
         while (true)
         {

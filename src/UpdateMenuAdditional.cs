@@ -83,10 +83,10 @@ public class UpdateMenuAdditional : UpdateMenuConfigurator
     protected override void CallbackOnUpdate(FirmwareUpdater.UpdateResult updateResult)
     {
         base.CallbackOnUpdate(updateResult);
-        StartCoroutine(tv());
+        StartCoroutine(UnblockAndDeleteAfterUpdate());
     }
 
-    IEnumerator tv()
+    IEnumerator UnblockAndDeleteAfterUpdate()
     {
         yield return new WaitForSeconds(2f);
         BlockApplication(false);

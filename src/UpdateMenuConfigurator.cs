@@ -123,7 +123,7 @@ public class UpdateMenuConfigurator : MonoBehaviour
 
     protected virtual void CallbackOnUpdate(FirmwareUpdater.UpdateResult updateResult)
     {
-        StartCoroutine(tw());
+        StartCoroutine(UnblockAfterUpdate());
     }
 
     protected virtual void UpdateToFirmware(UpdateWebHelper.VersionFirmware firmware)
@@ -191,7 +191,7 @@ public class UpdateMenuConfigurator : MonoBehaviour
         MenuPanelSwitcher.UpdateFirmware(flag);
     }
 
-    IEnumerator tw()
+    IEnumerator UnblockAfterUpdate()
     {
         yield return new WaitForSeconds(2f);
         BlockApplication(false);

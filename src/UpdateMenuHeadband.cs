@@ -84,10 +84,10 @@ public class UpdateMenuHeadband : UpdateMenuConfigurator
     protected override void CallbackOnUpdate(FirmwareUpdater.UpdateResult updateResult)
     {
         base.CallbackOnUpdate(updateResult);
-        StartCoroutine(tz());
+        StartCoroutine(UnblockAndDeleteAfterUpdate());
     }
 
-    IEnumerator tz()
+    IEnumerator UnblockAndDeleteAfterUpdate()
     {
         yield return new WaitForSeconds(2f);
         BlockApplication(false);

@@ -907,13 +907,13 @@ namespace LowLevel
                         {
                             return UpdateReturn.TimeoutUSB;
                         }
-                        string FFFFFF = "";
-                        for (int printer2 = 0; printer2 < result.data.Count; printer2++)
+                        string str = "";
+                        for (int printer = 0; printer < result.data.Count; printer++)
                         {
-                            FFFFFF = FFFFFF + result.data[printer2].ToString("X") + "-";
+                            str = str + result.data[printer].ToString("X") + "-";
                         }
                         Debug.Log("Status : " + result.status.ToString());
-                        Debug.Log("Data " + FFFFFF);
+                        Debug.Log("Data " + str);
                         return UpdateReturn.ErrorValue;
                     }
                 }
