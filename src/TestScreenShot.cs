@@ -33,8 +33,6 @@ public class TestScreenShot : MonoBehaviour
         var bytes = texture.EncodeToPNG();
         File.WriteAllBytes(Application.dataPath + "/cameracapture.jpg", bytes);
 
-        string path = Path.Combine(Application.dataPath, "TestPDF.pdf");
-
         Document doc = new Document();
         // FileMode.Create overwrites any earlier testPDF.pdf in the data folder.
         PdfWriter.GetInstance(doc, new FileStream(Path.Combine(Application.dataPath, "testPDF.pdf"), FileMode.Create));

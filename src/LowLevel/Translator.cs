@@ -1446,9 +1446,7 @@ namespace LowLevel
 
         public string TestActivate()
         {
-            byte[] val = new byte[21];
-            Response result2 = this.SendCommand(CommandInfo.END_All);
-            return result2.status.ToString();
+            return this.SendCommand(CommandInfo.END_All).status.ToString();
         }
 
         /// <summary>
