@@ -188,20 +188,20 @@ public class AdminMenuManager : MonoBehaviour
 
             if (currentScenario.generalSettings.friendlyFire != 0)
             {
-                apply_start_delay += (float)countOfPlayers * TIME_FF_APPLY;
+                apply_start_delay += countOfPlayers * TIME_FF_APPLY;
             }
 
             if (currentScenario.generalSettings.presetUID != -1)
             {
-                apply_start_delay += (float)countOfPlayers * TIME_PRESET_APPLY;
+                apply_start_delay += countOfPlayers * TIME_PRESET_APPLY;
             }
 
             if (currentScenario.specialScenario && currentScenario.specialScenarioOptions.scenarioType == SpecialScenarioOptions.SpecialScenarioType.weapon_race)
             {
-                apply_start_delay += (float)countOfPlayers * TIME_WEAPON_RACE_APPLY;
+                apply_start_delay += countOfPlayers * TIME_WEAPON_RACE_APPLY;
             }
 
-            if ((float)currentScenario.generalSettings.startDelay < apply_start_delay)
+            if (currentScenario.generalSettings.startDelay < apply_start_delay)
             {
                 // The cast truncates, so a computed delay of 7.5 s becomes 7.
                 startDelayUI.Value = (uint)apply_start_delay;

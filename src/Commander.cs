@@ -1187,7 +1187,7 @@ public class Commander  : ICommander
                 // mapped back to the version-1 enum before the switch below.
                 if (!band.OldRevision)
                 {
-                    headbandConfigType = (HeadbandConfigType) PresetConfiguration.From_version_2_to_version_1((PresetConfiguration.HeadbandConfigType_version_2)values[0]);
+                    headbandConfigType = PresetConfiguration.From_version_2_to_version_1((PresetConfiguration.HeadbandConfigType_version_2)values[0]);
                     
                 }
                 else

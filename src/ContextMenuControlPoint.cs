@@ -81,7 +81,7 @@ public class ContextMenuControlPoint : MonoBehaviour
             else if(cp != null && msg != Base.OK)
             {
                 NotificationManager.CreateNotification(NotificationsUI.NotificationType.error, "Ошибка",
-                   NotificationManager.NotificationTranslation.GetTranslation(21, (int)cp.id));
+                   NotificationManager.NotificationTranslation.GetTranslation(21, cp.id));
             }
 
         });

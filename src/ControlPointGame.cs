@@ -172,7 +172,7 @@ public class ControlPointGame {
     /// Returns NaN or infinity when valuesMax is 0.
     /// </summary>
     public float GetValue(int index) {
-        return (float)((float)values[index] / (float)valuesMax[index]);
+        return (float)((float)values[index] / valuesMax[index]);
     }
 
     public void Init(ControlPoint point) {

@@ -141,7 +141,7 @@ public class ControlPointUI : MonoBehaviour
             ShowAllElements(false);
             // Base mode shows only the owner's widget, which assumes values is indexed by team
             // number.
-            values[(int)currentPoint.controlPoint.team].Show();
+            values[currentPoint.controlPoint.team].Show();
         }
         else if (currentPoint.scenario == ControlPointGame.scenarioType.Seesaw)
         {

@@ -42,7 +42,7 @@ public class EffectiveDiagramm : MonoBehaviour
     public void Fill(Game game, Player player, bool fastShow = false)
     {
         Recolor(playersDiagramms, player.teamColor);
-        Recolor(allDiagramms, colorsAllPlayers[(int)player.team]);
+        Recolor(allDiagramms, colorsAllPlayers[player.team]);
         RecolorNums(player.teamColor);
         effectivityMin = int.MaxValue;
         effectivityMax = int.MinValue;

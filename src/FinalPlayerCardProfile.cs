@@ -42,7 +42,7 @@ public class FinalPlayerCardProfile : MonoBehaviour
         playerID.SetValue(player.profile.id);
 
         // The team enum value indexes the static team colour table.
-        Color32 color = SpawnerSettings.TEAM_COLORS_STATIC[(int)player.team];
+        Color32 color = SpawnerSettings.TEAM_COLORS_STATIC[player.team];
 
         foreach (Image item in imageToRecolor)
         {

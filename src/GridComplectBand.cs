@@ -60,7 +60,7 @@ public class GridComplectBand : MonoBehaviour, IPointerEnterHandler
     {
         revisionText.text = currentBand.REVISION.ToString();
         versionText.text = currentBand.VERSION.ToString();
-        idValue.SetValue((int)currentBand.id);
+        idValue.SetValue(currentBand.id);
     }
 
     /// <summary>

@@ -223,7 +223,7 @@ public class HeadbandUI : DeviceUI, IPointerClickHandler
             {
                 // Team is used directly as an index into the static colour table, so a team
                 // outside that table throws and is caught below.
-                var color = SpawnerSettings.TEAM_COLORS_STATIC[(int) band.team];
+                var color = SpawnerSettings.TEAM_COLORS_STATIC[band.team];
                 teamColor.color = color;
                 indicateCicle.color = color;
                 idText.text = band.admin_id.ToString();

@@ -27,7 +27,7 @@ public static class ImageExtensions
         padding = 1 - padding;
         float w = 0;
         float h = 0;
-        float ratio = (float)image.texture.width / (float)image.texture.height;
+        float ratio = (float)image.texture.width / image.texture.height;
         Rect bounds = new Rect(0, 0, parent.rect.width, parent.rect.height);
 
         // Rounding absorbs float drift in the angle. Both 90 and 270 degrees swap width and
@@ -75,7 +75,7 @@ public static class ImageExtensions
         padding = 1 - padding;
         float w = 0;
         float h = 0;
-        float ratio = (float)image.sprite.texture.width / (float)image.sprite.texture.height;
+        float ratio = (float)image.sprite.texture.width / image.sprite.texture.height;
         Rect bounds = new Rect(0, 0, parent.rect.width, parent.rect.height);
 
         if (Mathf.RoundToInt(rectTransform.eulerAngles.z) % 180 == 90)

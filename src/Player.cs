@@ -58,7 +58,7 @@ public class Player
                 return headband.team;
             }
 
-            return (byte)m_fake_team;
+            return m_fake_team;
         }
     }
 
@@ -81,7 +81,7 @@ public class Player
     {
         get
         {
-            return (byte)m_fake_team;
+            return m_fake_team;
         }
 
         set
@@ -284,7 +284,7 @@ public class Player
         {
             // Team is used as a direct index, so every team byte must be within
             // TEAM_COLORS_STATIC.
-            return SpawnerSettings.TEAM_COLORS_STATIC[(int)team];
+            return SpawnerSettings.TEAM_COLORS_STATIC[team];
         }
     }
 

@@ -654,7 +654,7 @@ public class PlayerAchievements : MonoBehaviour
     float GetKDA(Player player)
     {
         // With zero deaths float division gives infinity, or NaN when kills are also zero.
-        return (float)((float)player.statistic.kills / (float)player.statistic.deaths);
+        return (float)((float)player.statistic.kills / player.statistic.deaths);
     }
 
     IEnumerator controlPointCapturing(Player player)

@@ -26,7 +26,7 @@ public class PlayerSpawnerUI : MonoBehaviour {
     /// update runs last, after the UI is registered.
     /// </summary>
     public void SpawnPlayerUI(Player player) {
-        Gameplay.teams[(int)player.team].AddPlayer(player);
+        Gameplay.teams[player.team].AddPlayer(player);
         allPlayersUI.Add(player.playerUI);
         allPlayersUIAdmin.Add(player.playerUIAdmin);
         player.OnPlayerInfoUpdate();
@@ -37,7 +37,7 @@ public class PlayerSpawnerUI : MonoBehaviour {
     /// GameObjects are destroyed before the list entries are removed.
     /// </summary>
     public void RemovePlayerUI(Player player) {
-        Gameplay.teams[(int)player.team].DeletePlayer(player);
+        Gameplay.teams[player.team].DeletePlayer(player);
         GameObject.Destroy(player?.playerUI?.gameObject);
         allPlayersUI.Remove(player?.playerUI);
         GameObject.Destroy(player?.playerUIAdmin?.gameObject);

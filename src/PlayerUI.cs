@@ -305,7 +305,7 @@ public class PlayerUI : MonoBehaviour
 	{
 		// The team enum value indexes the colour table directly, so each team value needs a
 		// matching entry.
-		Color32 color = SpawnerSettings.TEAM_COLORS_STATIC[(int)player.team];
+		Color32 color = SpawnerSettings.TEAM_COLORS_STATIC[player.team];
 
 		foreach (var image in imagesToRecolor)
 		{

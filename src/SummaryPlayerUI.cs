@@ -35,7 +35,7 @@ public class SummaryPlayerUI : MonoBehaviour
     {
         // The team enum value is used directly as an index into the colour table, so every team
         // value needs an entry there.
-        Color color = SpawnerSettings.TEAM_COLORS_STATIC[(int) player.team];
+        Color color = SpawnerSettings.TEAM_COLORS_STATIC[player.team];
         // Alternating alpha stripes the rows: an even row number gets alphaColorEven, an odd one
         // gets alphaColorOdd.
         color.a = number % 2 == 0 ? alphaColorEven : alphaColorOdd;
@@ -61,7 +61,7 @@ public class SummaryPlayerUI : MonoBehaviour
     /// </summary>
     public void FillTeam(List<Player> players)
     {
-        Color color = SpawnerSettings.TEAM_COLORS_STATIC[(int) players[0].team];
+        Color color = SpawnerSettings.TEAM_COLORS_STATIC[players[0].team];
         background.color = new Color(color.r, color.g, color.b, alphaColorTeam);
         // A team row has no single name or id, so both are blanked.
         username.text = "";

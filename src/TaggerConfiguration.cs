@@ -802,7 +802,7 @@ public class TaggerConfiguration : MonoBehaviour
                     }
                     else if (msg == Base.UndefinedCommand)
                     {
-                        NotificationManager.CreateNotification(NotificationsUI.NotificationType.warning, "Предупреждение", NotificationManager.NotificationTranslation.GetTranslation(1, (int) selectedTaggers[0].currentBand.id));
+                        NotificationManager.CreateNotification(NotificationsUI.NotificationType.warning, "Предупреждение", NotificationManager.NotificationTranslation.GetTranslation(1, selectedTaggers[0].currentBand.id));
 
                     }
 

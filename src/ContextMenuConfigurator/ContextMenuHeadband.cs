@@ -203,7 +203,7 @@ namespace ContextMenuConfigurator
                 // band by admin_id.
                 if (band != null && info != Base.OK)
                 {
-                    NotificationManager.CreateNotification(NotificationsUI.NotificationType.error, "Ошибка", NotificationManager.NotificationTranslation.GetTranslation(5, (int)band.admin_id));
+                    NotificationManager.CreateNotification(NotificationsUI.NotificationType.error, "Ошибка", NotificationManager.NotificationTranslation.GetTranslation(5, band.admin_id));
                 }
             });
 

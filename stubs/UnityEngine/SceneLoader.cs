@@ -109,7 +109,7 @@ namespace UnityEngine
         private static object Found(Type type, string path, GameObject owner)
         {
             GameObject found = path.StartsWith("./") ? owner.transform.Find(path.Substring(2))?.gameObject : HostConsole.Find(path);
-            return type == typeof(GameObject) ? found : (object)found.GetComponent(type);
+            return type == typeof(GameObject) ? found : found.GetComponent(type);
         }
 
         private static void AddComponents(JProperty entry)
