@@ -444,17 +444,9 @@ public class HeadbandHandler : MonoBehaviour
 
     private void RetrySend(HeadBand band, CommandInfo command, List<int> values)
     {
-        commander.SetIndividual(band, command, values, (msg) =>
+        Send(band, command, values, (msg) =>
         {
-            if (msg == Base.OK)
-            {
-                band.connection += 15;
-            }
-            else if (msg != Base.UndefinedCommand)
-            {
-                band.connection -= 15;
-                if (band.connection > 0) RetrySend(band, command, values);
-            }
+            if (msg != Base.OK && msg != Base.UndefinedCommand && band.connection > 0) RetrySend(band, command, values);
         });
     }
 #endregion
