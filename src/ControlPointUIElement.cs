@@ -131,9 +131,9 @@ public class ControlPointUIElement : MonoBehaviour
         // never removed in this class.
         currentPoint.onValueChanged[team] += SetValue;
         currentPoint.onUpdate += SetValue;
+        Show();
         SetValue();
         hide += Hide;
-        Show();
     }
 
 

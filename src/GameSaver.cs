@@ -174,8 +174,8 @@ public class GameSaver : MonoBehaviour {
         string[] allPlayers = list.ToArray();
 
         if (allPlayers.Length == 0) {
-            callback?.Invoke();
             game.FullyLoaded = true;
+            callback?.Invoke();
             return;
         }
 

@@ -186,11 +186,15 @@ public class HexagonStatistic : MonoBehaviour
         // - 0.25 = 0.75.
         slidersAll[5].value = 1 - FillSlider(maxDth, minDth, avgDth);
 
-        // When the fallback axis is used, the player's slider is left at its previous value.
+        // On a fallback axis the player's slider shows the player's own K/D or damage per round.
         if (avgATK != 0)
             slidersPlayer[0].value = FillSlider(maxDEF, minDEF, player.advancedStatistic.effectivityPOIDefend);
+        else
+            slidersPlayer[0].value = FillSlider((float)maxKD.statistic.kills / maxKD.statistic.deaths, (float)minKD.statistic.kills / minKD.statistic.deaths, player.statistic.deaths != 0 ? (float)player.statistic.kills / player.statistic.deaths : 0);
         if (avgDEF != 0)
             slidersPlayer[1].value = FillSlider(maxATK, minATK, player.advancedStatistic.effectivityPOIAttack);
+        else
+            slidersPlayer[1].value = FillSlider(maxDmg.advancedStatistic.damageTo / maxDmg.advancedStatistic.countRounds, minDmg.advancedStatistic.damageTo / minDmg.advancedStatistic.countRounds, player.advancedStatistic.damageTo / player.advancedStatistic.countRounds);
         slidersPlayer[2].value = FillSlider(maxAcc, minAcc, (float)player.statistic.accuracy);
         slidersPlayer[3].value = FillSlider(maxShot, minShot, player.statistic.shots);
         slidersPlayer[4].value = FillSlider(maxKil, minKil, player.statistic.kills);

@@ -174,8 +174,8 @@ public class PlayerStat
 
     public PlayerStat   Clone()
     {
-        // cp1 and cp2 are not copied, and callbacks are not carried over.
-        return (new PlayerStat() { score = this.score, kills = this.kills, deaths = this.deaths, shots = this.shots, hits = this.hits, injury = this.injury, reloads = this.reloads});
+        // Callbacks are not carried over.
+        return (new PlayerStat() { score = this.score, kills = this.kills, deaths = this.deaths, shots = this.shots, hits = this.hits, injury = this.injury, reloads = this.reloads, cp1 = this.cp1, cp2 = this.cp2});
     }
 
     public void         SetNewStatistic(PlayerStat stat)

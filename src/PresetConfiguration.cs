@@ -36,8 +36,8 @@ public class PresetConfiguration
     /// Headband slots: 0 health, 1 life, 2 armor, 3 armor chance, 4–5 auto respawn sec/min, 6–8
     /// regeneration sec/min/value, 9–11 bleeding sec/min/value, 12 LED brightness, 13 start delay,
     /// 14 backlight, 15 unlink after death, 16 indication inversion, 17 friendly fire, 18 vibro, 19
-    /// pause delay, 20 max taggers, 21 invulnerability, 22 shock, 23 death signal time, 25 restore
-    /// clips.
+    /// pause delay, 20 max taggers, 21 invulnerability, 22 shock, 23 death signal time, 24 vibro
+    /// zonality, 25 restore clips.
     /// </summary>
     public static int[] defaultConfigBand = { 100, 5, 0, 0, 10, 0, 0, 0, 0, 0, 0, 0, 5, 5, 5, 0, 0, 0, 1, 3, 2, 3, 2, 5, 0, 0, 0, 0, 0, 0, 0, 0 };
     /// <summary>

@@ -114,7 +114,7 @@ public class PresetConfigurationManagerHeadband : MonoBehaviour {
         indicateInversion.Value          = preset.configBand[16];
         friendlyFire.Value               = preset.configBand[17];
         vibro.Value                      = preset.configBand[18];
-        vibroZonality.Value              = preset.configBand[25];
+        vibroZonality.Value              = preset.configBand[24];
         delayAfterPause.Value            = preset.configBand[19];
         maxCountTaggers.Value            = preset.configBand[20];
         immunity.Value                   = preset.configBand[21];
@@ -227,7 +227,7 @@ public class PresetConfigurationManagerHeadband : MonoBehaviour {
             selectedPreset.SaveConfig();
         };
         vibroZonality.onValueChanged += (value) => {
-            selectedPreset.configBand[25] = value;
+            selectedPreset.configBand[24] = value;
             selectedPreset.SaveConfig();
         };
         delayAfterPause.onValueChanged += (value) => {

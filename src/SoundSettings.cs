@@ -35,15 +35,15 @@ public class SoundSettings : MonoBehaviour
 
     /// <summary>
     /// Enable and playback-order values go through the settings_ setters, so loading does not call
-    /// SoundManager.UpdateBackgroundSound once per field. The volume setters still write to the
-    /// audio sources, using whichever enable flag is set at that moment.
+    /// SoundManager.UpdateBackgroundSound once per field. The flags are set before the volumes, so
+    /// the volume setters write 0 to the audio source of a channel that is switched off.
     /// </summary>
     public void SetSettings(CustomSoundManager.SoundSaveClass settings)
     {
-        backgroundSoundSettings.volume_background_game = settings.volumeGame;
-        backgroundSoundSettings.volume_background_menu = settings.volumeMenu;
         backgroundSoundSettings.settings_enableGameMusic = settings.enableGame;
         backgroundSoundSettings.settings_enableMenuMusic = settings.enableMenu;
+        backgroundSoundSettings.volume_background_game = settings.volumeGame;
+        backgroundSoundSettings.volume_background_menu = settings.volumeMenu;
         backgroundSoundSettings.settings_playbackOrderGame = settings.playbackOrderGame;
         backgroundSoundSettings.settings_playbackOrderMenu = settings.playbackOrderMenu;
         effectSoundSettings.effectsEnable = settings.enableEffects;

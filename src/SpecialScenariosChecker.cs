@@ -126,7 +126,7 @@ public class SpecialScenariosChecker : MonoBehaviour
         // device is idle between events.
         if (player.team != player.scenarioStatistic.vampires_mode_teamShouldBe &&
             player.statsCheck.lastEmptyPacket && 
-            player.scenarioStatistic.vampires_mode_infectionType != player.scenarioStatistic.vampires_mode_infectionType_shouldBe)
+            player.scenarioStatistic.vampires_mode_infectionType == player.scenarioStatistic.vampires_mode_infectionType_shouldBe)
         {
             Debug.Log($"У игрока {player.profile.id} не верная команда и его последний пакет статистики был пустой - пробуем изменить");
             Team.ChangeTeam(player, player.scenarioStatistic.vampires_mode_teamShouldBe, (Base msg) =>

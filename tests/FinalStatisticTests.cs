@@ -34,8 +34,13 @@ public class FinalStatisticTests
         Assert.Equal(5, HostConsole.Find("FinalStatisticMenu/menues1/container").transform.childCount);
         menu.NextMenu();
         Assert.True(HostConsole.Find("FinalStatisticMenu/menues2").activeSelf);
+        // With no control points the second axis falls back to damage per round, the most reaching the edge.
+        Slider damage = HostConsole.Find("FinalStatisticMenu/menues2/hexagonStatistic/slidersPlayer1").GetComponent<Slider>();
+        float most = damage.value;
         menu.NextMenu();
+        most = Mathf.Max(most, damage.value);
         menu.NextMenu();
+        Assert.Equal(1f, Mathf.Max(most, damage.value));
         Assert.True(menu.IsCurrentLast());
         for (int i = 0; i < 6; i++)
         {

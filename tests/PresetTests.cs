@@ -41,6 +41,7 @@ public class PresetTests
         HostConsole.Execute("type " + MANAGER + "nameFieldPreset mine");
         HostConsole.Execute("type " + MANAGER + "commentFieldPreset for the test");
         HostConsole.Execute("type " + MANAGER + "bandConfiguration/health/inputField 150");
+        HostConsole.Execute("click " + MANAGER + "bandConfiguration/vibroZonality/next");
         Scene.RunUntil(() => Lists("HeadBandConfiguration", "mine"));
         HostConsole.Execute("pick " + MANAGER + "typeDropdown 1");
         Assert.Equal("tag", HostConsole.Find(MANAGER + "typeDropdown/m_CaptionText").GetComponent<Text>().text);
@@ -53,6 +54,8 @@ public class PresetTests
         PresetConfiguration saved = Saved(data, preset.UID);
         Assert.Equal(("mine", "for the test", PresetConfiguration.presetType.additional), (saved.name, saved.comment, saved.type));
         Assert.Equal((150, 900, 7), (saved.configBand[0], saved.configTag[10], saved.configAdditionalCP[2]));
+        // Vibro zonality has a slot of its own, apart from restore clips.
+        Assert.Equal((1, 0), (saved.configBand[24], saved.configBand[25]));
 
         HostConsole.Execute("toggle PresetConfigurationSpawner/filterToggles/toggles1/toggle on");
         Assert.False(HostConsole.Find("PresetConfigurationSpawner/spawnContainer/prefabPreset(Clone)").activeSelf);

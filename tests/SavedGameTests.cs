@@ -71,5 +71,12 @@ public class SavedGameTests
         Assert.Equal(0, GameSaver.LastGameCount);
         EngineLoop.Frame();
         Assert.Null(HostConsole.Find(List + "/Item0"));
+
+        // A saved game without players is listed too.
+        Directory.CreateDirectory(Path.Combine(folder, "Events"));
+        Directory.CreateDirectory(Path.Combine(folder, "Players"));
+        File.WriteAllText(Path.Combine(folder, "Info.json"), "{\"UID\": 1, \"name\": \"Empty\"}");
+        Scene.StartConsole(data, radiobase);
+        Scene.RunUntil(() => GameSaver.LastGameCount == 1);
     }
 }

@@ -48,6 +48,7 @@ namespace Parameters
                 parsed = value;
             }
             SetClampedValue(parsed);
+            onValueChanged?.Invoke(value);
         }
 
         private void SetClampedValue(int _value)
